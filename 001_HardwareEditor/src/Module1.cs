@@ -1,0 +1,977 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+
+partial class Module1
+{
+    internal static unsafe Evnofen.Common.CDoubleRect* AssignRoutingRect(Evnofen.HardwareEditor.CHwRoutingNetwork* network, Evnofen.Common.CDoubleRect* result)
+    {
+        // The routing rectangle is stored at offset 8 of the network and copied into result.
+        drl(result, (Evnofen.Common.CDoubleRect*)((byte*)network + 8));
+        return result;
+    }
+    internal static unsafe Evnofen.Common.CKey* GetRoutingKey(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
+    {
+        return (Evnofen.Common.CKey*)((byte*)network + 40);
+    }
+    internal static unsafe ConnectionSegmentList* GetConnectorPinList(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
+    {
+        ConnectionSegmentList* ptr;
+        var strRef = (ConnectionSegmentList*)((byte*)network + 44);
+        ptr = (ConnectionSegmentList*)strRef;
+        // Masking the byte span with -4 clears its low two bits, so the test is zero only when the
+        // list holds no 4-byte entries. An empty pin list triggers cbh on the network before the
+        // list is handed out.
+        if (((*(int*)((byte*)ptr + 8) - *(int*)((byte*)ptr + 4)) & -4) == 0)
+        {
+            cbh(network);
+        }
+        return (ConnectionSegmentList*)strRef;
+    }
+    internal static unsafe std.bs* GetConnectionList(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
+    {
+        // Checks the same pin-list emptiness as GetConnectorPinList, at offset 44. The connection
+        // list returned at offset 60 may depend on cbh having filled the pins.
+        if (((*(int*)((byte*)network + 44 + 8) - *(int*)((byte*)network + 44 + 4)) & -4) == 0)
+        {
+            cbh(network);
+        }
+        return (std.bs*)((byte*)network + 60);
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsRoutable(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
+    {
+        int result;
+        // Routable means the key at offset 80 is not empty and both values at 84 and 88 are
+        // non-zero.
+        if ((byte)(!dsp((ATL.bt*)((byte*)network + 80)) ? 1 : 0) == 0 && *(int*)((byte*)network + 84) != 0 && *(int*)((byte*)network + 88) != 0)
+        {
+            result = 1;
+        }
+        else
+        {
+            result = 0;
+        }
+        return (byte)result != 0;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsUnrouted(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
+    {
+        int result;
+        // Unrouted is the exact opposite state: the key is empty and both values are zero. A
+        // network can therefore be neither routable nor unrouted, for example when it has a key
+        // but one of the values is zero.
+        if ((byte)(!dsp((ATL.bt*)((byte*)network + 80)) ? 1 : 0) == 1 && *(int*)((byte*)network + 84) == 0 && *(int*)((byte*)network + 88) == 0)
+        {
+            result = 1;
+        }
+        else
+        {
+            result = 0;
+        }
+        return (byte)result != 0;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsKeyEqual(AtlValue* str1, AtlValue* str2)
+    {
+        return (byte)(dst(str1, dtc((ATL.bt*)str2)) == 0 ? 1 : 0) != 0;
+    }
+    internal static unsafe void ClearConnectorPinList(ConnectionSegmentList* list)
+    {
+        uint ptr = (uint)(*(int*)((byte*)list + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)list + 4) = 0;
+        *(int*)((byte*)list + 8) = 0;
+        *(int*)((byte*)list + 12) = 0;
+    }
+    internal static unsafe void ClearConnectionList(std.bs* list)
+    {
+        uint ptr = (uint)(*(int*)((byte*)list + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)list + 4) = 0;
+        *(int*)((byte*)list + 8) = 0;
+        *(int*)((byte*)list + 12) = 0;
+    }
+    /// <summary>
+    /// Copy-assigns one 16-byte point buffer into another. Each vector keeps its begin pointer at
+    /// +4, its end of used elements at +8 and its end of storage at +12, so a count is the byte
+    /// span shifted right by 4. For example, 80 bytes give 5 points. Self-assignment is skipped so
+    /// the target is never freed while it is still the source.
+    /// </summary>
+    internal static unsafe ConnectionSegments* AssignRoutingPath(ConnectionSegments* segments, ConnectionSegments* _Right)
+    {
+        if ((nint)segments != (nint)_Right)
+        {
+            int _First;
+            int value;
+            Evnofen.Common.CDoublePoint* value2;
+            int endOfStorage;
+            int value3;
+            int value4;
+            var value5 = *(int*)((byte*)_Right + 8);
+            _First = (*(int*)((byte*)_Right + 4));
+            // An empty source takes a separate path through ccm, which leaves the target empty as
+            // well.
+            var num = (value5 - _First) >> 4;
+            if (num == 0)
+            {
+                ccm(segments);
+            }
+            else
+            {
+                value = *(int*)((byte*)segments + 4);
+                var num2 = (*(int*)((byte*)segments + 8) - value) >> 4;
+                // If the target already holds at least as many points as the source, the points
+                // are copied over the existing ones and the used end is moved back. No
+                // reallocation happens, and the capacity stays as it was.
+                if ((uint)num <= (uint)num2)
+                {
+                    cdd(_First, value5, value);
+                    *(int*)((byte*)segments + 8) = (((*(int*)((byte*)_Right + 8) - (*(int*)((byte*)_Right + 4))) >> 4) * 16 + *(int*)((byte*)segments + 4));
+                }
+                else
+                {
+                    if (value == 0)
+                    {
+                        value3 = 0;
+                    }
+                    else
+                    {
+                        value3 = ((*(int*)((byte*)segments + 12) - value) >> 4);
+                    }
+                    // If the source fits in the spare capacity, the first num2 source points
+                    // overwrite the live target points. The rest are then constructed after them,
+                    // from the source's num2-th point onward.
+                    if ((uint)num <= (uint)value3)
+                    {
+                        value4 = *(int*)((byte*)_Right + 4);
+                        value2 = (Evnofen.Common.CDoublePoint*)(num2 * 16 + value4);
+                        cdd(value4, value2, value);
+                        *(int*)((byte*)segments + 8) = cde(segments, value2, *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 8));
+                    }
+                    else
+                    {
+                        // If the source does not fit in the target's storage, the old buffer is
+                        // released first, and AllocateRoutingPoints then zeroes all three
+                        // pointers. If allocation fails, the target is left empty and valid
+                        // instead of pointing at freed memory.
+                        if (value != 0)
+                        {
+                            delete(value);
+                        }
+                        var capacity = (*(int*)((byte*)_Right + 8) - (*(int*)((byte*)_Right + 4))) >> 4;
+                        if (AllocateRoutingPoints(segments, (uint)capacity))
+                        {
+                            *(int*)((byte*)segments + 8) = cde(segments, *(int*)((byte*)_Right + 4), *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 4));
+                        }
+                    }
+                }
+            }
+        }
+        return segments;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsSameCgNode(std.cg* iterator, std.cg* _Right)
+    {
+        return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsSameCiNode(std.ci* iterator, std.ci* _Right)
+    {
+        return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+    }
+    internal static unsafe std.ck* ReadNodeValue(VisualConnectorVector* vector, std.ck* result)
+    {
+        *(int*)result = *(int*)((byte*)vector + 4);
+        return result;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsSameCkNode(std.ck* iterator, std.ck* _Right)
+    {
+        return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+    }
+    internal static unsafe Evnofen.HardwareEditor.IHwConnectorPin** GetPinsPointer(std.cd* pins)
+    {
+        return (Evnofen.HardwareEditor.IHwConnectorPin**)(*(int*)pins);
+    }
+    /// <summary>
+    /// Fills _Count slots with the same pointer value and returns the address just past the last
+    /// slot. A zero count writes nothing and returns _Ptr.
+    /// </summary>
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingData** UninitCopyDataPointers(ConnectionSegmentList* list, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr, uint _Count, Evnofen.Common.Autorouting.IAutoroutingData** _Val)
+    {
+        Evnofen.Common.Autorouting.IAutoroutingData** ptr;
+        var i = _Count;
+        ptr = _Ptr;
+        if (0u < _Count)
+        {
+            do
+            {
+                *(int*)ptr = *(int*)_Val;
+                i--;
+                ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)ptr + 4);
+            } while (i > 0u);
+        }
+        return (Evnofen.Common.Autorouting.IAutoroutingData**)((int)(_Count * 4u) + (byte*)_Ptr);
+    }
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** UninitCopyConnectionPointers(std.bs* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint _Count, Evnofen.Common.Autorouting.IAutoroutingConnection** _Val)
+    {
+        Evnofen.Common.Autorouting.IAutoroutingConnection** ptr;
+        var i = _Count;
+        ptr = _Ptr;
+        if (0u < _Count)
+        {
+            do
+            {
+                *(int*)ptr = *(int*)_Val;
+                i--;
+                ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)ptr + 4);
+            } while (i > 0u);
+        }
+        return (Evnofen.Common.Autorouting.IAutoroutingConnection**)((int)(_Count * 4u) + (byte*)_Ptr);
+    }
+    /// <summary>
+    /// Resets the vector to empty and then allocates room for _Capacity points of 16 bytes each. It
+    /// returns false only for a zero capacity, and in that case the vector stays fully null.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool AllocateRoutingPoints(ConnectionSegments* segments, uint _Capacity)
+    {
+        *(int*)((byte*)segments + 4) = 0;
+        *(int*)((byte*)segments + 8) = 0;
+        *(int*)((byte*)segments + 12) = 0;
+        if (_Capacity == 0u)
+        {
+            return false;
+        }
+        // 268435455 is 0x0FFFFFFF, the largest count whose byte size (count times 16) still fits
+        // in 32 bits. Larger requests go to ccy instead of allocating a wrapped, too small size.
+        if (_Capacity > 268435455u)
+        {
+            ccy();
+        }
+        var num = ((int)((int)_Capacity * 16));
+        Evnofen.Common.CDoublePoint* ptr = (Evnofen.Common.CDoublePoint*)ccz((std.da*)segments, _Capacity);
+        *(int*)((byte*)segments + 4) = ((int)ptr);
+        *(int*)((byte*)segments + 8) = ((int)ptr);
+        *(int*)((byte*)segments + 12) = num + (int)ptr;
+        return true;
+    }
+    internal static unsafe void FreeRoutingPoints(std.da* allocator, Evnofen.Common.CDoublePoint* _Ptr, uint __unnamed001)
+    {
+        delete((void*)_Ptr);
+    }
+    internal static unsafe void FreeDataPointers(std.cl* allocator, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr, uint __unnamed001)
+    {
+        delete((void*)_Ptr);
+    }
+    internal static unsafe void FreeConnectionPointers(std.cn* allocator, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint __unnamed001)
+    {
+        delete((void*)_Ptr);
+    }
+    /// <summary>
+    /// Moves the pointers in [_First, _Last) to _Ptr and returns the end of the copied range.
+    /// memmove_s allows source and target to overlap, which is what happens when elements shift
+    /// within one buffer.
+    /// </summary>
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingData** RelocateDataForward(ConnectionSegmentList* list, Evnofen.Common.Autorouting.IAutoroutingData** _First, Evnofen.Common.Autorouting.IAutoroutingData** _Last, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr)
+    {
+        int val;
+        var num2 = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
+        val = (((int)num2) * 4);
+        Evnofen.Common.Autorouting.IAutoroutingData** ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((val) + (byte*)_Ptr);
+        if (num2 > 0u)
+        {
+            memmove_s((void*)_Ptr, (uint)val, (void*)_First, (uint)val);
+        }
+        return ptr;
+    }
+    /// <summary>
+    /// Copies backward so that the range ends at _Dest. It returns the new start. For example, 3
+    /// pointers (12 bytes) placed before _Dest start at _Dest minus 12.
+    /// </summary>
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingData** RelocateDataBackward(Evnofen.Common.Autorouting.IAutoroutingData** _First, Evnofen.Common.Autorouting.IAutoroutingData** _Last, Evnofen.Common.Autorouting.IAutoroutingData** _Dest)
+    {
+        int val;
+        Evnofen.Common.Autorouting.IAutoroutingData** ptr;
+        var num2 = (int)((byte*)_Last - (byte*)_First) >> 2;
+        val = (num2 * 4);
+        ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)_Dest - val);
+        if (num2 > 0)
+        {
+            memmove_s((void*)ptr, (uint)val, (void*)_First, (uint)val);
+        }
+        return ptr;
+    }
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** RelocateConnectionForward(std.bs* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _First, Evnofen.Common.Autorouting.IAutoroutingConnection** _Last, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr)
+    {
+        int val;
+        var num2 = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
+        val = (((int)num2) * 4);
+        Evnofen.Common.Autorouting.IAutoroutingConnection** ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((val) + (byte*)_Ptr);
+        if (num2 > 0u)
+        {
+            memmove_s((void*)_Ptr, (uint)val, (void*)_First, (uint)val);
+        }
+        return ptr;
+    }
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** RelocateConnectionBackward(Evnofen.Common.Autorouting.IAutoroutingConnection** _First, Evnofen.Common.Autorouting.IAutoroutingConnection** _Last, Evnofen.Common.Autorouting.IAutoroutingConnection** _Dest)
+    {
+        int val;
+        Evnofen.Common.Autorouting.IAutoroutingConnection** ptr;
+        var num2 = (int)((byte*)_Last - (byte*)_First) >> 2;
+        val = (num2 * 4);
+        ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)_Dest - val);
+        if (num2 > 0)
+        {
+            memmove_s((void*)ptr, (uint)val, (void*)_First, (uint)val);
+        }
+        return ptr;
+    }
+    internal static unsafe void SwapBytes(sbyte* _Left, sbyte* _Right)
+    {
+        if ((nint)_Left != (nint)_Right)
+        {
+            var sbyte_Tmp = *_Left;
+            *_Left = *_Right;
+            *_Right = sbyte_Tmp;
+        }
+    }
+    internal static unsafe void ReleaseSharedCount(boost.detail.dk* counter)
+    {
+        cfa((boost.detail.sp_counted_base*)counter);
+    }
+    /// <summary>
+    /// If the copy in drh throws, flag stays false and the placement delete runs. That delete has
+    /// an empty body here, so nothing is released. A null target is treated as success and nothing
+    /// is copied.
+    /// </summary>
+    internal static unsafe void ConstructPointAt(std.da* allocator, Evnofen.Common.CDoublePoint* _Ptr, Evnofen.Common.CDoublePoint* _Val)
+    {
+        Evnofen.Common.CDoublePoint* ptr;
+        void* placement = (void*)_Ptr;
+        ptr = _Ptr;
+        bool flag = false;
+        try
+        {
+            if (_Ptr == null)
+            {
+                flag = true;
+            }
+            else
+            {
+                drh(_Ptr, _Val);
+                flag = true;
+            }
+        }
+        finally
+        {
+            if (!flag)
+            {
+                delete(ptr, placement);
+            }
+        }
+    }
+    internal static unsafe void DestroyPropertyContainer(PropertyContainerRef* container)
+    {
+        dte((Evnofen.Common.CPropertyContainerBase*)container);
+    }
+    internal static unsafe void delete(void* block, void* place)
+    {
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsKeyNotEmpty(Evnofen.Common.CKey* key)
+    {
+        return (byte)(!dsp((ATL.bt*)key) ? 1 : 0) != 0;
+    }
+    /// <summary>
+    /// dtb returning 0 means the keys compare equal, so this returns true only when they differ.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsKeyEqualToRoutingKey(AtlValue* lhs, Evnofen.Common.CKey* rhs)
+    {
+        int result;
+        if (dtb(lhs, dtc((ATL.bt*)rhs)) == 0)
+        {
+            result = 0;
+        }
+        else
+        {
+            result = 1;
+        }
+        return (byte)result != 0;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsKeyEqualToString(AtlValue* str1, sbyte* psz2)
+    {
+        return (byte)(dst(str1, psz2) == 0 ? 1 : 0) != 0;
+    }
+    internal static unsafe Evnofen.Common.CKey* AssignRoutingKey(Evnofen.Common.CKey* key, Evnofen.Common.CKey* source)
+    {
+        dtm((AtlValue*)key, (AtlValue*)source);
+        return key;
+    }
+    internal static unsafe Evnofen.Common.CKey* AssignKeyFromString(Evnofen.Common.CKey* key, AtlValue* strValue)
+    {
+        dra((AtlValue*)key, (AtlValue*)strValue);
+        return key;
+    }
+    internal static unsafe Evnofen.Common.CKey* ClearRoutingKey(Evnofen.Common.CKey* key)
+    {
+        dra((AtlValue*)key);
+        return key;
+    }
+    internal static unsafe void DestroyRoutingKey(Evnofen.Common.CKey* key)
+    {
+        dtq((AtlValue*)key);
+    }
+    internal static unsafe void ReleaseObserver(Evnofen.Common.IObserver* observer)
+    {
+    }
+    internal static unsafe Evnofen.Common.IObserver* IdentityObserver(Evnofen.Common.IObserver* observer)
+    {
+        return observer;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe Evnofen.Common.CKey* CopyRoutingKey(Evnofen.Common.CKey* key, Evnofen.Common.CKey* source)
+    {
+        dra((AtlValue*)key, (AtlValue*)source);
+        return key;
+    }
+    /// <summary>
+    /// Releases the lock by atomically writing 0 to the lock word.
+    /// </summary>
+    internal static unsafe void UnlockScopedMutex(boost.detail.lightweight_mutex.scoped_lock* scopedLock)
+    {
+        InterlockedExchange(*(int*)scopedLock, 0);
+    }
+    /// <summary>
+    /// A null count means the pointer owns nothing, so there is nothing to release.
+    /// </summary>
+    internal static unsafe void ReleaseSharedCountRef(boost.detail.shared_count* count)
+    {
+        uint ptr = (uint)(*(int*)count);
+        if (ptr != 0u)
+        {
+            cfc((void*)ptr);
+        }
+    }
+    internal static unsafe void RestoreModifiedFlags(Evnofen.Command.ICmdImpl* command)
+    {
+        dtw((Evnofen.Command.CBackupAndRestoreModifiedFlags*)((byte*)command + 4));
+    }
+    internal static unsafe void ReleaseBoostCount(SharedPointerHolder* holder)
+    {
+        uint ptr = (uint)(*(int*)((byte*)holder + 4));
+        if (ptr != 0u)
+        {
+            cfc((void*)ptr);
+        }
+    }
+    /// <summary>
+    /// Copies the object pointer and the shared count, and raises the count through cfb only when
+    /// one exists. This keeps the copy's later release through ReleaseBoostCount balanced.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe SharedPointerHolder* CopyBoostCount(SharedPointerHolder* holder, SharedPointerHolder* source)
+    {
+        *(int*)holder = *(int*)source;
+        var strRef = (int*)((byte*)holder + 4);
+        var value = *(int*)((byte*)source + 4);
+        *(int*)strRef = value;
+        if (value != 0)
+        {
+            cfb((void*)value);
+        }
+        return holder;
+    }
+    internal static unsafe Evnofen.Command.ICmdProc* GetCmdProcessor(boost.gd* pointer)
+    {
+        return (Evnofen.Command.ICmdProc*)(*(int*)pointer);
+    }
+    internal static unsafe void FreeBlock(void* p)
+    {
+        delete((void*)p);
+    }
+    /// <summary>
+    /// The factory keeps a GCHandle to its managed owner at offset 16. If the target has been
+    /// cleared, no command is created and null is returned.
+    /// </summary>
+    internal static unsafe Evnofen.Command.ICmd* CreateCommandFromPart(Evnofen.HardwareEditor.CHwCmdFactory* factory, int id)
+    {
+        Evnofen.Command.ICmd* found;
+        nint intPtr = new System.IntPtr(*(int*)((byte*)factory + 16));
+        var gchandle = (GCHandle)intPtr;
+        if (gchandle.Target != null)
+        {
+            nint intPtr2 = new System.IntPtr(*(int*)((byte*)factory + 16));
+            var gchandle2 = (GCHandle)intPtr2;
+            var iHwPart = (Evnofen.HardwareEditor.IHwPart)gchandle2.Target;
+            found = iHwPart.CreateCmd(id);
+        }
+        else
+        {
+            found = null;
+        }
+        return found;
+    }
+    /// <summary>
+    /// Replaces the managed owner behind the existing handle. The handle itself is neither
+    /// allocated nor freed here.
+    /// </summary>
+    internal static unsafe void SetFactoryOwner(Evnofen.HardwareEditor.CHwCmdFactory* factory, Evnofen.HardwareEditor.IHwPart pOwner)
+    {
+        nint intPtr = new System.IntPtr(*(int*)((byte*)factory + 16));
+        var gchandle = (GCHandle)intPtr;
+        gchandle.Target = pOwner;
+    }
+    internal static unsafe void ReleaseFactorySharedCount(boost.gd* pointer)
+    {
+        ReleaseSharedCountRef((boost.detail.shared_count*)((byte*)pointer + 4));
+    }
+    internal static unsafe void ClearDeviceTypeEntryList(Evnofen.HardwareEditor.SHWDeviceTypeEntry* entry)
+    {
+        DeviceTypeName* ptr = (DeviceTypeName*)((byte*)entry + 12);
+        ckm((DeviceTypeNameBuffer*)ptr);
+    }
+    internal static unsafe void ClearNameList(DeviceTypeName* names)
+    {
+        ckm((DeviceTypeNameBuffer*)names);
+    }
+    internal static unsafe void ReleaseOpenEditorCommand(Evnofen.GUI.CCmdOpenHardwareEditor* command)
+    {
+        RestoreModifiedFlags((Evnofen.Command.ICmdImpl*)command);
+    }
+    internal static unsafe void ClearDownlinkInfo(Evnofen.HardwareEditor.SHWDownlinkInfo* info)
+    {
+        csw((Evnofen.HardwareEditor.SHWLinkInfo*)info);
+    }
+    /// <summary>
+    /// A null tree data pointer is ignored.
+    /// </summary>
+    internal static unsafe void ApplyTreeData(Evnofen.HardwareEditor.CHwProjectNativePart* part, Evnofen.HardwareEditor.CHWTreeData* pTreeData)
+    {
+        if (pTreeData != null)
+        {
+            dut(part, pTreeData);
+        }
+    }
+    /// <summary>
+    /// The native part reaches its managed CHwProjectPart through the GCHandle at offset 208. Calls
+    /// are dropped silently while that target is null.
+    /// </summary>
+    internal static unsafe void ForwardSelectTreeData(Evnofen.HardwareEditor.CHwProjectNativePart* part)
+    {
+        nint intPtr = new System.IntPtr(*(int*)((byte*)part + 208));
+        var gchandle = (GCHandle)intPtr;
+        if (gchandle.Target != null)
+        {
+            nint intPtr2 = new System.IntPtr(*(int*)((byte*)part + 208));
+            var gchandle2 = (GCHandle)intPtr2;
+            var cHwProjectPart = (Evnofen.HardwareEditor.CHwProjectPart)gchandle2.Target;
+            cHwProjectPart.OnSelectTreeData();
+        }
+    }
+    /// <summary>
+    /// Passes the managed part's project back into the native part through duu.
+    /// </summary>
+    internal static unsafe void ForwardGetProject(Evnofen.HardwareEditor.CHwProjectNativePart* part)
+    {
+        nint intPtr = new System.IntPtr(*(int*)((byte*)part + 208));
+        var gchandle = (GCHandle)intPtr;
+        if (gchandle.Target != null)
+        {
+            nint intPtr2 = new System.IntPtr(*(int*)((byte*)part + 208));
+            var gchandle2 = (GCHandle)intPtr2;
+            var cHwProjectPart = (Evnofen.HardwareEditor.CHwProjectPart)gchandle2.Target;
+            duu(part, cHwProjectPart.GetProject());
+        }
+    }
+    internal static unsafe void ForwardTreeDataDeleted(Evnofen.HardwareEditor.CHwProjectNativePart* part, Evnofen.HardwareEditor.CHWTreeData* pDeleted)
+    {
+        nint intPtr = new System.IntPtr(*(int*)((byte*)part + 208));
+        var gchandle = (GCHandle)intPtr;
+        if (gchandle.Target != null)
+        {
+            nint intPtr2 = new System.IntPtr(*(int*)((byte*)part + 208));
+            var gchandle2 = (GCHandle)intPtr2;
+            var cHwProjectPart = (Evnofen.HardwareEditor.CHwProjectPart)gchandle2.Target;
+            cHwProjectPart.OnHWTreeDataDeleted(pDeleted);
+        }
+    }
+    internal static unsafe void ReleaseProjectNativePart(Evnofen.HardwareEditor.CHwProjectNativePart* part)
+    {
+        duv(part);
+    }
+    internal static unsafe TreeBase.iterator* GetFirstIterator(TreeBase* tree, TreeBase.iterator* result)
+    {
+        *(int*)result = *(int*)((byte*)tree + 4);
+        return result;
+    }
+    internal static unsafe std.bw* InitEmptyVector(std.bw* vector)
+    {
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+        return vector;
+    }
+    internal static unsafe void FreeVectorBuffer(std.bw* vector)
+    {
+        uint ptr = (uint)(*(int*)((byte*)vector + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+    }
+    /// <summary>
+    /// Frees the GCHandle and zeroes the stored value.
+    /// </summary>
+    [DebuggerStepThrough()]
+    internal static unsafe void FreeGcHandle(hu* handle)
+    {
+        nint intPtr = new System.IntPtr(*(int*)handle);
+        var gchandle = (GCHandle)intPtr;
+        gchandle.Free();
+        *(int*)handle = 0;
+    }
+    internal static unsafe void DeleteStorage(std.hv* storage)
+    {
+        delete(*(int*)storage);
+    }
+    internal static unsafe AuAllocator* InitEmptyDataVector(AuAllocator* vector)
+    {
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+        return vector;
+    }
+    internal static unsafe void ClearDataVector(AuAllocator* vector)
+    {
+        DestroyDataVector(vector);
+    }
+    internal static unsafe uint CountDataElements(AuAllocator* vector)
+    {
+        // The element count is the byte span divided by 4, the size of a pointer.
+        return (uint)((*(int*)((byte*)vector + 8) - *(int*)((byte*)vector + 4)) >> 2);
+    }
+    internal static unsafe AtlValue* DataElementAt(AuAllocator* vector, uint _Pos)
+    {
+        // No bounds check is made: _Pos must be below CountDataElements.
+        return (AtlValue*)((int)(_Pos * 4u) + *(int*)((byte*)vector + 4));
+    }
+    internal static unsafe DeviceTypeNameBuffer.const_iterator* GetConstBegin(DeviceTypeNameBuffer* buffer, DeviceTypeNameBuffer.const_iterator* result)
+    {
+        *(int*)result = *(int*)((byte*)buffer + 4);
+        return result;
+    }
+    internal static unsafe KeyRangeAllocator* InitEmptyKeyVector(KeyRangeAllocator* vector)
+    {
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+        return vector;
+    }
+    internal static unsafe void ClearKeyVector(KeyRangeAllocator* vector)
+    {
+        DestroyKeyVector(vector);
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsKeyVectorEmpty(KeyRangeAllocator* vector)
+    {
+        // Empty means fewer than 4 bytes lie between the begin and end pointers.
+        return (byte)((((*(int*)((byte*)vector + 8) - *(int*)((byte*)vector + 4)) & -4) == 0 ? 1 : 0)) != 0;
+    }
+    internal static unsafe IntVectorMover* InitEmptyIntVector(IntVectorMover* vector)
+    {
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+        return vector;
+    }
+    internal static unsafe void FreeIntVector(IntVectorMover* vector)
+    {
+        uint ptr = (uint)(*(int*)((byte*)vector + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+    }
+    internal static unsafe uint CountIntElements(IntVectorMover* vector)
+    {
+        return (uint)((*(int*)((byte*)vector + 8) - *(int*)((byte*)vector + 4)) >> 2);
+    }
+    internal static unsafe int* IntElementAt(IntVectorMover* vector, uint _Pos)
+    {
+        // No bounds check is made: _Pos must be below CountIntElements.
+        return (int*)((int)(_Pos * 4u) + *(int*)((byte*)vector + 4));
+    }
+    internal static unsafe void FreeRoutingBuffer(ConnectionSegments* segments)
+    {
+        uint ptr = (uint)(*(int*)((byte*)segments + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)segments + 4) = 0;
+        *(int*)((byte*)segments + 8) = 0;
+        *(int*)((byte*)segments + 12) = 0;
+    }
+    internal static unsafe DeviceTypeNameBuffer.const_iterator* IncrementConstIterator(DeviceTypeNameBuffer.const_iterator* iterator)
+    {
+        cku(iterator);
+        return iterator;
+    }
+    internal static unsafe void ClearServerConnections(std.il* list)
+    {
+        DestroyServerConnectionList(list);
+    }
+    internal static unsafe void FreeCfBuffer(VisualTextVector* vector)
+    {
+        uint ptr = (uint)(*(int*)((byte*)vector + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+    }
+    internal static unsafe void FreeChBuffer(VisualLedVector* vector)
+    {
+        uint ptr = (uint)(*(int*)((byte*)vector + 4));
+        if (ptr != 0u)
+        {
+            delete(ptr);
+        }
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+    }
+    internal static unsafe std.ir.const_iterator* GetIrBegin(std.ir* tree, std.ir.const_iterator* result)
+    {
+        *(int*)result = *(int*)((byte*)tree + 4);
+        return result;
+    }
+    internal static unsafe std.it* GetIteratorNodeAddress(std.ir.const_iterator* iterator)
+    {
+        return (std.it*)(*(int*)iterator + 12);
+    }
+    internal static unsafe std.ir.const_iterator* IncrementIrIterator(std.ir.const_iterator* iterator)
+    {
+        cld(iterator);
+        return iterator;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsIrIteratorNotEqual(std.ir.const_iterator* iterator, std.ir.const_iterator* _Right)
+    {
+        return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsBfIteratorNotEqual(TreeBase.const_iterator* iterator, TreeBase.const_iterator* _Right)
+    {
+        return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
+    }
+    /// <summary>
+    /// Moves the stored pointer back by one 4-byte element.
+    /// </summary>
+    internal static unsafe std.hp* StepBackPointer(std.hp* pointer)
+    {
+        *(int*)pointer = *(int*)pointer - 4;
+        return pointer;
+    }
+    internal static unsafe void DestroyKeyItem(ConnectorKeyElement* element)
+    {
+        dtq((AtlValue*)element);
+    }
+    internal static unsafe void FreeSharedStorage(std.cy* storage)
+    {
+        delete(*(int*)storage);
+    }
+    /// <summary>
+    /// The node value starts at byte offset 17 inside a node; the left link is at 0 and the right
+    /// link at 8.
+    /// </summary>
+    internal static unsafe sbyte* GetNodeValue(std.cz._Node* _Pnode)
+    {
+        return (sbyte*)((byte*)_Pnode + 17);
+    }
+    internal static unsafe std.cz._Node** GetNodeLeftLink(std.cz._Node* _Pnode)
+    {
+        return (std.cz._Node**)_Pnode;
+    }
+    internal static unsafe std.cz._Node** GetNodeRightLink(std.cz._Node* _Pnode)
+    {
+        return (std.cz._Node**)((byte*)_Pnode + 8);
+    }
+    internal static unsafe std.cz._Node** GetBfHeadLink(TreeBase* tree)
+    {
+        // The head link is read 4 bytes into the node that the tree stores at offset 4.
+        return (std.cz._Node**)(*(int*)((byte*)tree + 4) + 4);
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsKeyLess(std.bj* comparer, Evnofen.Common.CKey* _Left, Evnofen.Common.CKey* _Right)
+    {
+        // This is a strict ordering: it is true only when the left key compares below the right
+        // one. Equal keys give false both ways.
+        return (byte)(dtb((AtlValue*)_Left, dtc((ATL.bt*)_Right)) < 0 ? 1 : 0) != 0;
+    }
+    /// <summary>
+    /// Destroys each 4-byte string element in the used range before freeing the block. Freeing
+    /// without this step would leak the strings. All three pointers are zeroed afterwards, so a
+    /// second call does nothing.
+    /// </summary>
+    internal static unsafe void DestroyDataVector(AuAllocator* vector)
+    {
+        AtlValue* ptr;
+        AtlValue* value;
+        var start = (uint)(*(int*)((byte*)vector + 4));
+        if (start != 0u)
+        {
+            value = (AtlValue*)(*(int*)((byte*)vector + 8));
+            ptr = (AtlValue*)start;
+            if (ptr != value)
+            {
+                do
+                {
+                    dtq((AtlValue*)ptr);
+                    ptr = (AtlValue*)((byte*)ptr + 4);
+                } while (ptr != value);
+            }
+            delete(*(int*)((byte*)vector + 4));
+        }
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+    }
+    internal static unsafe Evnofen.Common.CKey* GetNodeKey(std.jg._Node* _Pnode)
+    {
+        return (Evnofen.Common.CKey*)((byte*)_Pnode + 12);
+    }
+    internal static unsafe DeviceTypeNameBuffer.iterator* GetBegin(DeviceTypeNameBuffer* buffer, DeviceTypeNameBuffer.iterator* result)
+    {
+        *(int*)result = *(int*)((byte*)buffer + 4);
+        return result;
+    }
+    /// <summary>
+    /// Same teardown as DestroyDataVector, applied to keys of 4 bytes each.
+    /// </summary>
+    internal static unsafe void DestroyKeyVector(KeyRangeAllocator* vector)
+    {
+        Evnofen.Common.CKey* ptr;
+        Evnofen.Common.CKey* ptr2;
+        Evnofen.Common.CKey* floor;
+        var data = (uint)(*(int*)((byte*)vector + 4));
+        if (data != 0u)
+        {
+            floor = (Evnofen.Common.CKey*)(*(int*)((byte*)vector + 8));
+            ptr2 = (Evnofen.Common.CKey*)data;
+            ptr = ptr2;
+            if (ptr2 != floor)
+            {
+                do
+                {
+                    dtq((AtlValue*)ptr);
+                    ptr = (Evnofen.Common.CKey*)((byte*)ptr + 4);
+                } while (ptr != floor);
+            }
+            delete(*(int*)((byte*)vector + 4));
+        }
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+    }
+    /// <summary>
+    /// Same fill pattern as the pointer fill, but for ints. Every slot gets the value *_Val.
+    /// </summary>
+    internal static unsafe int* FillIntRange(IntVectorMover* vector, int* _Ptr, uint _Count, int* _Val)
+    {
+        int* ptr;
+        var i = _Count;
+        ptr = _Ptr;
+        if (0u < _Count)
+        {
+            do
+            {
+                *ptr = *_Val;
+                i--;
+                ptr = (int*)((byte*)ptr + 4);
+            } while (i > 0u);
+        }
+        return (int*)((int)(_Count * 4u) + (byte*)_Ptr);
+    }
+    /// <summary>
+    /// Same scheme as AllocateRoutingPoints, but for 4-byte pin pointers. For this element size the
+    /// overflow limit is 1073741823 (0x3FFFFFFF) instead of 0x0FFFFFFF.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool AllocateConnectorPins(std.cc* vector, uint _Capacity)
+    {
+        *(int*)((byte*)vector + 4) = 0;
+        *(int*)((byte*)vector + 8) = 0;
+        *(int*)((byte*)vector + 12) = 0;
+        if (_Capacity == 0u)
+        {
+            return false;
+        }
+        if (_Capacity > 1073741823u)
+        {
+            cml();
+        }
+        var num = ((int)((int)_Capacity * 4));
+        Evnofen.HardwareEditor.IHwConnectorPin** ptr = (Evnofen.HardwareEditor.IHwConnectorPin**)cmm((std.iy*)vector, _Capacity);
+        *(int*)((byte*)vector + 4) = ((int)ptr);
+        *(int*)((byte*)vector + 8) = ((int)ptr);
+        *(int*)((byte*)vector + 12) = num + (int)ptr;
+        return true;
+    }
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsSameConstIterator(DeviceTypeNameBuffer.const_iterator* iterator, DeviceTypeNameBuffer.const_iterator* _Right)
+    {
+        return (byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) != 0;
+    }
+    internal static unsafe std.jg._Node* GetConstIteratorNode(DeviceTypeNameBuffer.const_iterator* iterator)
+    {
+        return (std.jg._Node*)(*(int*)iterator);
+    }
+    /// <summary>
+    /// The elements here are 20 bytes apart. Each one is destroyed through cot before the block is
+    /// freed.
+    /// </summary>
+    internal static unsafe void DestroyServerConnectionList(std.il* list)
+    {
+        Evnofen.ProjectHelper.SServerConnectionInfo* ptr;
+        Evnofen.ProjectHelper.SServerConnectionInfo* ptr2;
+        Evnofen.ProjectHelper.SServerConnectionInfo* floor;
+        var data = (uint)(*(int*)((byte*)list + 4));
+        if (data != 0u)
+        {
+            floor = (Evnofen.ProjectHelper.SServerConnectionInfo*)(*(int*)((byte*)list + 8));
+            ptr2 = (Evnofen.ProjectHelper.SServerConnectionInfo*)data;
+            ptr = ptr2;
+            if (ptr2 != floor)
+            {
+                do
+                {
+                    cot((Evnofen.ProjectHelper.SChannelInfo*)ptr);
+                    ptr = (Evnofen.ProjectHelper.SServerConnectionInfo*)((byte*)ptr + 20);
+                } while (ptr != floor);
+            }
+            delete(*(int*)((byte*)list + 4));
+        }
+        *(int*)((byte*)list + 4) = 0;
+        *(int*)((byte*)list + 8) = 0;
+        *(int*)((byte*)list + 12) = 0;
+    }
+}

@@ -1,0 +1,12 @@
+namespace LseWin.LSE.Project
+{
+  /// <summary>
+  /// Severity passed to AddLogEntry; Message is 0 and is the default value.
+  /// </summary>
+  public enum LogEntryType
+  {
+    Message = 0,
+    Error = 1,
+    Warning = 2
+  }
+}

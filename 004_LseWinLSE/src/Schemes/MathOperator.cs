@@ -1,0 +1,34 @@
+namespace LseWin.LSE.Schemes
+{
+    /// <summary>
+    /// Stored as a byte with implicit values 0 to 5 in the order listed. Persisted numbers depend
+    /// on this order.
+    /// </summary>
+    public enum MathOperator : byte
+    {
+        /// <summary>
+        /// Value 0.
+        /// </summary>
+        SMALLER,			//<
+        /// <summary>
+        /// Value 1.
+        /// </summary>
+        SMALLEQUAL,			//<=
+        /// <summary>
+        /// Value 2.
+        /// </summary>
+        EQUAL,				//==
+        /// <summary>
+        /// Value 3.
+        /// </summary>
+        BIGGEREQUAL,		//>=
+        /// <summary>
+        /// Value 4.
+        /// </summary>
+        BIGGER,				//>
+        /// <summary>
+        /// Value 5, the highest.
+        /// </summary>
+        NOTEQUAL,			//!=
+    }
+}
