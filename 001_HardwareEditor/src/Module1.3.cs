@@ -3,6 +3,8 @@ using System.Runtime.InteropServices;
 using Evnofen.Common;
 using Evnofen.GUI;
 using Evnofen.HardwareEditor;
+using std;
+using ATL;
 
 internal partial class Module1
 {
@@ -800,6 +802,7 @@ internal partial class Module1
         // The container slot is stored before the wrapper slot is allocated. An exception in the
         // second Alloc leaves m_pWrapperWndView set and m_pWrapperWndHwMain unchanged.
         d->m_pWrapperWndView = containerSlot;
+        d->m_pHardwareEditorContainerView = containerSlot;
 
         WrapperHandleSlot* _Ptr0 = (WrapperHandleSlot*)@new((uint)sizeof(WrapperHandleSlot));
         WrapperHandleSlot* wrapperSlot = null;
@@ -832,9 +835,9 @@ internal partial class Module1
         {
             Evnofen.HardwareEditor.CHardwareEditorContainerViewModel HardwareEditorContainerViewModel1 =
                     new Evnofen.HardwareEditor.CHardwareEditorContainerViewModel();
-            // The model is initialized with m_iModus before it becomes the DataContext, so
+            // The model is initialized with the project before it becomes the DataContext, so
             // bindings first read an initialized model.
-            HardwareEditorContainerViewModel1.Initialize(d->m_iModus);
+            HardwareEditorContainerViewModel1.Initialize(d->m_pProject);
             (((System.Windows.FrameworkElement)((GCHandle)(new IntPtr(d->m_pHardwareEditorContainerView->
                     m_handle))).Target)).DataContext = HardwareEditorContainerViewModel1;
 

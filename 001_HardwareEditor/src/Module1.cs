@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using std;
+using ATL;
 
 partial class Module1
 {
@@ -916,7 +918,7 @@ partial class Module1
     /// overflow limit is 1073741823 (0x3FFFFFFF) instead of 0x0FFFFFFF.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool AllocateConnectorPins(std.cc* vector, uint _Capacity)
+    internal static unsafe bool AllocateConnectorPins(ConnectorPinVector* vector, uint _Capacity)
     {
         *(int*)((byte*)vector + 4) = 0;
         *(int*)((byte*)vector + 8) = 0;

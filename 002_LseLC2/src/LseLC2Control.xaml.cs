@@ -256,12 +256,14 @@ namespace LseLC2
         uint suppress;
         bool isstart;
         int alive_timeout;
+        CpState plcState;
 
         public LseLC2Connection(IConnectionLC2 con)
         {
             suppress = 0;
             isstart = false;
             alive_timeout = 1000;
+            plcState = CpState.CP_RESTART;
             Lc2Con = con;
             Static = true;
         }
@@ -549,7 +551,7 @@ namespace LseLC2
 
         public CpState GetPlcState(uint station)
         {
-            return CpState.CP_RESTART;
+            return plcState;
         }
 
         public bool IsAnyExternStationConnected()
@@ -584,6 +586,15 @@ namespace LseLC2
 
         public bool FindClose(uint station)
         {
+            return false;
+        }
+
+        public bool GetFileInfoFromPlc(uint station, string dpne, out uint length, out uint date, out uint time, out DDeAttribute attribute)
+        {
+            length = 0;
+            date = 0;
+            time = 0;
+            attribute = DDeAttribute.None;
             return false;
         }
 
@@ -634,6 +645,7 @@ namespace LseLC2
 
         public void SetPlcState(CpState state)
         {
+            plcState = state;
         }
 
         public bool SendOpSysToPlc(uint station, String file_name)

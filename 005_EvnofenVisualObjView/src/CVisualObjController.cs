@@ -26,6 +26,16 @@ namespace Evnofen.VisualObjView
             if (ctrlToLSE != null) CallOnEnd();
         }
 
+        /// <summary>
+        /// Called once by the manager after the control has been created and put into its window.
+        /// </summary>
+        public void Attach(LseLC2Control ctrl, IConnectionLC2 conn, IntPtr hwnd)
+        {
+            ctrlToLSE = ctrl;
+            connToLC2 = conn;
+            handle = hwnd;
+        }
+
         public bool CallOnInitialized()
         {
             // Reads the field once so the null check and the call use the same reference.
@@ -73,7 +83,7 @@ namespace Evnofen.VisualObjView
         {
             LseLC2Control cTemp = ctrlToLSE;
             if(cTemp!=null)
-                return cTemp.CmdInterface(uiCmdID, ref dataToLC2, dataToLSE);
+                return cTemp.CmdInterface(uiCmdID, out dataToLC2, dataToLSE);
             return false;
         }
         public void ChangeClientSize(uint uiWidth, uint uiHeight)
@@ -104,7 +114,7 @@ namespace Evnofen.VisualObjView
                 byte[] byOut = null;
                 LseLC2Control cTemp = ctrlToLSE;
                 if (cTemp != null)
-                    cTemp.CmdInterface(88u, ref byOut, data);
+                    cTemp.CmdInterface(88u, out byOut, data);
             }
         }
 

@@ -10,7 +10,7 @@ using OnlineEvnofen.Lasal32;
 
 namespace LseWin.LSE.Communication
 {
-    internal class LasalConnection : ILasalConnection
+    internal partial class LasalConnection : ILasalConnection
     {
         public const UInt32 ATTRIB_HIDDEN = 0x00000002;
         public const UInt32 ATTRIB_SYSTEM = 0x00000004;

@@ -24,7 +24,7 @@ namespace LseWin.LSE.Miscellaneous
         public int GetOffset() { return offset; }
     }
 
-    class FileLoad : FileBase
+    partial class FileLoad : FileBase
     {
         public Boolean Utf8Bom;
 

@@ -12,7 +12,7 @@ namespace LseWin.LSE.Miscellaneous
     /// offset; once an error is set, CheckRead fails and all later reads return false with zeroed
     /// outputs.
     /// </summary>
-    public class LseFile
+    public partial class LseFile
     {
         public enum ErrorState : uint
         {

@@ -8,7 +8,7 @@ namespace LseWin.LSE.Variables
     /// <summary>
     /// toolcat
     /// </summary>
-    public class LasalToolCat
+    public partial class LasalToolCat
     {
         /// <summary>
         /// seperator

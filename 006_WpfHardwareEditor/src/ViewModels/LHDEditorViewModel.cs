@@ -1022,7 +1022,7 @@ namespace WpfHardwareEditor.ViewModels
 				BaseEventArgs args = sender as BaseEventArgs;
 				XElement element = null;
 				ElementContainer senderObject = sender.GetValue("SenderObject", null) as ElementContainer;
-				if (senderObject != null && args.KeyPressed == Key.Delete)
+				if (senderObject != null && args.KeyPressed == System.Windows.Input.Key.Delete)
 				{
 					// Delete the selected entries from the ObservableCollection
 					foreach (ViewModelBase item in args.SelectedItems)
@@ -1754,6 +1754,7 @@ namespace WpfHardwareEditor.ViewModels
 				ImageUrl = SelectedImage.Path
 			};
 			element.RequestEvents.Add(Events.RightMouse);
+			element.PropertyChanged += new PropertyChangedEventHandler(item_PropertyChanged);
 			// Store module and create base XML structure.
 			this._xmlData = new XElement("HWClassInfo");
 			XElement hwDevice = new XElement("HWDevice");

@@ -45,7 +45,7 @@ namespace WpfMvvmCore.Extensions
         /// <summary>
         /// Returns default_value when either the item or the name has no stored value.
         /// </summary>
-        public static object GetValue(this object item, string name, object default_value)
+        public static object GetValue(this object item, string name, object default_value = null)
         {
             Dictionary<string, object> my_properties;
 

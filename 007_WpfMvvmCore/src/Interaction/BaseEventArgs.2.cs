@@ -10,7 +10,7 @@ namespace WpfMvvmCore.Interaction
     /// Payload for view model actions. ProjectionHeight/Width and CurrentPoint are filled only on
     /// drops, and the key flags stay false unless a caller sets them.
     /// </summary>
-    public class BaseEventArgs : EventArgs
+    public partial class BaseEventArgs : EventArgs
     {
         public double ProjectionHeight;
         public double ProjectionWidth;

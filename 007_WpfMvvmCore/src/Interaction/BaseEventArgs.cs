@@ -10,12 +10,12 @@ namespace WpfMvvmCore.Interaction
 	/// </summary>
 	[Serializable]
 	[ComVisible(true)]
-	public class BaseEventArgs : EventArgs
+	public partial class BaseEventArgs : EventArgs
 	{
         public Events EventKind
         {
-            get;
-            set;
+            get { return EventType; }
+            set { EventType = value; }
         }
 
 		public object Data
@@ -42,12 +42,6 @@ namespace WpfMvvmCore.Interaction
        	{
             EventKind = ekind;
        	}
-
-        public BaseEventArgs(Events ekind)
-			: this()
-		{
-            EventKind = ekind;
-		}
 
         public BaseEventArgs(Events ekind, object data)
 			: this()

@@ -352,7 +352,7 @@ namespace WpfMvvmCore.Mvvm
                 methodInfo.Invoke(this, null);
         }
 
-        public void InvokePropertyChanged(string propertyName, object sender)
+        public void InvokePropertyChanged(string propertyName, object sender = null)
         {
             InvokeEvent(propertyName, sender);
         }
@@ -375,7 +375,7 @@ namespace WpfMvvmCore.Mvvm
         /// The handler is picked from EventType, not from args. It is stored in RequestDelegate and
         /// ActionRequest is raised; the handler runs only if a host then calls AcceptRequest.
         /// </summary>
-        public virtual void RequestActionHandling(object args)
+        public virtual void RequestActionHandling(object args = null)
         {
             //readonly mode
             if (ViewModelManager.ReadOnly)
@@ -525,7 +525,7 @@ namespace WpfMvvmCore.Mvvm
         /// Undo receives the old value before it is overwritten. SelectedObj, IsSelected and
         /// ElementMargin are never reported.
         /// </summary>
-        public void SetProperty<T>(ref T property, T value, string propertyName)
+        public void SetProperty<T>(ref T property, T value, [CallerMemberName] string propertyName = null)
         {
             if (IsPropertyEqual(property, value))
                 return;

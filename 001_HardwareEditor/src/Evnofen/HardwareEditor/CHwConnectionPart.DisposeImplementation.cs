@@ -9,7 +9,6 @@ using Evnofen.Common;
 using System.Runtime.InteropServices;
 using WpfHardwareEditor.ViewModels.Types;
 using WpfMvvmCore.Interaction;
-using DIT = Evnofen.Common.TYPES.DIT;
 using CMD = Evnofen.Command;
 using System.Windows.Controls;
 using EVENTS = WpfMvvmCore.Interaction.Events;

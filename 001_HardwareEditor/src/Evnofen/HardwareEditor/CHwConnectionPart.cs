@@ -8,7 +8,6 @@ using Evnofen.Project;
 using System.Runtime.InteropServices;
 using Evnofen.Command;
 using CMD = Evnofen.Command;
-using TYPES = Evnofen.Common.TYPES;
 using WpfMvvmCore.Interaction;
 using EVENTS = WpfMvvmCore.Interaction.Events;
 using WpfMvvmCore.Mvvm;

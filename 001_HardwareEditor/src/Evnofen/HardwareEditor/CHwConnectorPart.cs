@@ -8,28 +8,19 @@ using System.IO;
 using WpfHardwareEditor;
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;
-using WpfHardwareEditor.ViewModels.Bus;
 using WpfHardwareEditor.ViewModels.Elements;
-using WpfHardwareEditor.Views.Connectors;
-using WpfHardwareEditor.Views.Bus;
-using WpfHardwareEditor.Views.Connections;
-using WpfHardwareEditor.Views.Base;
-using WpfHardwareEditor.Views.Controls;
 using WpfHardwareEditor.Common;
-using DragAndDrop = WpfHardwareEditor.Common.DragAndDrop;
 using Evnofen;
 using Evnofen.Command;
 using Evnofen.Common;
-using Evnofen.IServices.Hardware;
+using std;
+using ATL;
 using Evnofen.Project;
-using Evnofen.ProjectTreeService;
-using Evnofen.UI.ResourceManager;
 using WpfMvvmCore;
 using WpfMvvmCore.Interaction;
 using WpfMvvmCore.Mvvm;
 using WpfMvvmCore.Common;
 using WpfMvvmCore.Common.Lists;
-using WpfMvvmCore.Common.Syslog;
 
 namespace Evnofen.HardwareEditor
 {
@@ -54,7 +45,7 @@ namespace Evnofen.HardwareEditor
             this.ImageUrl = null;
             this.Description = null;
 
-            ConnectorPins.DisposeObservableList();
+            Module1.DisposeObservableList(ConnectorPins);
 
             OnCleanUp();
 

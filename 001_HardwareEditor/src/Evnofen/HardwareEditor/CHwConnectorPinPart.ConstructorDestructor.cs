@@ -1,7 +1,6 @@
 using System;
 using WpfMvvmCore.Common;
 using WpfMvvmCore.Interaction;
-using Evnofen.UIElements;
 using Evnofen.Common;
 using Evnofen.Project;
 using System.Collections.Generic;
@@ -9,12 +8,10 @@ using WpfMvvmCore.Mvvm;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Elements;
 using System.Windows;
-using CHANNEL = Evnofen.Project.IO.CIOChannel;
 using EVENTS = WpfMvvmCore.Interaction.Events;
 
 namespace Evnofen.HardwareEditor
 {
-    using LParam = BaseEventArgs.LParam;
 
     /**
      * @brief   Class CHwConnectorPinPart.

@@ -10,7 +10,6 @@ using WpfMvvmCore.Interaction;
 
 namespace Evnofen.HardwareEditor
 {
-    using LParam = BaseEventArgs.LParam;
     using EVENTS = WpfMvvmCore.Interaction.Events;
 
     /**

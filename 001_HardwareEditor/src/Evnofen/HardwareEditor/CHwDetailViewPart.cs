@@ -8,7 +8,6 @@ using WpfHardwareEditor.ViewModels.Base;
 using WpfMvvmCore.Common;
 using WpfMvvmCore.Interaction;
 using WpfMvvmCore.Common.Lists;
-using Xceed.Wpf.Toolkit;
 using Evnofen.Common;
 using EVENTS = WpfMvvmCore.Interaction.Events;
 

@@ -4,15 +4,8 @@ using System.Runtime.InteropServices;
 using System.Windows.Markup;
 using WpfHardwareEditor;
 using WpfHardwareEditor.ViewModels.Elements;
-using WpfHardwareEditor.Commands;
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;
-using WpfHardwareEditor.Views.Groups;
-using WpfHardwareEditor.Views.Connectors;
-using WpfHardwareEditor.Views.Connections;
-using WpfHardwareEditor.Views.Base;
-using WpfHardwareEditor.Drag;
-using WpfHardwareEditor.Drop;
 
 using Evnofen;
 using Evnofen.Command;

@@ -12,29 +12,19 @@ using WpfHardwareEditor.Common;
 using WpfHardwareEditor.Controls;
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;
-using WpfHardwareEditor.ViewModels.Bus;
 using WpfHardwareEditor.ViewModels.Elements;
-using WpfHardwareEditor.Views.Modules;
-using WpfHardwareEditor.Views.Bus;
-using WpfHardwareEditor.Views.Connectors;
-using WpfHardwareEditor.Views.Connections;
-using WpfHardwareEditor.Views.Base;
-using WpfHardwareEditor.Views.Controls;
 
 using Evnofen;
 using Evnofen.Command;
 using Evnofen.Common;
-using Evnofen.HardwareEditor.Commands;
-using Evnofen.HardwareEditor.Dialogs;
+using std;
+using ATL;
 using Evnofen.Project;
 using WpfMvvmCore;
 using WpfMvvmCore.Interaction;
 using WpfMvvmCore.Mvvm;
 using WpfMvvmCore.Common;
 using WpfMvvmCore.Common.Lists;
-using WpfMvvmCore.Common.Syslog;
-using Evnofen.UI.Layouts;
-using Evnofen.UI.ResourceManager;
 
 namespace Evnofen.HardwareEditor
 {
@@ -184,8 +174,8 @@ namespace Evnofen.HardwareEditor
             if (DetailObject != null)
             {
                 m_bDetailViewInitialized = false;
-                DetailObject.DetailColumnItems.DisposeAndClear();
-                DetailObject.DetailContentItems.DisposeAndClear();
+                Module1.DisposeAndClear(DetailObject.DetailColumnItems);
+                Module1.DisposeAndClear(DetailObject.DetailContentItems);
             }
         }
 
@@ -215,7 +205,7 @@ namespace Evnofen.HardwareEditor
             Description = null;
             ImageUrl = null;
 
-            ContainerItems.DisposeObservableList();
+            Module1.DisposeObservableList(ContainerItems);
         }
 
         #region IHWPart-Members
@@ -552,7 +542,7 @@ namespace Evnofen.HardwareEditor
         {
             if ((StackContainer != null) && (StackContainer.ContainerItems != null))
             {
-                StackContainer.ContainerItems.DisposeObservableList();
+                Module1.DisposeObservableList(StackContainer.ContainerItems);
                 IDisposable disposable = StackContainer as IDisposable;
 
                 if (disposable != null)
@@ -561,12 +551,12 @@ namespace Evnofen.HardwareEditor
             ResetVisualData();
 
             if (this.ContainerItems != null)
-                this.ContainerItems.DisposeObservableList();
+                Module1.DisposeObservableList(this.ContainerItems);
 
             if (DetailObject != null)
             {
-                DetailObject.DetailColumnItems.DisposeAndClear();
-                DetailObject.DetailContentItems.DisposeAndClear();
+                Module1.DisposeAndClear(DetailObject.DetailColumnItems);
+                Module1.DisposeAndClear(DetailObject.DetailContentItems);
             }
         }
 

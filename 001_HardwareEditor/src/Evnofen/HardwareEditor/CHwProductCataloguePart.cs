@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Evnofen.Common;
+using std;
+using ATL;
 using Evnofen.Project;
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;

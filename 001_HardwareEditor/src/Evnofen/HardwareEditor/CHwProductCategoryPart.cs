@@ -1,4 +1,6 @@
 using Evnofen.Common;
+using std;
+using ATL;
 using Evnofen.Project;
 using System;
 using System.Collections.Generic;

@@ -107,7 +107,7 @@ using System.Windows;
                 // The name stored at byte offset 12 of the entry is destroyed separately before
                 // the entry block itself is deleted.
                 var typeName = (DeviceTypeName*)((byte*)ptr + 12);
-                Module1.DestroyDeviceTypeName((DeviceTypeNameBuffer*)typeName);
+                Module1.ClearDeviceTypeEntryList(ptr);
                 Module1.delete(ptr);
             }
             m_pDeviceTypeEntry = null;

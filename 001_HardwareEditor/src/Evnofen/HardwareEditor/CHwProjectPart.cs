@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 
@@ -13,31 +12,17 @@ using WpfHardwareEditor.Common;
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Elements;
-using WpfHardwareEditor.ViewModels.Bus;
-using WpfHardwareEditor.Views.Modules;
-using WpfHardwareEditor.Views.Connectors;
-using WpfHardwareEditor.Views.Connections;
-using WpfHardwareEditor.Views.Base;
-using WpfHardwareEditor.Views.Bus;
-using WpfHardwareEditor.Views;
-using WpfHardwareEditor.Views.Controls;
 
 using Evnofen;
 using Evnofen.Command;
 using Evnofen.Common;
-using Evnofen.HardwareEditor.Commands;
-using Evnofen.HardwareEditor.Dialogs;
-using Evnofen.IServices.Hardware;
 using Evnofen.Project;
-using Evnofen.ProjectTreeService;
 
 using WpfMvvmCore;
 using WpfMvvmCore.Interaction;
 using WpfMvvmCore.Mvvm;
 using WpfMvvmCore.Common;
 using WpfMvvmCore.Common.Lists;
-using WpfMvvmCore.Common.Syslog;
-using Evnofen.UI.Layouts;
 
 namespace Evnofen.HardwareEditor
 {

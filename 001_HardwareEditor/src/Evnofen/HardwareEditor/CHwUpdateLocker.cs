@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using WpfHardwareEditor;
 using WpfHardwareEditor.Common;
@@ -9,8 +8,6 @@ using WpfHardwareEditor.ViewModels;
 using Evnofen;
 using Evnofen.Command;
 using Evnofen.Common;
-using Evnofen.HardwareEditor.Commands;
-using Evnofen.HardwareEditor.Dialogs;
 using Evnofen.Project;
 using WpfMvvmCore;
 using WpfMvvmCore.Interaction;

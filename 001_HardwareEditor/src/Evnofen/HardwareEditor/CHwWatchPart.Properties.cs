@@ -6,17 +6,11 @@ using System.Runtime.InteropServices;
 using Evnofen.Project;
 using Evnofen.Command;
 using CMD = Evnofen.Command;
-using TYPES = Evnofen.Common.TYPES;
 using Evnofen.Common;
-using CHANNEL = Evnofen.Project.IO.CIOChannel;
-using SLOT = Evnofen.Project.IO.CIOSlot;
-using MODULE = Evnofen.Project.IO.CIOModul;
 using WpfMvvmCore.Interaction;
-using WpfHardwareEditor.ViewModels.Persist;
 
 namespace Evnofen.HardwareEditor
 {
-    using LParam = BaseEventArgs.LParam;
     using EVENTS = WpfMvvmCore.Interaction.Events;
 
     /**

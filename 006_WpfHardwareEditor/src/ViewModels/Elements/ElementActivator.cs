@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using WpfHardwareEditor.Common;
-using WpfHardwareEditor.Common.Types;
-using WpfHardwareEditor.Constants;
-using WpfHardwareEditor.Messages;
-using WpfHardwareEditor.Modules.Editor.Enums;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Types;
 using WpfMvvmCore.Common.Lists;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Types;
-using WpfMvvmCore.Attributes;
 using WpfMvvmCore.Common.Lists;
 using WpfMvvmCore.Interaction;
 using WpfMvvmCore.Mvvm;

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using WpfHardwareEditor.ViewModels.Base;
+using WpfHardwareEditor.ViewModels.Types;
 using WpfMvvmCore.Common.Lists;
 
 namespace WpfHardwareEditor.ViewModels.Elements
@@ -129,6 +130,9 @@ namespace WpfHardwareEditor.ViewModels.Elements
             // The item list always starts empty, never null, so callers can add to it without a
             // check.
             _containerItems = new ObservableList<ElementHWBase>();
+            // Columns are the schema columns of a module; the connection lookup finds them by
+            // this type.
+            _elementType = ElementTypes.ELEMENT_SCHEMA_COLUMN;
         }
         #endregion
     }

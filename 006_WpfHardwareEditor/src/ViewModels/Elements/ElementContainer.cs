@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Specialized;
-using WpfHardwareEditor.Common.Types;
-using WpfHardwareEditor.Constants;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Types;
 using WpfMvvmCore.Common.Lists;

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Types;
-using WpfMvvmCore.Attributes;
 using WpfMvvmCore.BindingHelpers;
 using WpfMvvmCore.Common.Lists;
 using WpfMvvmCore.Extensions;

@@ -1,6 +1,5 @@
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Types;
-using WpfMvvmCore.Attributes;
 using WpfMvvmCore.Interaction;
 using WpfMvvmCore.Mvvm;
 

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using WpfHardwareEditor.Common.Types;
-using WpfHardwareEditor.Constants;
 using WpfHardwareEditor.ViewModels.Base;
 using WpfHardwareEditor.ViewModels.Types;
 using WpfMvvmCore.Common.Lists;

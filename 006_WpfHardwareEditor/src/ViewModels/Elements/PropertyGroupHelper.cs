@@ -352,7 +352,7 @@ namespace WpfHardwareEditor.ViewModels.Elements
                 //Set the value to be added as undo
                 StateGroupObject stateGroupObject = new StateGroupObject();
                 // Undo handling is switched off so setting each item does not add its own undo
-                // entry beside the group entry; it is not switched back on here.
+                // entry beside the group entry; it is switched back on once the group is recorded.
                 ViewModelManager.HandleUndoRedo = false;
                 foreach (var item in ViewModelManager.SelectedViewModels)
                 {
@@ -391,7 +391,12 @@ namespace WpfHardwareEditor.ViewModels.Elements
                         if (prop != null && info != null)
                         {
                             oldState.Value = prop.GetValue(item, null);
-                            prop.SetValue(item, newValue, null);
+                            // The helper's value is converted to the item's property type, e.g. the
+                            // double Interval to an LED's int Interval.
+                            object itemValue = newValue;
+                            if (itemValue is IConvertible && !prop.PropertyType.IsInstanceOfType(itemValue))
+                                itemValue = Convert.ChangeType(itemValue, prop.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+                            prop.SetValue(item, itemValue, null);
 
                             stateGroupObject.States.Add(oldState);
                         }   
@@ -401,6 +406,8 @@ namespace WpfHardwareEditor.ViewModels.Elements
                 // Nothing is recorded when no selected item took the value.
                 if (stateGroupObject.States.Count > 0)
                     ViewModelManager.AddUndoAction(stateGroupObject);
+
+                ViewModelManager.HandleUndoRedo = true;
             }
         }
 

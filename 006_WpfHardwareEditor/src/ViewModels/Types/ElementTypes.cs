@@ -24,6 +24,7 @@ namespace WpfHardwareEditor.ViewModels.Types
         Connection,
         SimpleLabel,
         TextBox,
-        TempObject
+        TempObject,
+        ELEMENT_SCHEMA_COLUMN
     }
 }

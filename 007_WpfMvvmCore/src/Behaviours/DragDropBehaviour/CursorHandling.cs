@@ -9,6 +9,7 @@ using WpfMvvmCore.Mvvm;
 using WpfMvvmCore.Extensions;
 using System.Windows.Resources;
 using WpfMvvmCore.Managers;
+using MouseAction = WpfMvvmCore.Interaction.MouseAction;
 
 namespace WpfMvvmCore.Behaviours.DragDropBehaviour
 {

@@ -1,0 +1,141 @@
+using System;
+using System.Runtime.InteropServices;
+
+using WpfHardwareEditor.ViewModels;
+using WpfHardwareEditor.ViewModels.Base;
+
+using Evnofen.Common;
+using Evnofen.Project;
+
+using WpfMvvmCore.Common.Lists;
+using WpfMvvmCore.Mvvm;
+
+namespace Evnofen.HardwareEditor
+{
+    public partial class CHwProjectPart
+    {
+        /// <summary>
+        /// The PLC part shows the project's PLC node in ContainerItems and owns a second part for
+        /// the unplaced node, which fills ContainerUnplacedItems. Each part has a native part that
+        /// observes its root node and calls back through the GCHandle at offset 208
+        /// (Module1.ForwardSelectTreeData and ForwardTreeDataDeleted).
+        /// </summary>
+        private unsafe void OnInit(IProject* pProject, bool bPlc, HardwareEditorContainerViewModel mainWnd)
+        {
+            m_pProject = pProject;
+            m_bIsPlc = bPlc;
+            m_pMainWnd = mainWnd;
+            m_pUnplacedProjectPart = null;
+            m_pRoot = null;
+            m_pNative = null;
+
+            if (m_pProject != null)
+            {
+                if (m_bIsPlc)
+                    m_pRoot = m_pProject->GetPlcRoot();
+                else
+                    m_pRoot = m_pProject->GetUnplacedRoot();
+            }
+
+            m_pNative = Module1.CreateProjectNativePart(this);
+            if (m_pNative != null)
+                Module1.ApplyTreeData(m_pNative, m_pRoot);
+
+            if (m_bIsPlc)
+                m_pUnplacedProjectPart = new CHwProjectPart(pProject, false, mainWnd);
+
+            SetBackgroundColor();
+        }
+
+        /// <summary>
+        /// Rebuilds this part's list from the root's children under ViewModelManager.Lock: existing
+        /// module view models are moved into place, new ones created, and the modules that are no
+        /// longer children are disposed. The unplaced part follows, then the connections are
+        /// refreshed.
+        /// </summary>
+        public unsafe void OnSelectTreeData()
+        {
+            if (m_pMainWnd == null)
+                return;
+
+            bool bViewModelLockState = ViewModelManager.Lock;
+            ViewModelManager.Lock = true;
+
+            try
+            {
+                ObservableList<ElementHWBase> list = m_bIsPlc ? m_pMainWnd.ContainerItems : m_pMainWnd.ContainerUnplacedItems;
+
+                if (list != null)
+                {
+                    int iContainerIndex = 0;
+
+                    if (m_pRoot != null)
+                    {
+                        int count = m_pRoot->GetChildCount();
+                        for (int idx = 0; idx < count; idx++)
+                        {
+                            AddOrUpdateList(list, &iContainerIndex, m_pRoot->GetChild(idx));
+                        }
+                    }
+
+                    // drop the modules that are no longer children of the root
+                    while (list.Count > iContainerIndex)
+                    {
+                        ElementHWBase leftover = list[list.Count - 1];
+                        list.RemoveAt(list.Count - 1);
+
+                        IDisposable disposable = leftover as IDisposable;
+                        if (disposable != null)
+                            disposable.Dispose();
+                    }
+                }
+
+                if (m_pUnplacedProjectPart != null)
+                    m_pUnplacedProjectPart.OnSelectTreeData();
+            }
+            finally
+            {
+                if (!bViewModelLockState)
+                    ViewModelManager.Lock = false;
+            }
+
+            if (m_bIsPlc)
+                UpdateConnections();
+        }
+
+        /// <summary>
+        /// The unplaced node: the PLC part asks its unplaced part, which owns it.
+        /// </summary>
+        public unsafe CHWTreeData* GetUnplacedRoot()
+        {
+            if (m_bIsPlc == false)
+                return m_pRoot;
+
+            if (m_pUnplacedProjectPart != null)
+                return m_pUnplacedProjectPart.GetUnplacedRoot();
+
+            return null;
+        }
+
+        /// <summary>
+        /// Explicit teardown: the unplaced part first, then the native part (detached from its
+        /// node, its handle freed, the block deleted).
+        /// </summary>
+        private unsafe void OnDestroy()
+        {
+            OnCleanUp();
+
+            if (m_pNative != null)
+            {
+                Module1.DeleteProjectNativePart(m_pNative);
+                m_pNative = null;
+            }
+
+            m_pRoot = null;
+            m_pProject = null;
+            m_pMainWnd = null;
+
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WpfMvvmCore.Controls
+{
+    /// <summary>
+    /// Which offset ScrollViewerEx.AnimateScroll moves.
+    /// </summary>
+    public enum ScrollDirection
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,9 @@
+namespace WpfMvvmCore.Interfaces
+{
+    /// <summary>
+    /// Marks an element that follows the canvas zoom.
+    /// </summary>
+    public interface IZoomable
+    {
+    }
+}
