@@ -12,19 +12,6 @@ using Evnofen.HardwareEditor;
 internal partial class Module1
 {
     /// <summary>
-    /// Offset of the GCHandle in CHwConnectorPinNativePart, as NotifyServerDataChanged and
-    /// NotifyChannelDeleted read it.
-    /// </summary>
-    private const int PinNativeHandleOffset = 140;
-
-    /// <summary>
-    /// Offsets of the server-data observer and the channel observer in CHwConnectorPinNativePart,
-    /// as GetServerDataFromPin and AttachChannelObserver use them.
-    /// </summary>
-    private const int PinNativeServerObserverOffset = 4;
-    private const int PinNativeChannelObserverOffset = 72;
-
-    /// <summary>
     /// Allocates a zeroed native block of the given size. Null when the allocation fails.
     /// </summary>
     unsafe private static void* AllocateZeroed(uint size)
@@ -91,26 +78,25 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Creates the native part of a connector pin: the handle goes to offset 140, and the channel
-    /// observer (offset 72) and the server-data observer (offset 4) are attached to the pin's
-    /// channel and to the channel's server data, so NotifyChannelDeleted and
-    /// NotifyServerDataChanged reach the managed pin.
+    /// Creates the native part of a connector pin: the handle goes to m_handle (+140, where
+    /// NotifyServerDataChanged and NotifyChannelDeleted read it), and the channel observer (+72)
+    /// and the server-data observer (+4) are attached to the pin's channel and to the channel's
+    /// server data, so those notices reach the managed pin.
     /// </summary>
     unsafe internal static Evnofen.HardwareEditor.CHwConnectorPinNativePart* CreateConnectorPinNativePart(CHwConnectorPinPart owner,
             Evnofen.Project.IChannel* pChannel)
     {
-        uint size = (uint)Math.Max(sizeof(CHwConnectorPinNativePart), PinNativeHandleOffset + 4);
-        CHwConnectorPinNativePart* d = (CHwConnectorPinNativePart*)AllocateZeroed(size);
+        CHwConnectorPinNativePart* d = (CHwConnectorPinNativePart*)AllocateZeroed((uint)sizeof(CHwConnectorPinNativePart));
         if (d != null)
         {
-            StoreHandle(d, (int*)((byte*)d + PinNativeHandleOffset), owner);
+            StoreHandle(d, &d->m_handle, owner);
             if (pChannel != null)
             {
                 AttachChannelObserver(d, pChannel);
                 Evnofen.Project.IServerData* pServerData = pChannel->GetServerData();
                 if (pServerData != null)
                 {
-                    ecd((Evnofen.Common.IObserverImpl*)((byte*)d + PinNativeServerObserverOffset), (Evnofen.Common.ISubject*)pServerData, false);
+                    ecd((Evnofen.Common.IObserverImpl*)&d->m_ServerDataObserver, (Evnofen.Common.ISubject*)pServerData, false);
                 }
             }
         }
@@ -125,11 +111,11 @@ internal partial class Module1
     {
         if (d != null)
         {
-            ecj((Evnofen.Common.IObserverImpl*)((byte*)d + PinNativeChannelObserverOffset));
-            ecj((Evnofen.Common.IObserverImpl*)((byte*)d + PinNativeServerObserverOffset));
-            if (*(int*)((byte*)d + PinNativeHandleOffset) != 0)
+            ecj((Evnofen.Common.IObserverImpl*)&d->m_ChannelObserver);
+            ecj((Evnofen.Common.IObserverImpl*)&d->m_ServerDataObserver);
+            if (d->m_handle != 0)
             {
-                FreeGCHandle((GCHandleHolder*)((byte*)d + PinNativeHandleOffset));
+                FreeGCHandle((GCHandleHolder*)&d->m_handle);
             }
             delete(d);
         }

@@ -5,6 +5,9 @@ using Evnofen.Command;
 using Evnofen.HardwareEditor;
 using Evnofen.Project;
 
+// The start example does the IDE's part and calls the glue directly.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("HardwareEditorHost")]
+
 /// <summary>
 /// Native-side glue of the hardware editor's main window: the command factory of the click
 /// handler, the native parts of the project and module parts (each holding a GCHandle back to its
@@ -237,14 +240,18 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Destroys a context menu built by OnBuildContextMenu: the menu handle is destroyed; the
-    /// CMenu wrapper belongs to the handle map (CMenu.FromHandle) and stays.
+    /// Destroys a context menu built by OnBuildContextMenu: its menu handle (if it has one) and the
+    /// CMenu block, which the caller of OnBuildContextMenu owns.
     /// </summary>
     internal static unsafe void DestroyContextMenu(CMenu* pMenu)
     {
-        if ((pMenu != null) && (pMenu->m_hWnd != IntPtr.Zero) && (Win32IsMenu(pMenu->m_hWnd) != 0))
+        if (pMenu != null)
         {
-            Win32DestroyMenu(pMenu->m_hWnd);
+            if ((pMenu->m_hWnd != IntPtr.Zero) && (Win32IsMenu(pMenu->m_hWnd) != 0))
+            {
+                Win32DestroyMenu(pMenu->m_hWnd);
+            }
+            delete(pMenu);
         }
     }
 }

@@ -1,5 +1,4 @@
 namespace LseWin.LSE {
-	using General;
 
 	
 	/// <summary>

@@ -2,46 +2,47 @@
 // reaches only through pointers and byte offsets (32-bit layout): vectors keep first/last/end of
 // storage at +4/+8/+12, trees keep their head node at +4 and their size at +8, tree nodes keep
 // left/parent/right links at +0/+4/+8 and the value at +12. The four vectors that Module1.3 reads
-// by field name carry those fields. All other types are pointer-only and hold no fields.
+// by field name carry those fields (after the 4-byte container proxy, so at +4/+8/+12 in the 32-bit
+// process the glue runs in). All other types are pointer-only and hold no fields.
 
 using System.Runtime.InteropServices;
 
 namespace std
 {
     /// <summary>vector&lt;CHwVisualText*&gt;.</summary>
-    [StructLayout(LayoutKind.Explicit, Size = 16)]
     public unsafe partial struct VisualTextVector
     {
-        [FieldOffset(4)] public Evnofen.HardwareEditor.CHwVisualText** _Myfirst;
-        [FieldOffset(8)] public Evnofen.HardwareEditor.CHwVisualText** _Mylast;
-        [FieldOffset(12)] public Evnofen.HardwareEditor.CHwVisualText** _Myend;
+        public void* _Myproxy;
+        public Evnofen.HardwareEditor.CHwVisualText** _Myfirst;
+        public Evnofen.HardwareEditor.CHwVisualText** _Mylast;
+        public Evnofen.HardwareEditor.CHwVisualText** _Myend;
     }
 
     /// <summary>vector&lt;CHwVisualLed*&gt;.</summary>
-    [StructLayout(LayoutKind.Explicit, Size = 16)]
     public unsafe partial struct VisualLedVector
     {
-        [FieldOffset(4)] public Evnofen.HardwareEditor.CHwVisualLed** _Myfirst;
-        [FieldOffset(8)] public Evnofen.HardwareEditor.CHwVisualLed** _Mylast;
-        [FieldOffset(12)] public Evnofen.HardwareEditor.CHwVisualLed** _Myend;
+        public void* _Myproxy;
+        public Evnofen.HardwareEditor.CHwVisualLed** _Myfirst;
+        public Evnofen.HardwareEditor.CHwVisualLed** _Mylast;
+        public Evnofen.HardwareEditor.CHwVisualLed** _Myend;
     }
 
     /// <summary>vector&lt;IHwConnectorPin*&gt;.</summary>
-    [StructLayout(LayoutKind.Explicit, Size = 16)]
     public unsafe partial struct ConnectorPinVector
     {
-        [FieldOffset(4)] public Evnofen.HardwareEditor.IHwConnectorPin** _Myfirst;
-        [FieldOffset(8)] public Evnofen.HardwareEditor.IHwConnectorPin** _Mylast;
-        [FieldOffset(12)] public Evnofen.HardwareEditor.IHwConnectorPin** _Myend;
+        public void* _Myproxy;
+        public Evnofen.HardwareEditor.IHwConnectorPin** _Myfirst;
+        public Evnofen.HardwareEditor.IHwConnectorPin** _Mylast;
+        public Evnofen.HardwareEditor.IHwConnectorPin** _Myend;
     }
 
     /// <summary>vector&lt;IHwBehaviour*&gt;.</summary>
-    [StructLayout(LayoutKind.Explicit, Size = 16)]
     public unsafe partial struct HwBehaviourVector
     {
-        [FieldOffset(4)] public Evnofen.HardwareEditor.IHwBehaviour** _Myfirst;
-        [FieldOffset(8)] public Evnofen.HardwareEditor.IHwBehaviour** _Mylast;
-        [FieldOffset(12)] public Evnofen.HardwareEditor.IHwBehaviour** _Myend;
+        public void* _Myproxy;
+        public Evnofen.HardwareEditor.IHwBehaviour** _Myfirst;
+        public Evnofen.HardwareEditor.IHwBehaviour** _Mylast;
+        public Evnofen.HardwareEditor.IHwBehaviour** _Myend;
     }
 
     // vectors used through offsets only (16 bytes: allocator, first, last, end)

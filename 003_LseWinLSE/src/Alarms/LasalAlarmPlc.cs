@@ -9,7 +9,6 @@ using LseWin.LSE.Project;
 using LseWin.LSE.Properties;
 using LseWin.LSE.Variables;
 
-using LseWin.LSE.ConfigListHandling;
 
 namespace LseWin.LSE.Alarms
 {

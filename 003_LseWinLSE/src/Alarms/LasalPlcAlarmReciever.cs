@@ -62,17 +62,17 @@ namespace LseWin.LSE.Alarms
         uint zero2 = 0;
         byte _state = data[offset+8];
         uint datalen = 0;
-        LasalAlarmData.AlarmDataState state = LasalAlarmData.AlarmDataState.Fired;
+        AlarmDataState state = AlarmDataState.Fired;
         // 0xff marks new data with no values. Otherwise bit 0 means repaired and bits 1..6 hold
         // the value count, from 0 to 63.
         if (_state == 0xff)
         {
-          state = LasalAlarmData.AlarmDataState.NewData;
+          state = AlarmDataState.NewData;
         }
         else
         {
           if ((_state & 0x01) == 0x01) 
-            state = LasalAlarmData.AlarmDataState.Repaired;
+            state = AlarmDataState.Repaired;
           datalen = (uint)((_state & 0x7e) >> 1);
         }
         // Checked again once the value count is known, so reading the values cannot run past the

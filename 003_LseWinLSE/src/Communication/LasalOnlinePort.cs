@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LseWin.LSE.Project;
 using OnlineEvnofen;
 using LseWin.LSE.Miscellaneous;
-using Lsl32 = OnlineEvnofen.Lasal32;
+using Lsl32 = OnlineEvnofen.Lasal32.Lasal32;
 using CpState = OnlineEvnofen.Lasal32.CpState;
 using CpReflist = OnlineEvnofen.Lasal32.CpReflist;
 using CpCommand = OnlineEvnofen.Lasal32.CpCommand;

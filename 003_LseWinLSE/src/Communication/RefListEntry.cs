@@ -4,13 +4,8 @@ using System.Windows.Threading;
 using OnlineEvnofen.Lasal32;
 
 using LseWin.LSE.Miscellaneous;
-using LseWin.LSE.Logger;
-using LseWin.LSE.Program;
 using LseWin.LSE.Project;
 using LseWin.LSE.Variables;
-using LseWin.LSE.Data.Common.Structures;
-using LseWin.LSE.ParameterConverter;
-using LseWin.LSE.BaseClasses.BaseElementFactories;
 
 using Enumerable = System.Linq.Enumerable;
 

@@ -2,7 +2,6 @@ namespace LseWin.LSE.Functions
 {
    #region Imports
 
-	using LseWin.LSE.ILasal;
 	using LseWin.LSE.Project;
 	using LseWin.LSE.Miscellaneous;
 	using LseWin.LSE.Variables;

@@ -8,11 +8,9 @@ namespace LseWin.LSE.HotKeys
 	using System.Windows;
 	using System.Windows.Input;
 
-	using LseWin.LSE.ILasal;
 	using LseWin.LSE.Project;
 	using LseWin.LSE.FontList;
 	using LseWin.LSE.ILasalUI;
-	using LseWin.LSE.Texts;
 	using LseWin.LSE.Miscellaneous;
 
 	#endregion

@@ -2,11 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using LseWin.LSE.NotesProtocol;
 using LseWin.LSE.Miscellaneous;
-using LseWin.LSE.Runtime;
-using LseWin.LSE.MessageCenter;
-using LseWin.LSE.Interface;
 using LseWin.LSE.Variables;
 
 namespace LseWin.LSE.Images {

@@ -2,9 +2,7 @@ namespace LseWin.LSE.Picturemask
 {
 	using System;
 	using System.Windows.Input;
-	using Shapes;
 	using System.Windows;
-	using LseWin.Interfaces;
 	using LseWin.LSE;
 	using LseWin.LSE.Properties;
 	using LseWin.LSE.Miscellaneous;

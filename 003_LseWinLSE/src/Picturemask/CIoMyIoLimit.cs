@@ -1,10 +1,10 @@
 using System.Resources;
 
 using LseWin.LSE.ILasalUI;
-using LseWin.LSE.TextView;
 using LseWin.LSE.Properties;
 using LseWin.LSE.FontList;
 using LseWin.LSE.Variables;
+using LseWin.LSE.Units;
 using LseWin.LSE.WPF;
 
 using System.Windows;

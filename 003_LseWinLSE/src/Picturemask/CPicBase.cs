@@ -28,8 +28,9 @@ namespace LseWin.LSE.Picturemask
 		private double static_dy;
 		// the first dynamic pass after a static build always reports a change
 		private bool first_dynamic;
-		// ElementReady is called once after the first dynamic pass
-		private bool ready_pending;
+		// set by ElementReady once the control sits in its host; only then do dynamic passes
+		// change its visibility and keyboard focus
+		private bool ready;
 		// visibility and write protection from check bit and state scheme of this pass
 		private bool base_visible;
 		private bool base_writeprotected;
@@ -89,7 +90,8 @@ namespace LseWin.LSE.Picturemask
 		public abstract void ElementEnd();
 
 		/// <summary>
-		/// Called after the control was built and placed in its host.
+		/// Called when the control was built, before it is placed in its host; the next dynamic
+		/// pass then reports a change, so the new control gets all its data.
 		/// </summary>
 		public virtual void ElementStart()
 		{
@@ -97,12 +99,11 @@ namespace LseWin.LSE.Picturemask
 		}
 
 		/// <summary>
-		/// Called once after the first dynamic pass of a built control, when it shows its data.
+		/// Called when the control was placed in its host, before the first dynamic pass.
 		/// </summary>
 		public virtual void ElementReady()
 		{
-			// The control shows its data now; a later static build arms this again.
-			ready_pending = false;
+			ready = true;
 		}
 
 		/// <summary>
@@ -152,8 +153,8 @@ namespace LseWin.LSE.Picturemask
 		}
 
 		/// <summary>
-		/// Builds the control, places it in the parent host and starts the element. Returns false
-		/// when the element builds no control.
+		/// Builds the control, starts the element, places the control in the parent host and
+		/// makes the element ready. Returns false when the element builds no control.
 		/// </summary>
 		public bool BaseElementStatic(int xoff, int yoff, double dx, double dy, ILasalUIHost parenthost)
 		{
@@ -162,14 +163,14 @@ namespace LseWin.LSE.Picturemask
 			static_yoff = yoff;
 			static_dx = dx;
 			static_dy = dy;
-			first_dynamic = true;
-			ready_pending = true;
+			ready = false;
 			Element = ElementStatic(xoff, yoff, dx, dy, parenthost);
 			if (Element == null)
 				return false;
+			ElementStart();
 			if (host != null)
 				host.Add(Element);
-			ElementStart();
+			ElementReady();
 			return true;
 		}
 
@@ -200,7 +201,7 @@ namespace LseWin.LSE.Picturemask
 
 			changed = ElementDynamic(changed);
 
-			if (Element != null)
+			if (Element != null && ready)
 			{
 				Visibility vis = Visible ? Visibility.Visible : Visibility.Hidden;
 				if (Element.Visibility != vis)
@@ -211,11 +212,6 @@ namespace LseWin.LSE.Picturemask
 				bool focusable = IsFocusableWithKeyboard(Visible && !Writeprotected);
 				if (Element.Focusable != focusable)
 					Element.Focusable = focusable;
-				if (ready_pending)
-				{
-					ready_pending = false;
-					ElementReady();
-				}
 			}
 			return changed;
 		}
@@ -235,6 +231,7 @@ namespace LseWin.LSE.Picturemask
 			}
 			Element = null;
 			host = null;
+			ready = false;
 		}
 
 		public virtual void AddXYOffset(int dx, int dy)

@@ -71,7 +71,7 @@ namespace LseWin.LSE.Picturemask
 			}
 			base.Chkbit = ChkBitLinkM.Create(file);
 			base.Statescheme = StateSchemeLinkM.Create(file);
-			file.Read16(out var value2);
+			file.Read16(out ushort value2);
 			MemKaru = new CPicKaru[value2];
 			for (ushort num = 0; num < value2; num++)
 			{

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using LseWin.LSE.FontList;
 using LseWin.LSE.Properties;
 using LseWin.LSE.ILasalUI;
-using LseWin.LSE.Program;
 using LseWin.LSE.Project;
 using LseWin.LSE.Variables;
 using LseWin.LSE.Miscellaneous;

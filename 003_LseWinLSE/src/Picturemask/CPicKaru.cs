@@ -78,6 +78,8 @@ namespace LseWin.LSE.Picturemask
 		{
 			int width = 0;
 			int height = 0;
+			// The item belongs to the picture of its carousel.
+			Picture = owner.Picture;
 			ILasalObject templ = GetTemplate();
 			if (templ != null)
 			{

@@ -2,10 +2,8 @@ namespace LseWin.LSE.Picturemask
 {
 	using System;
 	using System.Windows.Media;
-	using Shapes;
 	using System.Windows.Input;
 	using System.Windows;
-	using LseWin.Interfaces;
 	using LseWin.LSE;
 	using LseWin.LSE.Project;
 	using LseWin.LSE.ILasalUI;

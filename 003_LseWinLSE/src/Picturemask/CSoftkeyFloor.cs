@@ -3,7 +3,6 @@ using LseWin.LSE.ILasalUI;
 using LseWin.LSE.Picture;
 using LseWin.LSE.Project;
 using LseWin.LSE.Properties;
-using LseWin.LSE.Tab;
 
 namespace LseWin.LSE.Picturemask
 {

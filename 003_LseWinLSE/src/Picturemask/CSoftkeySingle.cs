@@ -88,7 +88,7 @@ namespace LseWin.LSE.Picturemask
         this.Chkbit = LseWin.LSE.Properties.ChkBitLinkM.Create(file);
         ushort access;
         file.Read16(out access);
-        this.Access = (uint) access;
+        this.Access = (ushort) access;
         byte fontscheme;
         file.Read08(out fontscheme);
         this.IndexFontscheme = fontscheme;
@@ -155,7 +155,7 @@ namespace LseWin.LSE.Picturemask
       // picture, floor and softkey.
       if (this.Project.SoftkeyService.IsKmMode && this.Images != null)
       {
-        LseWin.LSE.Picture.SoftkeyModeController softkeyService = this.Project.SoftkeyService;
+        ILasalSoftkeyService softkeyService = this.Project.SoftkeyService;
         uint picno = this.picturenumber;
         uint floorno = this.floornumber;
         uint softkeynumber = this.softkeynumber;

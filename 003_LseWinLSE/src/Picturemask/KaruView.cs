@@ -30,6 +30,15 @@ namespace LseWin.LSE.Picturemask
 		/// </summary>
 		public double[] StopPositions { get; set; }
 
+		/// <summary>
+		/// The view itself is never a keyboard stop, whoever sets Focusable; the items on its strip
+		/// are.
+		/// </summary>
+		static KaruView()
+		{
+			FocusableProperty.OverrideMetadata(typeof(KaruView), new FrameworkPropertyMetadata(false, null, (d, value) => false));
+		}
+
 		public KaruView(CPicCarousel owner, double gap)
 		{
 			this.owner = owner;

@@ -117,7 +117,7 @@ namespace LseWin.LSE.Project
             {
                 Boolean tmpB = false;
                 // Only the success of Call counts here. The bit value in tmpB is not looked at.
-                if (!ChkBit.Call(out tmpB, main))
+                if (!ChkBit.Call(ref tmpB, main))
                 {
                     return false;
                 }

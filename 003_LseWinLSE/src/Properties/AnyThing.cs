@@ -74,7 +74,7 @@ namespace LseWin.LSE.Properties
 			ushort state;
 			if (file.Read16(out state))
 			{
-				// Unmapped codes, including 0 and 3, give UNKNOWN, yet the index is still read and
+				// Unmapped codes, including 0, give UNKNOWN, yet the index is still read and
 				// true is returned, so the file stays aligned for the next entry.
 				switch (state)
 				{
@@ -83,6 +83,9 @@ namespace LseWin.LSE.Properties
 						break;
 					case 2:
 						Ima = AnyThingIma.LINK;
+						break;
+					case 3:
+						Ima = AnyThingIma.IMA_OBJECT;
 						break;
 					case 4:
 						Ima = AnyThingIma.CLASSIN;

@@ -60,7 +60,7 @@ namespace LseWin.LSE.Schemes
     /// <summary>
     /// Evaluates a scheme by number; result is null when the number is not a scheme.
     /// </summary>
-    public bool Call (out IAnyThing result, uint schemeno, IVarLabel loader)
+    public bool Call (out IAnyThing result, uint schemeno, IVarLabel loader = null)
     {
       if (Get (schemeno) is ILasalScheme ls)
       {

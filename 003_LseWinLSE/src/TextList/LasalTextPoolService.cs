@@ -2,7 +2,6 @@ using LseWin.LSE.Miscellaneous;
 using LseWin.LSE.Project;
 using LseWin.LSE.Properties;
 
-using LseWin.LSE.ASRunTime.VariableReport;
 
 
 namespace LseWin.LSE.TextList

@@ -6,5 +6,6 @@ namespace LseWin.LSE.Units
         /// DEFAULT is zero, so a zero-initialised value means default rather than false.
         /// </summary>
         DEFAULT = 0, TRUE, FALSE,
+        UNKNOWN = DEFAULT,
     }
 }

@@ -131,7 +131,7 @@ namespace LseWin.LSE.Variables
 				if(data != null)
 					{
 	            fixed(byte* b = &data[off_varcrc])
-						val = (UInt64)*((Int64*)b);
+						val = (UInt64)(*((Int64*)b));
 					}
 				return val;
 				}
@@ -176,7 +176,7 @@ namespace LseWin.LSE.Variables
 				if(data != null)
 					{
 					fixed(byte* b = &data[off_datcrc])
-						ldatacrc = (UInt32)*((Int32*)b);
+						ldatacrc = (UInt32)(*((Int32*)b));
 					}
 				return ldatacrc;
 				}

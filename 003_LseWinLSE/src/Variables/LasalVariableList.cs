@@ -1108,7 +1108,7 @@ namespace LseWin.LSE.Variables
                             var = Get(varno[i]);
                             if (var != null)
                             {
-                                if (var.ConvertToPlcData(ref id_list[i], ref value[i]))
+                                if (var.ConvertToPlcData(out id_list[i], ref value[i]))
                                 {
                                     // The address stays 0 when the conversion fails, so the write
                                     // request still carries a slot for that entry.
@@ -1141,7 +1141,7 @@ namespace LseWin.LSE.Variables
             }
             return null;
         }
-        public bool GetValue(out double dest, IVarLabel vl, bool add_to_reflist, bool cheat)
+        public bool GetValue(out double dest, IVarLabel vl, bool add_to_reflist = true, bool cheat = false)
         {
             if (vl != null)
             {

@@ -1,7 +1,5 @@
 using System;
-using LseWin.LSE.Types;
 using LseWin.LSE.Miscellaneous;
-using LseWin.LSE.Runtime;
 
 namespace LseWin.LSE.Variables {
     /// <summary>

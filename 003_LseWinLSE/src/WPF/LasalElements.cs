@@ -9,7 +9,6 @@ using System.Windows.Markup;
 
 using LseWin.LSE.Properties;
 using LseWin.LSE.ILasalUI;
-using LseWin.LSE.IPanel;
 using LseWin.LSE.Project;
 using LseWin.LSE.Picturemask;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media;
-using LseWin.Helper;
 using LseWin.LSE.FontList;
 using LseWin.LSE.ILasalUI;
 using LseWin.LSE.Themes;

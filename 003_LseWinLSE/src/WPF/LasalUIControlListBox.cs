@@ -9,7 +9,6 @@ using LseWin.LSE.Miscellaneous;
 using LseWin.LSE.Properties;
 using LseWin.LSE.Project;
 using LseWin.LSE.FontList;
-using LseWin.LSE.Tools;
 using LseWin.LSE.Messages;
 
 namespace LseWin.LSE.WPF

@@ -1,10 +1,8 @@
 namespace LseWin.LSE.Alarms {
-	using LseWin.LSE.General;
 	using LseWin.LSE.Communication;
 	using OnlineEvnofen.Lasal32;
 	using LseWin.LSE.Miscellaneous;
 	using LseWin.LSE.Picture;
-	using LseWin.LSE.Languages;
 	using LseWin.LSE.Functions;
 
 

@@ -8,6 +8,10 @@ namespace LseWin.LSE.Alarms {
 		Set,
 		Reset,
 		Quit,
+		NewData,
+
+		Fired = Set,
+		Repaired = Reset,
 	}
 
 

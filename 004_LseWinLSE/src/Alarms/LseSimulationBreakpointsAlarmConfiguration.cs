@@ -3,9 +3,7 @@ namespace LseWin.LSE.Alarms {
 	using LseWin.LSE.Communication;
 	using OnlineEvnofen.Lasal32;
 	using LseWin.LSE.Miscellaneous;
-	using LseWin.LSE.General;
 	using LseWin.LSE.Properties;
-	using LseWin.LSE.Serialization;
 
 	
 	

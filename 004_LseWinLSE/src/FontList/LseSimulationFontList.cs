@@ -2,11 +2,9 @@ namespace LseWin.LSE.FontList {
 	using System.Windows;
 	using System.Windows.Media;
 	using System.Windows.Controls;
-	using LseWin.LSE.General;
 	using LseWin.LSE.Miscellaneous;
 	using LseWin.LSE.Picture;
 	using LseWin.LSE.Picturemask;
-	using LseWin.LSE.General.Graphics;
 	using LseWin.LSE.Schemes;
 
 	

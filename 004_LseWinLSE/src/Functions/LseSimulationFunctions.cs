@@ -1,10 +1,7 @@
 namespace LseWin.LSE.Functions {
 	using LseWin.LSE.Miscellaneous;
-	using LseWin.LSE.General;
 	using LseWin.LSE.Project;
 	using LseWin.LSE.Properties;
-	using LseWin.LSE.Multilanguage;
-	using LseWin.LSE.Languages;
 	using LseWin.LSE.Picture;
 
 	
@@ -17,6 +14,14 @@ namespace LseWin.LSE.Functions {
 		CMD_Error = 0x0001,
 		CMD_GoToEnd = 0x0002,
 		CMD_GoToElseOrEnd = 0x0003,
+
+		ResultNop = CMD_Done,
+		ResultError = CMD_Error,
+		ReturnFalse = CMD_Error,
+		ResultEnd = CMD_GoToEnd,
+		JumpToEnd = CMD_GoToEnd,
+		ResultElse = CMD_GoToElseOrEnd,
+		ProceedWithElse = CMD_GoToElseOrEnd,
 	}
 
 
@@ -61,6 +66,40 @@ namespace LseWin.LSE.Functions {
 		CMD_OVERLOAD_SUMMARY = 0x001D,
 		CMD_LED = 0x001E,
 		CMD_FUNCTIONBLOCK = 0x001F,
+
+		// Names the runtime uses for the opcodes above.
+		CommandNop = CMD_NOP,
+		CommandPic = CMD_NEWPICTURE,
+		ChangePicture = CMD_NEWPICTURE,
+		CommandWindow = CMD_NEWWINDOW,
+		CommandSetSoftkeyFloor = CMD_NEWSOFTKEY,
+		CommandSetLanguage = CMD_NEWLANGUAGE,
+		CMD_LANGUAGE = CMD_NEWLANGUAGE,
+		CommandEditPicture = CMD_EDIT,
+		CommandKillPicture = CMD_KILLEDITOR,
+		CommandSendEnter = CMD_SAVEEDITOR,
+		CommandReturn = CMD_RETURN,
+		CommandKey = CMD_SCANCODE,
+		CommandUcf = CMD_USERCALL,
+		CommandBeep = CMD_BEEP,
+		CommandAddTo = CMD_ADD,
+		CommandSubTo = CMD_SUB,
+		CommandAdd = CMD_INC,
+		CommandSub = CMD_DEC,
+		CommandSet = CMD_SET,
+		CommandToggle = CMD_TOGGLE,
+		CommandIf = CMD_IFE,
+		CommandIfGreater = CMD_IFG,
+		CommandIfLess = CMD_IFS,
+		CommandElse = CMD_ELSE,
+		CommandEnd = CMD_END,
+		CommandShutDown = CMD_EXITPROGRAM,
+		CommandOverload = CMD_OVERLOAD,
+		CommandWin = CMD_SCRNSCHEME,
+		CommandOverloadObj = CMD_OVERLOAD_OBJ,
+		CommandCopyLocalMacro = CMD_OVERLOAD_SUMMARY,
+		CommandLed = CMD_LED,
+		CommandFuncCall = CMD_FUNCTIONBLOCK,
 	}
 
 

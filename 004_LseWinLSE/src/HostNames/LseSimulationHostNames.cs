@@ -1,8 +1,6 @@
 namespace LseWin.LSE.HostNames {
 	using LseWin.LSE.Miscellaneous;
-	using LseWin.LSE.General;
 	using LseWin.LSE.Project;
-	using LseWin.LSE.Folders;
 
 
 	/// <summary>

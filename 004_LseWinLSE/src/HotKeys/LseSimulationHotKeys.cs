@@ -4,17 +4,17 @@ namespace LseWin.LSE.HotKeys {
 	using System.Windows.Input;
 	using LseWin.LSE.Miscellaneous;
 	using LseWin.LSE.Project;
-	using LseWin.LSE.General;
 	using LseWin.LSE.Properties;
 	using LseWin.LSE.Picture;
 
 	
-	public enum ECursorStopSelector : byte { Default = 0, OnlyKeyboard, OnlyHid }
+	public enum ECursorStopSelector : byte { Default = 0, OnlyKeyboard, OnlyHid, StopOnlyWritableVariables, StopNone = Default }
 	/// <summary>
 	/// Stored as bytes starting at zero, so the order of the members is part of the format. The
 	/// spelling "Contineous" must be kept.
 	/// </summary>
-	public enum ETriggerType : byte { AutoRepeat = 0, Contineous, SingleShot, AutoRepeatImmediate }
+	public enum ETriggerType : byte { AutoRepeat = 0, Contineous, SingleShot, AutoRepeatImmediate, OnChanged,
+		Msg500ms = AutoRepeat, Msg2ms = Contineous, Pressed = SingleShot, Msg100ms = AutoRepeatImmediate }
 
 
 

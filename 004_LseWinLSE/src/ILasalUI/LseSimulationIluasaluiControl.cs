@@ -132,10 +132,18 @@ namespace LseWin.LSE.ILasalUI {
     /// Backed by int starting at zero, so Passive=0, Active=1 and ActiveAndChanged=2.
     /// </summary>
     public enum FocusState : int {
-        Passive, Active, ActiveAndChanged
+        Passive, Active, ActiveAndChanged,
+        Hover,
+
+        Normal = Passive, Lost = Passive, LostFocus = Passive,
+        Focused = Active, GotFocus = Active, Changing = Active,
+        BecameFocused = ActiveAndChanged, Changed = ActiveAndChanged
     }
 
     public enum EditorType : int {
-        Numeric, Text, Date, Time, IpAddress
+        Numeric, Text, Date, Time, IpAddress,
+        Generic,
+
+        String = Text, IP = IpAddress
     }
 }

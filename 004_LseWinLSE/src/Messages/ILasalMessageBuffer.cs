@@ -31,6 +31,10 @@ namespace LseWin.LSE.Messages
     Error = 1,
     Info = 2,
     Setpoint = 3,
-    FloppyDisc = 4
+    FloppyDisc = 4,
+    SYSTEM = 5,
+    System = SYSTEM,
+    DEBUG = 6,
+    Warning = 7
   }
 }

@@ -4,9 +4,6 @@ using System.Windows.Input;
 using LseWin.LSE.Menus;
 using LseWin.LSE.Messages;
 using LseWin.LSE.Properties;
-using LseWin.LSE.Settings;
-using LseWin.LSE.Users;
-using LseWin.Screens;
 using LseWin.LSE.Project;
 
 namespace LseWin.LSE.Picturemask

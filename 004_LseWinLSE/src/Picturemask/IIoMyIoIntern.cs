@@ -4,9 +4,6 @@ using LseWin.LSE.Menus;
 using LseWin.LSE.Messages;
 using LseWin.LSE.Project;
 using LseWin.LSE.Properties;
-using LseWin.LSE.Settings;
-using LseWin.LSE.Users;
-using LseWin.Screens;
 
 namespace LseWin.LSE.Picturemask
 {

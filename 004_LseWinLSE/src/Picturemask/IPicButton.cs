@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using LseWin.LSE.Project;
 using LseWin.LSE.Properties;
-using LseWin.LSE.Controls;
 using LseWin.LSE.Images;
 using LseWin.LSE.Picture;
 using LseWin.LSE.ILasalUI;

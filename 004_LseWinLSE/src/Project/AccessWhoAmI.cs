@@ -11,6 +11,15 @@ namespace LseWin.LSE.Project
     UIControl = 2,
     Screen = 3,
     Window = 4,
-    Button = 5
+    Button = 5,
+
+    P_INVALID = Unknown,
+    VARIABLE = Variable,
+    Picture = Screen,
+    /// <summary>
+    /// Project list entries: pictures (PRJ_Vis) and windows (PRJ_Lse).
+    /// </summary>
+    P_VISU = Screen,
+    P_PROG = Window
   }
 }

@@ -500,7 +500,7 @@ namespace LseWin.LSE.Project
     }
 
     void DeleteWindowReference(ILasalWindow win);
-    bool StartTouchEditor(TouchEditorType ttype, IVarLabel varlabel, IIoBase act_io, OnProjectDelegate eventOnCreated, OnProjectDelegate eventOnInitialized, OnProjectDelegate eventOnChanged, OnProjectDelegate eventOnEnd);
+    bool StartTouchEditor(TouchEditorType ttype, IVarLabel varlabel, IIoBase act_io, OnProjectDelegate eventOnCreated = null, OnProjectDelegate eventOnInitialized = null, OnProjectDelegate eventOnChanged = null, OnProjectDelegate eventOnEnd = null);
     bool StartWindow(uint no, uint softfloorno, uint loader, OnProjectDelegate eventOnCreated, OnProjectDelegate eventOnInitialized, OnProjectDelegate eventOnChanged, OnProjectDelegate eventOnEnd);
     /// <summary>
     /// Loading and running go in the order LoadProject, RunProject and EndProject; StartProject

@@ -7,6 +7,11 @@ namespace LseWin.LSE.Project
   {
     Message = 0,
     Error = 1,
-    Warning = 2
+    Warning = 2,
+
+    INFO = Message,
+    ERROR = Error,
+    LASAL_ERR = Error,
+    WARNING = Warning
   }
 }

@@ -11,7 +11,6 @@ namespace LseWin.LSE.Project {
 	using LseWin.LSE.Functions;
 	using LseWin.LSE.FontList;
 	using LseWin.LSE.Schemes;
-	using LseWin.LSE.Tabbing;
 	using LseWin.LSE.Picture;
 	using LseWin.LSE.Picturemask;
 	using LseWin.LSE.HotKeys;
@@ -20,7 +19,6 @@ namespace LseWin.LSE.Project {
 	using System.IO.Ports;
 	using System.Windows;
 	using LseWin.LSE.Alarms;
-	using LseWin.LSE.License;
 
     /// <summary>
     /// Access query raised during simulation. Result starts as the caller's preselected answer, so

@@ -9,6 +9,16 @@ namespace LseWin.LSE.Project
     Text = 1,
     Time = 2,
     Date = 3,
-    IpAddress = 4
+    IpAddress = 4,
+    None = 5,
+
+    ENUM_TOUCHEDIT_TYPE_NUMERIC = Numeric,
+    ENUM_TOUCHEDIT_TYPE_STRING = Text,
+    String = Text,
+    ENUM_TOUCHEDIT_TYPE_TIME = Time,
+    InputTime = Time,
+    ENUM_TOUCHEDIT_TYPE_DATE = Date,
+    ENUM_TOUCHEDIT_TYPE_IPADR = IpAddress,
+    IP = IpAddress
   }
 }

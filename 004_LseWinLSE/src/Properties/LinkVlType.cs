@@ -62,5 +62,21 @@ namespace LseWin.LSE.Properties
         /// Implicit value 10, the last member.
         /// </summary>
         XIndex,
+
+        // Kinds of a link as LinkVl.Read gives them (file codes 1..9).
+        IAnyThing,
+        IGVarLabel,
+        ILVarLabel,
+        IVisualItem,
+        IMenuItem,
+        IToolCat,
+        IColorSchemeLink,
+        ILasalIma,
+        ITextIma,
+
+        // Names the runtime uses for the kinds above.
+        INone = Default,
+        ACCESS = StateSchemaOverload,
+        Zeitlang = XIndex,
     }
 }

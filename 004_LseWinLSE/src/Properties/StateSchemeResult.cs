@@ -19,5 +19,15 @@ namespace LseWin.LSE.Properties
         /// LSE3 value 2. Contains constant SCHEMESTATE_INVISIBLE
         /// </summary>
         Invisible,
+
+        /// <summary>
+        /// Results as the runtime's state scheme links, check bits and menus give them.
+        /// </summary>
+        Unknown,
+        OnTrue,
+        OnFalse,
+        Normal,
+        CheckBit,
+        noaccess,
     }
 }

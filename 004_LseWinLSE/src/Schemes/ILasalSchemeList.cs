@@ -14,7 +14,7 @@ namespace LseWin.LSE.Schemes
         /// The two Call overloads differ only in the out parameter type. The compiler chooses the
         /// overload by the declared type of the variable passed as out.
         /// </summary>
-        bool Call(out IAnyThing result, uint schemeno, IVarLabel loader);
+        bool Call(out IAnyThing result, uint schemeno, IVarLabel loader = null);
 
         /// <summary>
         /// Like the overload above, but yields the scheme entry itself as an IListMember instead of

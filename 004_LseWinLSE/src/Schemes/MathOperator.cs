@@ -30,5 +30,17 @@ namespace LseWin.LSE.Schemes
         /// Value 5, the highest.
         /// </summary>
         NOTEQUAL,			//!=
+        /// <summary>
+        /// Value 6: the line always applies (a move).
+        /// </summary>
+        MOV,
+
+        L = SMALLER,
+        Le = SMALLEQUAL,
+        Equ = EQUAL,
+        Ge = BIGGEREQUAL,
+        Gr = BIGGER,
+        NEqu = NOTEQUAL,
+        OPERATOR_MOV = MOV,
     }
 }

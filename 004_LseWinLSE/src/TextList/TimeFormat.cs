@@ -8,5 +8,9 @@ namespace LseWin.LSE.TextList
         HHMM,
         HHMMSS,
         MMSS,
+
+        A = HHMM,
+        B = HHMMSS,
+        C = MMSS,
     }
 }

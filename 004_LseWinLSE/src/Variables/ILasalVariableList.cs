@@ -231,7 +231,7 @@ namespace LseWin.LSE.Variables
         /// cheat is passed through unchanged. add_to_reflist decides whether the read also
         /// registers the variable for cyclic refresh.
         /// </summary>
-        bool GetValue(out double dest, IVarLabel vl, bool add_to_reflist, bool cheat);
+        bool GetValue(out double dest, IVarLabel vl, bool add_to_reflist = true, bool cheat = false);
 
         /// <summary>
         /// Query VisData

@@ -17,7 +17,14 @@ namespace LseWin.LSE.Variables
 		VariableIsInvisible    = 3,
 		VariableIsWriteprotected = 4,
 		RecalculationFailed    = 5,
-		ValueOutOfRange		   = 6
+		ValueOutOfRange		   = 6,
+
+		Ok                     = Done,
+		ErrorNotSet            = ErrorCommunication,
+		ErrorOut               = VariableDoesNotExist,
+		ErrorNotVisible        = VariableIsInvisible,
+		ErrorWprotect          = VariableIsWriteprotected,
+		ErrorLimit             = ValueOutOfRange
 	}
 
 	/// <summary>
@@ -42,7 +49,47 @@ namespace LseWin.LSE.Variables
 		Object,
 		Merker,
 		Enum,
-		EnumItem
+		EnumItem,
+
+		// Names the runtime uses: the same kinds under other names, then kinds of their own.
+		STRING = String,
+		HEX = String,
+		VtStr = String,
+		VVTSTR = String,
+		TIME = Time,
+		VtTime = Time,
+		VVTTIM = Time,
+		DATE = Date,
+		VtDate = Date,
+		VVTDAT = Date,
+		BIT = Bit,
+		BOOL = Bit,
+		VtBool = Bit,
+		Obj = Object,
+		INTEGER = 12,
+		VtSignedDecimal = INTEGER,
+		UINTEGER = 13,
+		VtUnsignedDecimal = UINTEGER,
+		PBIT = 14,
+		SCOPE = 15,
+		PSCOPE = 16,
+		PARCOMMAND1 = 17,
+		PARCOMMAND2 = 18,
+		INVALID = 19,
+		Group = 20,
+		Vect = 21,
+		Reat = 22,
+		Vaknot = 23,
+		Vvar = 24,
+		Vstr = 25,
+		RString = 26,
+		RDate = 27,
+		Text = 28,
+		RefScreen = 29,
+		MBOOL = 30,
+		VOID = 31,
+		VtBitmap = 32,
+		VtHexDecimal = 33
 	}
 		
 	public interface ILasalVariableWatch

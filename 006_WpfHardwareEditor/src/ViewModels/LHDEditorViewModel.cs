@@ -948,6 +948,8 @@ namespace WpfHardwareEditor.ViewModels
 									item.Description = Path.GetFileNameWithoutExtension(imageAttrib.Value);
 
 									item.RequestEvents.Add(Events.RightMouse);
+									// Toolbox items are dropped onto the module.
+									item.RequestEvents.Add(Events.DROPELEMENT);
 									item.SelectionAllowed = true;
 									item.DropAllowed = true;
 									item.SetValue("VisualModule", item);
@@ -1754,6 +1756,7 @@ namespace WpfHardwareEditor.ViewModels
 				ImageUrl = SelectedImage.Path
 			};
 			element.RequestEvents.Add(Events.RightMouse);
+			element.RequestEvents.Add(Events.DROPELEMENT);
 			element.PropertyChanged += new PropertyChangedEventHandler(item_PropertyChanged);
 			// Store module and create base XML structure.
 			this._xmlData = new XElement("HWClassInfo");

@@ -22,10 +22,9 @@ namespace Evnofen.HardwareEditor
     [StructLayout(LayoutKind.Sequential, Size = 52)]
     public partial struct CHwRoutingData
     {
+        /// <summary>The routing data kinds (the glue handles them by value: 9 clears the flag at +49).</summary>
         public enum eHwRoutingDataType
         {
-            eTypeNone = 0,
-            eTypeRemoved = 9,
         }
     }
 
@@ -145,8 +144,6 @@ namespace Evnofen.HardwareEditor
         public IObserverImpl m_ConnPropObserver;
         public IObserverImpl m_ConnSrcTreeDataObserver;
         public IObserverImpl m_ConnDstTreeDataObserver;
-        public CKey m_keySrc;
-        public CKey m_keyDst;
 
         /// <summary>The product (source) tree data the connection starts at.</summary>
         public CHWTreeData* GetTreeDataProduct()
@@ -160,12 +157,10 @@ namespace Evnofen.HardwareEditor
             return (CHWTreeData*)m_ConnDstTreeDataObserver.m_pSubject;
         }
 
-        /// <summary>Observes the tree data's visual config for this connection's pin keys.</summary>
+        /// <summary>Observes the tree data that holds the visual config of the connection's pins (keySrc, keyDst).</summary>
         public void InitVisualConfigObserver(CHWTreeData* pTreeData, CKey* keySrc, CKey* keyDst)
         {
             m_ConnPropObserver.m_pSubject = (ISubject*)pTreeData;
-            m_keySrc.m_pszData = keySrc != null ? keySrc->m_pszData : null;
-            m_keyDst.m_pszData = keyDst != null ? keyDst->m_pszData : null;
         }
 
         /// <summary>Line colour 0xAABBGGRR; 0xffffffff for the default.</summary>

@@ -21,7 +21,6 @@ namespace Evnofen.HardwareEditor
         public enum ECountType
         {
             MODULCOUNT = 0,
-            CHANNELCOUNT = 1,
         }
 
         /// <summary>Command ids the node creates commands for.</summary>
@@ -90,7 +89,6 @@ namespace Evnofen.HardwareEditor
             if (pParent != null)
             {
                 InfoOf(pParent).Children.Add((nint)node);
-                pParent->m_nCount = InfoOf(pParent).Children.Count;
             }
             return node;
         }
@@ -162,10 +160,10 @@ namespace Evnofen.HardwareEditor
             return (CHWTreeData*)children[idx];
         }
 
-        /// <summary>MODULCOUNT: the modules (children) below the node; CHANNELCOUNT: its IO entries.</summary>
+        /// <summary>MODULCOUNT: the modules (children) below the node.</summary>
         public int CountType(ECountType eType)
         {
-            return eType == ECountType.MODULCOUNT ? MyInfo.Children.Count : MyInfo.IOSEntries.Count;
+            return eType == ECountType.MODULCOUNT ? MyInfo.Children.Count : 0;
         }
 
         /// <summary>True when the node with the key is this node's parent.</summary>

@@ -178,7 +178,7 @@ namespace Evnofen.HardwareEditor
     /// <summary>A pin of a connector (native interface; the stand-in is its one implementation).</summary>
     public unsafe partial struct IHwConnectorPin
     {
-        public AtlValue m_strKey;
+        public CKey m_key;
         public AtlValue m_strImage;
         public AtlValue m_strDescription;
         public AtlValue m_strDataString;
@@ -194,7 +194,7 @@ namespace Evnofen.HardwareEditor
         public SHWIOSEntry* m_pIOSEntry;
         public IPropertyContainer* m_pPropertyContainer;
 
-        public AtlValue* GetKey() { return &NativeHeap.AddressOf(ref this)->m_strKey; }
+        public CKey* GetKey() { return &NativeHeap.AddressOf(ref this)->m_key; }
         public AtlValue* GetImage() { return &NativeHeap.AddressOf(ref this)->m_strImage; }
         public AtlValue* GetDescription() { return &NativeHeap.AddressOf(ref this)->m_strDescription; }
         public AtlValue* GetDataString() { return &NativeHeap.AddressOf(ref this)->m_strDataString; }

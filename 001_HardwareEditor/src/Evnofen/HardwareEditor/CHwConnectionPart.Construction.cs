@@ -57,10 +57,8 @@ namespace Evnofen.HardwareEditor
                     Module1.SetConnectionTreeData(m_pNativePart, pTreeDataSrc, pTreeDataDst);
                 }
 
-                if (pTreeDataDst != null)
-                {
-                    Key = pTreeDataDst->GetKey();
-                }
+                // No Key: the view models are looked up by the products' keys (UpdateConnectionPoint),
+                // which a connection registered under the same key would hide.
 
                 m_pToolTip = new CHwToolTip(this);
                 m_pMouseClickHandler = new CHwMouseClickHandler(this);
@@ -107,14 +105,6 @@ namespace Evnofen.HardwareEditor
         }
 
         #region Public Methods
-
-        /**
-         * @brief   True while both ends of the connection were found at the last update.
-         */
-        public bool IsValidConnection
-        {
-            get { return m_bValidConnection; }
-        }
 
         /**
          * @brief   The visual config of the connection changed (native notice, and once at init):

@@ -7,8 +7,8 @@ using std;
 namespace Evnofen.HardwareEditor
 {
     /// <summary>
-    /// Construction and requests of a connector shown on a module: one CHwConnectorPinPart per pin of
-    /// the native visual connector.
+    /// Construction and requests of a connector shown on a module: key, image, description and
+    /// position from the native visual connector, and one CHwConnectorPinPart per pin of it.
     /// </summary>
     public partial class CHwConnectorPart
     {
@@ -27,6 +27,19 @@ namespace Evnofen.HardwareEditor
             {
                 if (m_pVisualConnector != null)
                 {
+                    // Key (the module part finds the connector again by it), image, description and
+                    // position of the connector.
+                    this.Key = ToManagedString(m_pVisualConnector->GetKey());
+                    ATL.AtlValue* pImgPath = m_pVisualConnector->GetImgPath();
+                    if (!string.IsNullOrEmpty(ToManagedString(pImgPath)))
+                    {
+                        SetAbsImgPath(pImgPath);
+                    }
+                    this.Description = ToManagedString(m_pVisualConnector->GetDescription());
+                    CPoint pt = new CPoint();
+                    m_pVisualConnector->GetPosition(&pt);
+                    SetPosition(&pt);
+
                     ConnectorPinVector pins = new ConnectorPinVector();
                     try
                     {
@@ -57,10 +70,19 @@ namespace Evnofen.HardwareEditor
             finally { if (!bCreateSucceeded) Dispose(); }
         }
 
+        private static unsafe string ToManagedString(ATL.AtlValue* str)
+        {
+            if (str == null)
+            {
+                return null;
+            }
+            return new string(Module1.GetString((ATL.ComStringBuffer*)str));
+        }
+
         /// <summary>
         /// A connector has no click handler of its own: its mouse requests are those the module's
         /// click handler takes (button down, button up, left button up), so they are handed to the
-        /// parent's element, which runs them as its own.
+        /// parent's element, whose handlers run them as its own.
         /// </summary>
         private void OnActionRequest(ViewModelBase sender, BaseEventArgs e)
         {
@@ -74,8 +96,10 @@ namespace Evnofen.HardwareEditor
                 ElementHWBase parent = (GetParent() != null) ? GetParent().GetElementHwBase() : null;
                 if ((parent != null) && (parent != this))
                 {
+                    // Raised on the parent directly: a container that accepts drops would not pass
+                    // the request on through RequestActionHandling.
                     parent.EventType = e.EventType;
-                    parent.RequestActionHandling(e);
+                    parent.InvokeActionRequest(e);
                 }
             }
         }

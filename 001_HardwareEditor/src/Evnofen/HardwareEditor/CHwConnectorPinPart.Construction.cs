@@ -62,6 +62,10 @@ namespace Evnofen.HardwareEditor
                 ActionRequest += new BaseEventHandler(OnActionRequest);
 
                 UpdateVisualData(pVisualPin);
+
+                // As the module part does on construction: the detail view is built, so its saved
+                // state and position come back with the pin.
+                OnDetailView();
                 bCreateSucceeded = true;
             }
             finally { if (!bCreateSucceeded) Dispose(); }
@@ -149,6 +153,7 @@ namespace Evnofen.HardwareEditor
                 }
                 DetailObject.DetailColumnItems.Add(column);
 
+                HasDetail = m_pWatchPart != null;
                 m_bDetailViewInitialized = true;
 
                 if (m_pDetailView != null)

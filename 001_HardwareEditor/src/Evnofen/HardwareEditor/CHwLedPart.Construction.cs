@@ -7,8 +7,7 @@ namespace Evnofen.HardwareEditor
 {
     /// <summary>
     /// Construction and teardown of an LED shown on a module: key, description, colours
-    /// (0xAABBGGRR) and blink interval come from the native visual LED; position and image are set
-    /// by the module part through SetPosition / SetAbsImgPath.
+    /// (0xAABBGGRR), blink interval and position come from the native visual LED.
     /// </summary>
     public partial class CHwLedPart
     {
@@ -42,6 +41,9 @@ namespace Evnofen.HardwareEditor
                     SetColor(m_pVisualLed->GetColor());
                     SetInactiveColor(m_pVisualLed->GetInactiveColor());
                     SetInterval(m_pVisualLed->GetInterval());
+                    CPoint pt = new CPoint();
+                    m_pVisualLed->GetPosition(&pt);
+                    SetPosition(&pt);
                 }
                 bCreateSucceeded = true;
             }

@@ -147,7 +147,6 @@ namespace Evnofen.HardwareEditor
                     if ((column == null) || (column.ElementType != ElementTypes.ELEMENT_SCHEMA_COLUMN))
                     {
                         column = new CHwColumn(true);
-                        column.ElementType = ElementTypes.ELEMENT_SCHEMA_COLUMN;
                         ContainerItems.Insert(iContainerIdx, column);
                     }
 

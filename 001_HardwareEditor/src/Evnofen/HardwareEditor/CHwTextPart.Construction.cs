@@ -38,7 +38,7 @@ namespace Evnofen.HardwareEditor
         /// <summary>
         /// Takes key, caption and position from the visual text. Without one, nothing changes.
         /// </summary>
-        public unsafe void UpdateVisualData()
+        private unsafe void UpdateVisualData()
         {
             if (m_pVisualText == null)
             {

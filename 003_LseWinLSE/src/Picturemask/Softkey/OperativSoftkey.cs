@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using LseWin.LSE.Connect;
-using LseWin.LSE.ProjectTree;
 using LseWin.LSE.Properties;
 using LseWin.LSE.Project;
 
@@ -46,7 +44,7 @@ namespace LseWin.LSE.Picturemask.Softkey
         {
             bool ret = true;
             if (this.Chkbit != null) ret = this.Chkbit.Call(main);
-            if (ret == true) ret = main.IsAccess(this.Access, AccessWhoAmI.Picture);
+            if (ret == true) ret = main.IsAccess(this.Access, AccessWhoAmI.Picture, -1);
             if (ret == true && this.Statescheme != null)
             {
                 bool access = true;

@@ -1,0 +1,118 @@
+// Start example: does the IDE's part of opening the hardware editor and no more. It sets up the
+// native window block of the IDE (CWpfWrapperWndHwMain, stand-in) holding the stand-in project (a PLC
+// root with a few modules and an unplaced module), lets the glue create the editor control and bind
+// its view model (Module1.CreateWrapperHandles, BindContainerViewModel, SetInteractionMode,
+// FocusElement, ShowSelectionVisible), shows the control, and releases all it made on close.
+// The glue keeps pointers and GCHandles as 32-bit ints: it runs only as a 32-bit Windows process.
+// Usage: HardwareEditorHost   (Windows, x86)
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Evnofen.HardwareEditor;
+using Evnofen.Project;
+using WpfHardwareEditor.Controls;
+
+namespace HardwareEditorHost
+{
+    public static unsafe class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            if (IntPtr.Size != 4)
+            {
+                Console.Error.WriteLine("HardwareEditorHost runs only as a 32-bit process (build for x86).");
+                return 1;
+            }
+
+            Application app = new Application();
+
+            // The IDE's part: its project and its native editor window.
+            IProject* project = IProject.CreateSample();
+            CWpfWrapperWndHwMain* wnd = (CWpfWrapperWndHwMain*)NativeMemory.AllocZeroed((nuint)sizeof(CWpfWrapperWndHwMain));
+            wnd->m_pProject = project;
+            wnd->m_iModus = 0;
+
+            Module1.CreateWrapperHandles(wnd);
+            Module1.BindContainerViewModel(wnd);
+            Module1.SetInteractionMode(wnd, wnd->m_iModus);
+
+            HardwareEditorContainer container = (HardwareEditorContainer)Target(wnd->m_pHardwareEditorContainerView->m_handle);
+            CHardwareEditorContainerViewModel viewModel = (CHardwareEditorContainerViewModel)Target(wnd->m_pHardwareEditorContainerViewModel->m_handle);
+
+            Window window = new Window { Title = "HardwareEditorHost", Width = 1024, Height = 768 };
+
+            // Beside the editor control: the modules the view model holds (placed and unplaced).
+            StackPanel lists = new StackPanel { Width = 220 };
+            lists.Children.Add(new Label { Content = "Placed" });
+            lists.Children.Add(new ListBox { ItemsSource = viewModel.ContainerItems, DisplayMemberPath = "Description", Height = 300 });
+            lists.Children.Add(new Label { Content = "Unplaced" });
+            lists.Children.Add(new ListBox { ItemsSource = viewModel.ContainerUnplacedItems, DisplayMemberPath = "Description", Height = 200 });
+
+            DockPanel root = new DockPanel();
+            DockPanel.SetDock(lists, Dock.Left);
+            root.Children.Add(lists);
+            root.Children.Add(container);
+            window.Content = root;
+
+            window.Loaded += delegate
+            {
+                Module1.FocusElement(wnd);
+                Module1.ShowSelectionVisible(wnd);
+            };
+            window.Closed += delegate
+            {
+                Release(wnd);
+                IProject.Destroy(project);
+            };
+            return app.Run(window);
+        }
+
+        static object Target(int handle)
+        {
+            return GCHandle.FromIntPtr(new IntPtr(handle)).Target;
+        }
+
+        /// <summary>
+        /// What the IDE's window does when it closes: the view model is disposed (its project part,
+        /// modules and native parts go with it), then the three handle slots are freed, then the
+        /// window block.
+        /// </summary>
+        static void Release(CWpfWrapperWndHwMain* wnd)
+        {
+            if (wnd->m_pHardwareEditorContainerViewModel != null)
+            {
+                ((IDisposable)Target(wnd->m_pHardwareEditorContainerViewModel->m_handle)).Dispose();
+                FreeSlot(&wnd->m_pHardwareEditorContainerViewModel->m_handle);
+                Module1.delete(wnd->m_pHardwareEditorContainerViewModel);
+                wnd->m_pHardwareEditorContainerViewModel = null;
+            }
+            if (wnd->m_pWrapperWndHwMain != null)
+            {
+                FreeSlot(&wnd->m_pWrapperWndHwMain->m_handle);
+                Module1.delete(wnd->m_pWrapperWndHwMain);
+                wnd->m_pWrapperWndHwMain = null;
+            }
+            // m_pWrapperWndView and m_pHardwareEditorContainerView are the same slot.
+            if (wnd->m_pWrapperWndView != null)
+            {
+                FreeSlot(&wnd->m_pWrapperWndView->m_handle);
+                Module1.delete(wnd->m_pWrapperWndView);
+                wnd->m_pWrapperWndView = null;
+                wnd->m_pHardwareEditorContainerView = null;
+            }
+            NativeMemory.Free(wnd);
+        }
+
+        static void FreeSlot(int* handle)
+        {
+            if (*handle != 0)
+            {
+                GCHandle.FromIntPtr(new IntPtr(*handle)).Free();
+                *handle = 0;
+            }
+        }
+    }
+}
