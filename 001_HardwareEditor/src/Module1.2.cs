@@ -541,6 +541,7 @@ internal partial class Module1
 			throw;
 		}
 		*(int*)((nint)self + 136) = (int)handleBox;
+		BindLhdEditorViewModel(self, editor);
 	}
 
 	internal static unsafe void LoadDeviceFileInViewModel(Evnofen.HardwareEditor.CWpfWrapperWndLHDEditor* self, ATL.AtlValue* strFile)

@@ -8,8 +8,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Data;
 using Evnofen.HardwareEditor;
 using Evnofen.Project;
 using WpfHardwareEditor.Controls;
@@ -40,22 +38,9 @@ namespace HardwareEditorHost
             Module1.SetInteractionMode(wnd, wnd->m_iModus);
 
             HardwareEditorContainer container = (HardwareEditorContainer)Target(wnd->m_pHardwareEditorContainerView->m_handle);
-            CHardwareEditorContainerViewModel viewModel = (CHardwareEditorContainerViewModel)Target(wnd->m_pHardwareEditorContainerViewModel->m_handle);
 
             Window window = new Window { Title = "HardwareEditorHost", Width = 1024, Height = 768 };
-
-            // Beside the editor control: the modules the view model holds (placed and unplaced).
-            StackPanel lists = new StackPanel { Width = 220 };
-            lists.Children.Add(new Label { Content = "Placed" });
-            lists.Children.Add(new ListBox { ItemsSource = viewModel.ContainerItems, DisplayMemberPath = "Description", Height = 300 });
-            lists.Children.Add(new Label { Content = "Unplaced" });
-            lists.Children.Add(new ListBox { ItemsSource = viewModel.ContainerUnplacedItems, DisplayMemberPath = "Description", Height = 200 });
-
-            DockPanel root = new DockPanel();
-            DockPanel.SetDock(lists, Dock.Left);
-            root.Children.Add(lists);
-            root.Children.Add(container);
-            window.Content = root;
+            window.Content = container;
 
             window.Loaded += delegate
             {

@@ -24,7 +24,6 @@ namespace OnlineEvnofen.Lasal32
       {
         public uint VarNo;
         public uint Addr;
-        public bool Reported;
         public uint Last;
       }
 
@@ -39,11 +38,12 @@ namespace OnlineEvnofen.Lasal32
         return (list == CpReflist.Dynamic) ? 0 : 1;
       }
 
-      public void Add(uint varno, uint addr, CpReflist list)
+      /// <summary>A change is reported against the value the variable has when it is added.</summary>
+      public void Add(uint varno, SimulatedPlc.Variable v, CpReflist list)
       {
         lock (this)
         {
-          lists[Index(list)].Add(new Entry() { VarNo = varno, Addr = addr });
+          lists[Index(list)].Add(new Entry() { VarNo = varno, Addr = v.Addr, Last = v.Reported });
         }
       }
 
@@ -52,15 +52,6 @@ namespace OnlineEvnofen.Lasal32
         lock (this)
         {
           started[Index(list)] = true;
-        }
-        // the entries not reported yet get their first value
-        foreach (Entry e in Snapshot(Index(list)))
-        {
-          SimulatedPlc.Variable v = Plc.Find(e.Addr);
-          if (v != null)
-          {
-            Report(e, v);
-          }
         }
       }
 
@@ -100,11 +91,10 @@ namespace OnlineEvnofen.Lasal32
         uint value = v.Reported;
         lock (this)
         {
-          if (e.Reported && e.Last == value)
+          if (e.Last == value)
           {
             return;
           }
-          e.Reported = true;
           e.Last = value;
         }
         if (Callback != null)
@@ -337,11 +327,12 @@ namespace OnlineEvnofen.Lasal32
     public static bool LslRefreshListAdd(int rlb, ref SRLVarInfo info, uint varno, uint reftime, CpReflist reflist)
     {
       RefreshList list = GetList(rlb);
-      if (list == null || list.Plc.Find(info.dwAddr) == null)
+      SimulatedPlc.Variable v = (list != null) ? list.Plc.Find(info.dwAddr) : null;
+      if (v == null)
       {
         return false;
       }
-      list.Add(varno, info.dwAddr, reflist);
+      list.Add(varno, v, reflist);
       return true;
     }
 

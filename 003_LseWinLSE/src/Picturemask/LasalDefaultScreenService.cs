@@ -265,6 +265,14 @@ namespace LseWin.LSE.Picturemask
   		return null;
     }
 
+    /// <summary>
+    /// Creates an empty picture of the project.
+    /// </summary>
+    public LseWin.LSE.Picture.ILasalPicture CreatePicture(LseWin.LSE.Project.ILasalProject main)
+    {
+      return new LseWin.LSE.Picture.LasalPicture(main);
+    }
+
     
   	/// <summary>
     /// creates a function line

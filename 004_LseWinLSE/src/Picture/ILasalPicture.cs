@@ -35,6 +35,14 @@ namespace LseWin.LSE.Picture
     bool ReadGlobalPictureFile(ref uint filecrc, string dpne, bool gs0000_file);
     bool ReadWindowFile(string dpne);
     /// <summary>
+    /// Moves the picture's room to start at 0,0 and resizes the picture to it.
+    /// </summary>
+    void NormalizeSize();
+    /// <summary>
+    /// Uses the object (a picture mask of the object list) as the picture's mask.
+    /// </summary>
+    bool MakePictureFromObject(uint objno);
+    /// <summary>
     /// Builds the host for screen, dashboard, window or global picture.
     /// </summary>
     void MakeScreenHost(ILasalUIHost targethost, uint softfloorno);

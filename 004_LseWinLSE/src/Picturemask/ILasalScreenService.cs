@@ -41,6 +41,10 @@ namespace LseWin.LSE.Picturemask
     ILasalUIHost CreateUIHost(int xoff, int yoff, double width, double height, ILasalUIHost parenthost);
     ILasalWindow CreateWindow(ILasalPicture pic);
     /// <summary>
+    /// Creates an empty picture of the project, to be read from its file.
+    /// </summary>
+    ILasalPicture CreatePicture(ILasalProject main);
+    /// <summary>
     /// Builds a function line from a command and its operand labels.
     /// </summary>
     ILasalFunctionLine CreateFunctionLine(Command cmd, IVarLabel[] mem_op);

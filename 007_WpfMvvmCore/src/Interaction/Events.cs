@@ -42,7 +42,6 @@ namespace WpfMvvmCore.Interaction
         UpdateText,
         Control,
         MoveHasCompleted,
-        RightMouse,
         OnMouseEnter,
         OnMouseLeave,
         OnMouseOver,
@@ -59,15 +58,11 @@ namespace WpfMvvmCore.Interaction
         // 001
         MouseDown,
         MouseUp,
-        MouseLeftButtonUp,
         ToolTip,
         Delete,
         DropLike,
         mouseLeftButtonDownEvent,
-        mouseRightButtonDownEvent,
-        contextMenuEvent,
         hwUpdateToolTipEvent,
-        dropEvent,
         propertyChangedEvent,
         EVENT_VIEW_OPEN,
         EVENT_VIEW_CLOSE,
@@ -77,7 +72,6 @@ namespace WpfMvvmCore.Interaction
         EVENT_PIN_CLICK,
         EVENT_FLOAT_VIEW_POSITION_CHANGED,
         EVENT_PROPERTY_CHANED,
-        EVENT_END_COMPLETE_ACTION,
 
         // Raised under one name and awaited under another: one value each.
         ExpandCategory = Expanded,
@@ -86,8 +80,17 @@ namespace WpfMvvmCore.Interaction
         mouseEnterEvent = MouseEnter,
         mouseButtonDownEvent = MouseDown,
         mouseButtonUpEvent = MouseUp,
-        mouseLeftButtonUpEvent = MouseLeftButtonUp,
-        hwToolTipEvent = ToolTip
+        hwToolTipEvent = ToolTip,
+        // EventBehaviour raises MouseLeftClick when the left button is released, MouseRightClick
+        // where the context menu is placed, Drop on a drop; DragSingleBehaviour raises
+        // DetailPositionChanged when a detail panel has been moved.
+        MouseLeftButtonUp = MouseLeftClick,
+        mouseLeftButtonUpEvent = MouseLeftClick,
+        RightMouse = MouseRightClick,
+        mouseRightButtonDownEvent = MouseRightClick,
+        contextMenuEvent = MouseRightClick,
+        dropEvent = Drop,
+        EVENT_END_COMPLETE_ACTION = DetailPositionChanged
     }
 
     /// <summary>

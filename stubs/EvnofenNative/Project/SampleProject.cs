@@ -159,7 +159,7 @@ namespace Evnofen.Project
                     connector->m_vPins._Myend = pins + nChannels;
 
                     // one column with this connector (a vector of CHwVisualConnector* at +4/+8/+12)
-                    VisualConnectorVector* column = New<VisualConnectorVector>();
+                    VisualConnectorVector* column = (VisualConnectorVector*)New(4 + 3 * sizeof(void*));
                     CHwVisualConnector** slot = (CHwVisualConnector**)New(sizeof(void*));
                     *slot = connector;
                     *(CHwVisualConnector***)((byte*)column + 4) = slot;

@@ -63,10 +63,8 @@ namespace Evnofen.HardwareEditor
 
         /// <summary>
         /// Checks (bCheckOnly true) or carries out (false) the drop of one part onto the hardware
-        /// view. A product from the toolbox is inserted into the project's tree; a module that is
-        /// already in the tree is moved to the PLC when it is unplaced, or to the unplaced list
-        /// when it is placed. Anything else, and anything while the project is read-only, is
-        /// refused.
+        /// view. A product from the toolbox is inserted below the PLC node; an unplaced module is
+        /// moved below it. Anything else, and anything while the project is read-only, is refused.
         /// </summary>
         public unsafe bool DropLike(IHwPart pPart, bool bCheckOnly)
         {
@@ -93,19 +91,16 @@ namespace Evnofen.HardwareEditor
             CHwModulePart module = pPart as CHwModulePart;
             if (module != null)
             {
+                // Only an unplaced module is placed by a drop; a placed one is moved on the view
+                // by its drag behaviour, not through the tree.
                 CHWTreeData* pModule = module.GetTreeData();
-                if ((pModule == null) || (pModule == pPlcRoot) || pModule->get_DoRemove())
-                    return false;
-
-                // A placed module goes to the unplaced root, an unplaced one to the PLC.
-                CHWTreeData* pTarget = module.IsUnPlaced ? pPlcRoot : this.m_ProjectPart.GetUnplacedRoot();
-                if (pTarget == null)
+                if (!module.IsUnPlaced || (pModule == null) || pModule->get_DoRemove())
                     return false;
 
                 if (bCheckOnly)
-                    return pTarget->CanMoveTreeData(pModule);
+                    return pPlcRoot->CanMoveTreeData(pModule);
 
-                return this.ExecuteCmd(pTarget->CreateMoveTreeDataCmd(pModule));
+                return this.ExecuteCmd(pPlcRoot->CreateMoveTreeDataCmd(pModule));
             }
 
             return false;

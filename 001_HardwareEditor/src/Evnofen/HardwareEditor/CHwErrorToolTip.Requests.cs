@@ -10,8 +10,9 @@ using WpfMvvmCore.Interaction;
     public partial class CHwErrorToolTip
     {
         /// <summary>
-        /// Mouse enter and the update request show the error text; a context menu or a drop hides
-        /// it.
+        /// Mouse enter and the update request show the error text, if there is one: it then takes
+        /// the place of the owner's normal tool tip in the shared control (CHwToolTip answers the
+        /// same mouse enter first). A context menu or a drop hides it.
         /// </summary>
         public unsafe void OnActionRequest(ViewModelBase sender, BaseEventArgs e)
         {
@@ -22,7 +23,10 @@ using WpfMvvmCore.Interaction;
 
             if ((e.EventType == Events.hwUpdateToolTipEvent) || (e.EventType == Events.mouseEnterEvent))
             {
-                UpdateToolTip();
+                if (!string.IsNullOrEmpty(m_strToolTip))
+                {
+                    UpdateToolTip();
+                }
             }
             else if ((e.EventType == Events.contextMenuEvent) || (e.EventType == Events.dropEvent))
             {
@@ -31,7 +35,7 @@ using WpfMvvmCore.Interaction;
         }
 
         /// <summary>
-        /// An empty text hides the tool tip. While m_bRefreshTooltip is set (SetText got the text
+        /// An empty text (SetText cleared the error) hides the tool tip. While m_bRefreshTooltip is set (SetText got the text
         /// that is shown already) the shown tool tip only follows the mouse; otherwise the text is
         /// shown anew.
         /// </summary>

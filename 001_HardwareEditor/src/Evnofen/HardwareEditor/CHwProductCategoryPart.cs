@@ -12,7 +12,7 @@ using WpfMvvmCore.Mvvm;
 
 namespace Evnofen.HardwareEditor
 {
-    public class CHwProductCategoryPart : ElementCategory, IDisposable
+    public partial class CHwProductCategoryPart : ElementCategory, IDisposable
     {
         /// <summary>
         /// If anything throws before constructed is set, the object disposes itself, which drops
