@@ -40,6 +40,12 @@ namespace LseWin.LSE.Picturemask
 		private double act_numval;
 		private FocusState focus_state;
 
+		/// <summary>
+		/// Set while the drop-down is filled and opened; the preselection made then is no choice
+		/// of the user.
+		/// </summary>
+		private bool opening;
+
 		public CIoComboBox(LseRawData rawdata, ILasalProject main, bool writeprotect)
 			: base(rawdata, main, writeprotect)
 		{
@@ -200,7 +206,9 @@ namespace LseWin.LSE.Picturemask
 				}
 			}
 			combo.ComboSelectionIndex = selected;
+			opening = true;
 			combo.OpenDropDown();
+			opening = false;
 		}
 
 		/// <summary>
@@ -208,7 +216,7 @@ namespace LseWin.LSE.Picturemask
 		/// </summary>
 		private void OnConfirmDropDown(uint selectedindex)
 		{
-			if (Writeprotected || act_items == null || selectedindex >= act_items.Length)
+			if (opening || Writeprotected || act_items == null || selectedindex >= act_items.Length)
 				return;
 			ILasalMenuLine line = act_items[selectedindex];
 			if (line == null)
