@@ -371,7 +371,7 @@ namespace OnlineEvnofen.Lasal32
       {
         return false;
       }
-      info.dwAddr = list.Plc.GetAddress(name);
+      info.dwAddr = list.Plc.Find(name, true).Addr;
       info.dwSize = 4;
       info.dwType = 0;
       return true;

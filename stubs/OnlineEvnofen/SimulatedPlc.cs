@@ -44,17 +44,6 @@ namespace OnlineEvnofen.Lasal32
       }
     }
 
-    /// <summary>
-    /// Forgets all simulated PLCs.
-    /// </summary>
-    public static void Reset()
-    {
-      lock (plcs)
-      {
-        plcs.Clear();
-      }
-    }
-
     private static string Key(string connection)
     {
       if (connection == null)
@@ -73,7 +62,6 @@ namespace OnlineEvnofen.Lasal32
       public string Text = "";
       public bool IsString;
       public uint TextChanges;
-      public Func<uint, uint> WriteHook;
 
       /// <summary>
       /// What a refresh list reports: the value, for a string its change counter.
@@ -141,17 +129,6 @@ namespace OnlineEvnofen.Lasal32
       }
     }
 
-    /// <summary>Address of a variable (the variable is created when unknown).</summary>
-    public uint GetAddress(string name)
-    {
-      return Find(name, true).Addr;
-    }
-
-    public uint GetValue(string name)
-    {
-      return Find(name, true).Value;
-    }
-
     /// <summary>Sets a value as the PLC program would; started refresh lists report it.</summary>
     public void SetValue(string name, uint value)
     {
@@ -163,32 +140,6 @@ namespace OnlineEvnofen.Lasal32
       Notify(v);
     }
 
-    public string GetString(string name)
-    {
-      return Find(name, true).Text;
-    }
-
-    public void SetString(string name, string text)
-    {
-      Variable v = Find(name, true);
-      lock (sync)
-      {
-        v.Text = text ?? "";
-        v.IsString = true;
-        v.TextChanges++;
-      }
-      Notify(v);
-    }
-
-    /// <summary>
-    /// The write method of a server: gets the value written, returns the value it keeps (a value
-    /// other than the one written counts as a modified write).
-    /// </summary>
-    public void SetWriteHook(string name, Func<uint, uint> hook)
-    {
-      Find(name, true).WriteHook = hook;
-    }
-
     internal bool WriteByMethod(uint addr, uint value, out bool modified)
     {
       Variable v = Find(addr);
@@ -197,11 +148,9 @@ namespace OnlineEvnofen.Lasal32
       {
         return false;
       }
-      uint keep = (v.WriteHook != null) ? v.WriteHook(value) : value;
-      modified = keep != value;
       lock (sync)
       {
-        v.Value = keep;
+        v.Value = value;
       }
       Notify(v);
       return true;
@@ -347,11 +296,6 @@ namespace OnlineEvnofen.Lasal32
     {
       SimFileSystem.Entry e = Files.GetFile(dpne);
       return (e != null) ? (byte[])e.Data.Clone() : null;
-    }
-
-    public bool WriteFile(string dpne, byte[] content)
-    {
-      return Files.Save(dpne, content, (uint)content.Length, DDeAttribute.None);
     }
   }
 

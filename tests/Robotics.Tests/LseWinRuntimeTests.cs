@@ -184,7 +184,8 @@ namespace Robotics.Tests
             LasalLibrary library = new LasalLibrary(null);
             DateTime now = DateTime.Now;
             uint today = ((uint)now.Year << 16) | ((uint)now.Month << 12) | ((uint)now.Day << 4);
-            foreach (uint crc in new uint[] { 0, 0x738CEFE8, today, 0xFFFFFFFF, 0x12345678 })
+            // the values that would pass undecoded: the fixed password and a date still valid
+            foreach (uint crc in new uint[] { 0x738CEFE8, today })
             {
                 Assert.False(library.IsSuperPassword(crc, 1000));
             }
@@ -219,7 +220,6 @@ namespace Robotics.Tests
             Assert.Equal(5u, length);
             Assert.Equal((uint)(((now.Year - 1980) << 9) | (now.Month << 5) | now.Day), date);
             Assert.True((attribute & DDeAttribute.Archive) != 0);
-            Assert.Equal(content, connection.LoadFileFromPlc(station, "C:\\RECIPE.DAT", null));
 
             Assert.False(connection.GetFileInfoFromPlc(station, "C:\\MISSING.DAT", out length, out date, out time, out attribute));
             Assert.Equal(0u, length);

@@ -59,7 +59,7 @@ namespace LseWin.LSE.Properties
         ReducedUpperLimitEnable,
 
         /// <summary>
-        /// Implicit value 10, the last member.
+        /// Implicit value 10.
         /// </summary>
         XIndex,
 

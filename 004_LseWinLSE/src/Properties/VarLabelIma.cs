@@ -19,7 +19,7 @@ namespace LseWin.LSE.Properties
         /// </summary>
         VARIABLE,
         /// <summary>
-        /// Value 3, the highest. The byte type allows values above it that name no member.
+        /// Value 3.
         /// </summary>
         VARCRC,
 

@@ -1,7 +1,7 @@
 namespace LseWin.LSE.Schemes
 {
     /// <summary>
-    /// Stored as a byte with implicit values 0 to 5 in the order listed. Persisted numbers depend
+    /// Stored as a byte with implicit values 0 to 6 in the order listed. Persisted numbers depend
     /// on this order.
     /// </summary>
     public enum MathOperator : byte
@@ -27,7 +27,7 @@ namespace LseWin.LSE.Schemes
         /// </summary>
         BIGGER,				//>
         /// <summary>
-        /// Value 5, the highest.
+        /// Value 5.
         /// </summary>
         NOTEQUAL,			//!=
         /// <summary>
