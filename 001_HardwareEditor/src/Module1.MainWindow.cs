@@ -1,12 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using ATL;
 using Evnofen.Command;
 using Evnofen.HardwareEditor;
 using Evnofen.Project;
-
-// The start example does the IDE's part and calls the glue directly.
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("HardwareEditorHost")]
 
 /// <summary>
 /// Native-side glue of the hardware editor's main window: the command factory of the click
@@ -192,35 +188,6 @@ internal partial class Module1
         pt->x = 0;
         pt->y = 0;
         Win32GetCursorPos(pt);
-    }
-
-    /// <summary>
-    /// Makes a native string holding text (8-bit characters on the native heap).
-    /// </summary>
-    internal static unsafe void InitAtlValue(AtlValue* str, string text)
-    {
-        str->m_pszData = null;
-        if (text != null)
-        {
-            int length = text.Length;
-            sbyte* buffer = (sbyte*)NativeMemory.Alloc((nuint)(length + 1));
-            for (int i = 0; i < length; i++)
-            {
-                char c = text[i];
-                buffer[i] = (sbyte)(c < 256 ? c : '?');
-            }
-            buffer[length] = 0;
-            str->m_pszData = buffer;
-        }
-    }
-
-    internal static unsafe void FreeAtlValue(AtlValue* str)
-    {
-        if (str->m_pszData != null)
-        {
-            NativeMemory.Free(str->m_pszData);
-            str->m_pszData = null;
-        }
     }
 
     /// <summary>

@@ -2,12 +2,14 @@
 // native window block of the IDE (CWpfWrapperWndHwMain, stand-in) holding the stand-in project (a PLC
 // root with a few modules and an unplaced module), lets the glue create the editor control and bind
 // its view model (Module1.CreateWrapperHandles, BindContainerViewModel, SetInteractionMode,
-// FocusElement, ShowSelectionVisible), shows the control, and releases all it made on close.
+// FocusElement, ShowSelectionVisible) and the toolbox beside it over the project's device catalogue
+// (CreateToolboxHandle, BindToolboxViewModel), shows both, and releases all it made on close.
 // The glue keeps pointers and GCHandles as 32-bit ints: it runs only as a 32-bit Windows process.
 // Usage: HardwareEditorHost   (Windows, x86)
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Controls;
 using Evnofen.HardwareEditor;
 using Evnofen.Project;
 using WpfHardwareEditor.Controls;
@@ -16,6 +18,9 @@ namespace HardwareEditorHost
 {
     public static unsafe class Program
     {
+        /// <summary>Where the toolbox window keeps its view's handle box (as Module1.CreateToolboxHandle stores it).</summary>
+        const int ToolboxHandleOffset = 136;
+
         [STAThread]
         public static int Main(string[] args)
         {
@@ -39,8 +44,26 @@ namespace HardwareEditorHost
 
             HardwareEditorContainer container = (HardwareEditorContainer)Target(wnd->m_pHardwareEditorContainerView->m_handle);
 
-            Window window = new Window { Title = "HardwareEditorHost", Width = 1024, Height = 768 };
-            window.Content = container;
+            // The IDE's toolbox window beside the editor: its view and the catalogue's view model.
+            CWpfWrapperWndHwToolbox* toolboxWnd = (CWpfWrapperWndHwToolbox*)NativeMemory.AllocZeroed((nuint)sizeof(CWpfWrapperWndHwToolbox));
+            Module1.CreateToolboxHandle(toolboxWnd);
+            Module1.BindToolboxViewModel(toolboxWnd, project);
+            ToolboxHandle* toolboxHandle = *(ToolboxHandle**)((byte*)toolboxWnd + ToolboxHandleOffset);
+
+            Grid grid = new Grid();
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(240) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition());
+            if (toolboxHandle != null)
+            {
+                ToolboxContainer toolbox = (ToolboxContainer)Target(toolboxHandle->m_handle);
+                Grid.SetColumn(toolbox, 0);
+                grid.Children.Add(toolbox);
+            }
+            Grid.SetColumn(container, 1);
+            grid.Children.Add(container);
+
+            Window window = new Window { Title = "HardwareEditorHost", Width = 1264, Height = 768 };
+            window.Content = grid;
 
             window.Loaded += delegate
             {
@@ -49,6 +72,8 @@ namespace HardwareEditorHost
             };
             window.Closed += delegate
             {
+                Module1.ReleaseToolboxHandle(toolboxWnd);
+                NativeMemory.Free(toolboxWnd);
                 Release(wnd);
                 IProject.Destroy(project);
             };

@@ -1,9 +1,10 @@
 // Stand-ins for ATL's CStringA members Module1 calls as its own members: dra (default and copy
-// construction), dtm (assignment), dtq (destruction), dsp (IsEmpty), dtc (GetString), dst
-// (Compare), dtb (CompareNoCase), dzx (the IDE's CKey comparison), and the two further names the
-// first commit gives GetString (GetString, ComStringToChars). They work on the stand-in layout of
-// ATL.AtlValue: one pointer to NUL-terminated 8-bit characters on the native heap, null for "".
-// GetString and its other names all end in the one implementation cBaseCS.StringBufferToStr.
+// construction), InitAtlValue (construction from text), dtm (assignment), dtq (destruction), dsp
+// (IsEmpty), dtc (GetString), dst (Compare), dtb (CompareNoCase), dzx (the IDE's CKey comparison),
+// and the two further names the first commit gives GetString (GetString, ComStringToChars). They
+// work on the stand-in layout of ATL.AtlValue: one pointer to NUL-terminated 8-bit characters on
+// the native heap, null for "". GetString and its other names all end in the one implementation
+// cBaseCS.StringBufferToStr.
 
 using System.Runtime.InteropServices;
 using ATL;
@@ -38,6 +39,23 @@ internal partial class Module1
     {
         str->m_pszData = DuplicateChars(source->m_pszData);
         return str;
+    }
+
+    /// <summary>CString(const char*): a string holding text (8-bit characters; null or "" gives the empty string).</summary>
+    internal static unsafe void InitAtlValue(AtlValue* str, string text)
+    {
+        str->m_pszData = null;
+        if (!string.IsNullOrEmpty(text))
+        {
+            sbyte* buffer = (sbyte*)NativeMemory.Alloc((nuint)text.Length + 1);
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                buffer[i] = (sbyte)(c < 256 ? c : '?');
+            }
+            buffer[text.Length] = 0;
+            str->m_pszData = buffer;
+        }
     }
 
     /// <summary>operator=: str takes a copy of source's characters; assigning a string to itself changes nothing.</summary>

@@ -44,6 +44,12 @@ namespace Evnofen.HardwareEditor
             switch (e.EventType)
             {
                 case Events.DropLike:
+                    if (e.SelectedItems != null)
+                    {
+                        this.DropLike(sender, e);
+                    }
+                    break;
+
                 case Events.Drop:
                     if (e.SelectedItems != null && this.DropLike(sender, e))
                     {

@@ -66,7 +66,7 @@ using WpfMvvmCore.Interaction;
                 }
                 finally
                 {
-                    Module1.FreeAtlValue(&text);
+                    Module1.dtq(&text);
                 }
             }
         }

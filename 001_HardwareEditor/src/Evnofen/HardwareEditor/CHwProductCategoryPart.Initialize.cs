@@ -51,7 +51,7 @@ namespace Evnofen.HardwareEditor
                 }
                 finally
                 {
-                    Module1.FreeAtlValue((AtlValue*)&keyBusType);
+                    Module1.dtq((AtlValue*)&keyBusType);
                 }
             }
         }

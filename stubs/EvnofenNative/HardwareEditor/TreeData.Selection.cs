@@ -1,7 +1,7 @@
-// Stand-in members of the IDE's native tree node that the editor's main window parts call
-// (helper hw2): the node's tool tip text for CHwToolTip, and the selection of a node in the IDE's
-// project tree for CHwMouseClickHandler. The IDE's project tree is not rebuilt: the stand-in keeps
-// the node last selected, which the host (examples/HardwareEditorHost) can show.
+// Stand-in members of the IDE's native tree node that the editor's parts call: the node's tool tip
+// text for CHwToolTip, and the selection of a node in the IDE's project tree for
+// CHwMouseClickHandler. The IDE's project tree is not rebuilt: the stand-in keeps the node last
+// selected, which the host (examples/HardwareEditorHost) can show.
 
 using ATL;
 using Evnofen;
