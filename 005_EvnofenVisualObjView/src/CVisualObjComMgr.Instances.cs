@@ -11,7 +11,7 @@ namespace Evnofen.VisualObjView
         const int WS_VISIBLE = 0x10000000;
         const int WS_CLIPCHILDREN = 0x02000000;
 
-        static unsafe string ToString(ATL.g* str)
+        static unsafe string GetString(ATL.g* str)
         {
             return (str == null || str->m_pszData == null) ? null : new string(str->m_pszData);
         }
@@ -27,9 +27,9 @@ namespace Evnofen.VisualObjView
             IConnectionLC2 connection = pCBObj == null ? null : new CVisualObjConnection(pCBObj);
 
             uint width, height;
-            control.OnCreated(out width, out height, ToString(strObjName), ToString(strPathLSE), ToString(strPathResource), ToString(strPathTemp), connection);
+            control.OnCreated(out width, out height, GetString(strObjName), GetString(strPathLSE), GetString(strPathResource), GetString(strPathTemp), connection);
 
-            HwndSourceParameters parameters = new HwndSourceParameters(ToString(strObjName) ?? "LseLC2", (int)width, (int)height);
+            HwndSourceParameters parameters = new HwndSourceParameters(GetString(strObjName) ?? "LseLC2", (int)width, (int)height);
             parameters.ParentWindow = (IntPtr)parent;
             parameters.WindowStyle = WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN;
             HwndSource source = new HwndSource(parameters);

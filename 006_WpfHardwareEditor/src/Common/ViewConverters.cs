@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
-using System.Windows;
 using System.Windows.Data;
-using WpfMvvmCore.Classes;
 using WpfMvvmCore.Common;
 using WpfMvvmCore.Extensions;
 
@@ -32,26 +30,6 @@ namespace WpfHardwareEditor.Common
                 return double.IsNaN(px) ? px : px.GetMillimeterValue();
             }
             return value;
-        }
-    }
-
-    /// <summary>
-    /// Places an element by its ElementMargin (left and top in millimetres) as a pixel margin.
-    /// </summary>
-    public class MarginToThicknessConverter : IValueConverter
-    {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            var margin = value as MarginBinding;
-            if (margin == null)
-                return new Thickness(0);
-
-            return new Thickness(margin.LeftPosition.GetPixelValue(), margin.TopPosition.GetPixelValue(), 0, 0);
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return Binding.DoNothing;
         }
     }
 

@@ -15,7 +15,7 @@ namespace WpfMvvmCore.Common
     /// <summary>
     /// Helpers shared by the behaviours, controls and view models: visual tree search, keyboard
     /// state, unit conversion (96 pixels per inch), colours and the .lhd attribute formats.
-    /// Holds no static field, so its WPF-free members load without WPF.
+    /// Holds no WPF-typed static field, so its WPF-free members load without WPF.
     /// </summary>
     public static class Utilities
     {

@@ -6,8 +6,8 @@ using System.Windows.Input;
 namespace WpfMvvmCore.Controls
 {
     /// <summary>
-    /// A TextBlock that can be edited in place: while IsInEditMode is true an
-    /// EditableTextBlockAdorner shows a TextBox over it. Enter or leaving the box commits the
+    /// A TextBlock that can be edited in place: a double click (or setting IsInEditMode) shows an
+    /// EditableTextBlockAdorner with a TextBox over it. Enter or leaving the box commits the
     /// text; Escape leaves edit mode without taking it.
     /// </summary>
     public class EditableTextBlock : TextBlock
@@ -43,6 +43,17 @@ namespace WpfMvvmCore.Controls
                 textBlock.ShowEditor();
             else
                 textBlock.HideEditor();
+        }
+
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+
+            if (e.ClickCount == 2)
+            {
+                IsInEditMode = true;
+                e.Handled = true;
+            }
         }
 
         private void ShowEditor()

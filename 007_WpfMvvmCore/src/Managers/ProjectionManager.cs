@@ -81,8 +81,9 @@ namespace WpfMvvmCore.Managers
         }
 
         /// <summary>
-        /// Sizes the canvas inside the scroll viewer to the bounds of its content (at least the
-        /// visible area), so every element can be scrolled to. Does nothing for null.
+        /// Sizes the canvas inside the scroll viewer to the bounds of the viewer's whole content
+        /// (every item list laid over it; at least the visible area), so every element can be
+        /// scrolled to. Does nothing for null.
         /// </summary>
         public static void ResizeToContent(this ScrollViewerEx scrollViewer)
         {
@@ -93,7 +94,7 @@ namespace WpfMvvmCore.Managers
             if (canvas == null)
                 return;
 
-            Rect bounds = VisualTreeHelper.GetDescendantBounds(canvas);
+            Rect bounds = VisualTreeHelper.GetDescendantBounds(scrollViewer.Content as Visual ?? canvas);
             double scale = scrollViewer.GetCurrentScale();
             if (double.IsNaN(scale) || scale <= 0)
                 scale = 1;

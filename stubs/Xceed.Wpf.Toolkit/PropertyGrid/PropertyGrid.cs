@@ -49,14 +49,6 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
 
         public PropertyDefinitionCollection PropertyDefinitions { get; private set; }
 
-        /// <summary>
-        /// The rows shown for SelectedObject.
-        /// </summary>
-        public IList<PropertyItem> Properties
-        {
-            get { return _items; }
-        }
-
         private void Refresh()
         {
             _items.Clear();
