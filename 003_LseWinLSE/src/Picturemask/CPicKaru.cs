@@ -61,16 +61,6 @@ namespace LseWin.LSE.Picturemask
 		}
 
 		/// <summary>
-		/// The object template of the project's object list, or null.
-		/// </summary>
-		private ILasalObject GetTemplate()
-		{
-			if (anything != null && anything.Ima == AnyThingIma.PObject && Project.ObjectList != null)
-				return Project.ObjectList.Get(anything.Value) as ILasalObject;
-			return null;
-		}
-
-		/// <summary>
 		/// Places the item at the scaled strip position pos of the owner's axis and advances pos
 		/// by the item's scaled length. An item without object takes no room.
 		/// </summary>
@@ -80,7 +70,7 @@ namespace LseWin.LSE.Picturemask
 			int height = 0;
 			// The item belongs to the picture of its carousel.
 			Picture = owner.Picture;
-			ILasalObject templ = GetTemplate();
+			ILasalObject templ = CPicObject.GetTemplate(Project, anything);
 			if (templ != null)
 			{
 				width = templ.Room.X2 - templ.Room.X1 + 1;
@@ -107,15 +97,9 @@ namespace LseWin.LSE.Picturemask
 		/// </summary>
 		public override ILasalUIControl ElementStatic(int xoff, int yoff, double dx, double dy, ILasalUIHost parenthost)
 		{
-			ILasalObject templ = GetTemplate();
-			if (templ != null)
-			{
-				lseobj = templ.DeepCopy();
-				// The copy is overloaded, so the template in the project list stays unchanged.
-				if (loader != null)
-					lseobj.Overload((uint)loader.Value, 0);
+			lseobj = CPicObject.MakeObject(Project, anything, loader);
+			if (lseobj != null)
 				return lseobj.ElementStatic(Picture, place_x + xoff, place_y + yoff, dx, dy, parenthost);
-			}
 			return null;
 		}
 

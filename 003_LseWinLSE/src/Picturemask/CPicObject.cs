@@ -68,22 +68,33 @@ namespace LseWin.LSE.Picturemask
 		}
 
 		/// <summary>
-		/// A fresh copy of the object template overloaded with the loader, or null.
+		/// The object template of the project's object list that anything names, or null.
 		/// </summary>
+		internal static ILasalObject GetTemplate(ILasalProject project, IAnyThing anything)
+		{
+			if (anything != null && anything.Ima == AnyThingIma.PObject && project.ObjectList != null)
+				return project.ObjectList.Get(anything.Value) as ILasalObject;
+			return null;
+		}
+
+		/// <summary>
+		/// A fresh copy of the object template overloaded with the loader, or null. The template in
+		/// the project list stays unchanged.
+		/// </summary>
+		internal static ILasalObject MakeObject(ILasalProject project, IAnyThing anything, IVarLabel loader)
+		{
+			ILasalObject templ = GetTemplate(project, anything);
+			if (templ == null)
+				return null;
+			ILasalObject obj = templ.DeepCopy();
+			if (loader != null)
+				obj.Overload((uint)loader.Value, 0);
+			return obj;
+		}
+
 		private ILasalObject MakeObject()
 		{
-			if (anything != null && anything.Ima == AnyThingIma.PObject && Project.ObjectList != null)
-			{
-				ILasalObject templ = Project.ObjectList.Get(anything.Value) as ILasalObject;
-				if (templ != null)
-				{
-					ILasalObject obj = templ.DeepCopy();
-					if (loader != null)
-						obj.Overload((uint)loader.Value, 0);
-					return obj;
-				}
-			}
-			return null;
+			return MakeObject(Project, anything, loader);
 		}
 
 		public override ILasalUIControl ElementStatic(int xoff, int yoff, double dx, double dy, ILasalUIHost parenthost)
