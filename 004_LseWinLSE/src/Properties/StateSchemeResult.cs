@@ -28,6 +28,10 @@ namespace LseWin.LSE.Properties
         OnFalse,
         Normal,
         CheckBit,
-        noaccess,
+
+        /// <summary>
+        /// The scheme puts no restriction on the key: the value a state scheme link gives then.
+        /// </summary>
+        noaccess = Unknown,
     }
 }

@@ -31,7 +31,7 @@ namespace LseWin.LSE.Schemes
         /// </summary>
         NOTEQUAL,			//!=
         /// <summary>
-        /// Value 6: the line always applies (a move).
+        /// Value 6: the operator LasalTextPool.CorrectFontScheme builds its lines with.
         /// </summary>
         MOV,
 

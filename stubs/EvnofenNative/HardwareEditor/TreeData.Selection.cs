@@ -1,7 +1,6 @@
 // Stand-in members of the IDE's native tree node that the editor's parts call: the node's tool tip
 // text for CHwToolTip, and the selection of a node in the IDE's project tree for
-// CHwMouseClickHandler. The IDE's project tree is not rebuilt: the stand-in keeps the node last
-// selected, which the host (examples/HardwareEditorHost) can show.
+// CHwMouseClickHandler. The IDE's project tree is not rebuilt: selecting a node there does nothing.
 
 using ATL;
 using Evnofen;
@@ -10,14 +9,6 @@ namespace Evnofen.HardwareEditor
 {
     public unsafe partial struct CHWTreeData
     {
-        static CHWTreeData* s_pSelectedInProjectTree;
-
-        /// <summary>The node the IDE's project tree selected last; null before any selection.</summary>
-        public static CHWTreeData* SelectedInProjectTree
-        {
-            get { return s_pSelectedInProjectTree; }
-        }
-
         /// <summary>The tool tip the IDE shows for the node: its name (the string lives in the node).</summary>
         public AtlValue* GetToolTipText()
         {
@@ -27,7 +18,6 @@ namespace Evnofen.HardwareEditor
         /// <summary>The IDE's project tree selects the node.</summary>
         public void SelectInProjectTree()
         {
-            s_pSelectedInProjectTree = NativeHeap.AddressOf(ref this);
         }
     }
 }

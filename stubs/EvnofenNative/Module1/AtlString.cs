@@ -1,7 +1,7 @@
 // Stand-ins for ATL's CStringA members Module1 calls as its own members: dra (default and copy
 // construction), InitAtlValue (construction from text), dtm (assignment), dtq (destruction), dsp
 // (IsEmpty), dtc (GetString), dst (Compare), dtb (CompareNoCase), dzx (the IDE's CKey comparison),
-// and the two further names the first commit gives GetString (GetString, ComStringToChars). They
+// and the two further names the glue gives GetString (GetString, ComStringToChars). They
 // work on the stand-in layout of ATL.AtlValue: one pointer to NUL-terminated 8-bit characters on
 // the native heap, null for "". GetString and its other names all end in the one implementation
 // cBaseCS.StringBufferToStr.

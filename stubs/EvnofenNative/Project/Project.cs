@@ -167,13 +167,6 @@ namespace Evnofen.Project
             return device != null ? device.ImgPath : null;
         }
 
-        /// <summary>The device type name of an entry ("" for an unknown entry).</summary>
-        public string GetDeviceName(SHWDeviceTypeEntry* pEntry)
-        {
-            Device device = DeviceOf(pEntry);
-            return device != null ? device.Name : string.Empty;
-        }
-
         Device DeviceOf(SHWDeviceTypeEntry* pEntry)
         {
             List<Device> devices = MyCatalogue.Devices;
