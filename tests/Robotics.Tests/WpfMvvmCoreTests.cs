@@ -339,6 +339,10 @@ namespace Robotics.Tests
 
             Assert.Equal(".\\Leds\\red.xaml", Utilities.GetRelativePath(inside));
             Assert.Equal(outside, Utilities.GetRelativePath(outside));
+
+            // The LHD editor's own form of the root: the base directory already ends in a separator.
+            string callerRoot = string.Format("{0}\\VisualComponents", AppDomain.CurrentDomain.BaseDirectory);
+            Assert.Equal(".\\Leds\\red.xaml", Utilities.GetRelativePath(callerRoot + "\\Leds\\red.xaml"));
         }
     }
 }

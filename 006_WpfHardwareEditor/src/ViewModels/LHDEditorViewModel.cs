@@ -1559,6 +1559,12 @@ namespace WpfHardwareEditor.ViewModels
 					ledItem.Width = width;
 					ledItem.Height = height;
 				}
+				double angle;
+				XAttribute angleAttr = ledElement.Attribute("Angle");
+				if (angleAttr != null && double.TryParse(angleAttr.Value, out angle))
+				{
+					ledItem.Angle = angle;
+				}
 
 				uint textColor;
 				XAttribute ledColorAttr = ledElement.Attribute("ClrForeground");

@@ -8,11 +8,13 @@ namespace WpfMvvmCore.Behaviours
     using System.Windows.Input;
     using Common;
     using Controls;
+    using DragDropBehaviour;
     using Extensions;
     using Interaction;
     using Interfaces;
     using Managers;
     using Mvvm;
+    using MouseAction = Interaction.MouseAction;
 
     /// <summary>
     /// Attached behaviour that forwards mouse, hover, move and drop events from an element to the
@@ -173,6 +175,12 @@ namespace WpfMvvmCore.Behaviours
                             case Events.Drop:
                                 control.Drop -= element_Drop;
                                 control.Drop += element_Drop;
+                                control.DragEnter -= element_DragEnter;
+                                control.DragEnter += element_DragEnter;
+                                control.DragOver -= element_DragOver;
+                                control.DragOver += element_DragOver;
+                                control.DragLeave -= element_DragLeave;
+                                control.DragLeave += element_DragLeave;
                                 break;
 
                             case Events.MouseRightClick:
@@ -213,6 +221,9 @@ namespace WpfMvvmCore.Behaviours
 
                         case Events.Drop:
                             control.Drop -= element_Drop;
+                            control.DragEnter -= element_DragEnter;
+                            control.DragOver -= element_DragOver;
+                            control.DragLeave -= element_DragLeave;
                             break;
 
                         case Events.MouseRightClick:
@@ -355,6 +366,90 @@ namespace WpfMvvmCore.Behaviours
                     }
                 }
             }
+        }
+
+        private static void element_DragEnter(object sender, DragEventArgs e)
+        {
+            CursorHandling.HandleDragEnter(((FrameworkElement)sender).DataContext as IInteractionObject);
+            element_DragOver(sender, e);
+        }
+
+        /// <summary>
+        /// Takes the same payload as element_Drop. The drop is denied when the element does not
+        /// allow drops or the host denies the view model's DropLike request; otherwise it is the
+        /// copy the toolbox offers. Every newly hovered element is asked for a placeholder; only a
+        /// stack answers, putting it in the hovered element's place, so the drag then lies on the
+        /// placeholder, which stays. A move to any other element takes it away first.
+        /// </summary>
+        private static void element_DragOver(object sender, DragEventArgs e)
+        {
+            var targetElement = (FrameworkElement)sender;
+            var viewmodel = targetElement.DataContext as ViewModelBase;
+            var container = e.Data.GetData(typeof(ContentControl)) as FrameworkElement;
+            if (viewmodel == null || container == null)
+                return;
+
+            var treeview = container.FindVisualParent<TreeView>();
+            var eventArgs = new BaseEventArgs(Events.DropLike);
+            eventArgs.SelectedItems = treeview != null ? new List<ViewModelBase> { (ViewModelBase)treeview.SelectedItem } : ViewModelManager.SelectedViewModels.Cast<ViewModelBase>();
+
+            // The host's AcceptRequest runs the pending action (here none); DenyRequest clears it.
+            viewmodel.RequestDelegate = delegate { };
+            viewmodel.InvokeActionRequest(eventArgs);
+            bool denied = viewmodel.RequestDelegate == null || !targetElement.AllowDrop;
+
+            ViewModelManager.MouseAction = denied ? MouseAction.Denied : MouseAction.Copy;
+            CursorHandling.HandleDragOver(targetElement, e.GetPosition(targetElement), e);
+
+            var element = viewmodel as IInteractionObject;
+            if (ViewModelManager.DropPreviewElement != viewmodel)
+            {
+                if (element == null || !element.IsDummyObject)
+                    RemoveDummy(ViewModelManager.DropPreviewElement as IInteractionObject);
+                ViewModelManager.DropPreviewElement = viewmodel;
+                if (!denied)
+                    viewmodel.InvokePropertyChanged(DummyInteraction.AddDummy);
+            }
+
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// A move onto another element raises its DragEnter right after this leave, which sets
+        /// MouseAction again. If none has followed, the drag has left the elements or was
+        /// cancelled: the placeholder is taken away, the preview reset and, when the element lies
+        /// in the editor control (ProjectionManager.MainContainer), the editor's host is told.
+        /// </summary>
+        private static void element_DragLeave(object sender, DragEventArgs e)
+        {
+            var control = (FrameworkElement)sender;
+            if (!e.Data.GetDataPresent(typeof(ContentControl)))
+                return;
+
+            CursorHandling.HandleDragLeave(control.DataContext as IInteractionObject, e);
+            ViewModelManager.MouseAction = MouseAction.Default;
+            control.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (ViewModelManager.MouseAction != MouseAction.Default)
+                    return;
+
+                RemoveDummy(ViewModelManager.DropPreviewElement as IInteractionObject);
+                ViewModelManager.DropPreviewElement = null;
+                if (ProjectionManager.MainContainer != null && ProjectionManager.MainContainer.IsAncestorOf(control))
+                    ViewModelManager.RaiseDropActionRequest();
+            }));
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// A stack ignores its placeholder's own requests, so a placeholder is removed through the
+        /// element it stands for.
+        /// </summary>
+        private static void RemoveDummy(IInteractionObject element)
+        {
+            var owner = element != null && element.IsDummyObject ? element.ReferenceObject : element as ViewModelBase;
+            if (owner != null)
+                owner.InvokePropertyChanged(DummyInteraction.RemoveDummy);
         }
 
         private static void element_MouseLeave(object sender, MouseEventArgs e)

@@ -290,7 +290,8 @@ namespace WpfMvvmCore.Common
 
         /// <summary>
         /// A path under the VisualComponents folder beside the program becomes ".\rest"; any other
-        /// path is returned unchanged.
+        /// path is returned unchanged. Both are compared as full paths, so a doubled separator (as
+        /// in "{BaseDirectory}\VisualComponents", the base directory ending in one) still matches.
         /// </summary>
         public static string GetRelativePath(string path)
         {
@@ -307,7 +308,7 @@ namespace WpfMvvmCore.Common
 
         private static string Normalize(string path)
         {
-            return path.Replace('/', '\\');
+            return Path.GetFullPath(path.Replace('\\', '/')).Replace('/', '\\');
         }
 
         /// <summary>

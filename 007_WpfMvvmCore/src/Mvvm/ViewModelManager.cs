@@ -346,6 +346,16 @@ namespace WpfMvvmCore.Mvvm
         public static event ViewModelBase.BaseEventHandler DropActionRequestEvent;
 
         /// <summary>
+        /// Tells the editor control (and through it its host) that a drag has left it.
+        /// </summary>
+        public static void RaiseDropActionRequest()
+        {
+            var handler = DropActionRequestEvent;
+            if (handler != null)
+                Raise(handler, null);
+        }
+
+        /// <summary>
         /// The visible part of the canvas, in pixels.
         /// </summary>
         public static Rect ViewPortRect

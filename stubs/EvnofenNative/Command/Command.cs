@@ -1,12 +1,17 @@
 // Stand-ins for the IDE's native command types (Evnofen.Command). A command (ICmd) is a native
 // block the command processor (ICmdProc) executes. The IDE's commands are not rebuilt: a command
-// here carries its id and the tree data it applies to, and the processor keeps the commands it
-// was given, as the host's undo stack would, and frees them with itself. ICmdImpl keeps its
-// CBackupAndRestoreModifiedFlags at +4.
+// here carries its id, the tree data it applies to and its argument. The processor carries out the
+// editor's insert (a new module of the device type below the target, Project/SampleProject.cs),
+// move (the argument node below the target) and delete (the target leaves the tree) on the stand-in
+// tree and then tells the tree's observers, as the IDE does (the editor's project parts rebuild
+// the view); other ids change nothing. It keeps the commands it was given, as the host's undo
+// stack would, and frees them with itself, with the nodes the delete commands removed. ICmdImpl
+// keeps its CBackupAndRestoreModifiedFlags at +4.
 
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Evnofen.HardwareEditor;
+using Evnofen.Project;
 
 namespace Evnofen.Command
 {
@@ -38,7 +43,7 @@ namespace Evnofen.Command
 
         static readonly Dictionary<nint, List<nint>> s_history = new Dictionary<nint, List<nint>>();
 
-        /// <summary>Takes the command over; false for a null command.</summary>
+        /// <summary>Takes the command over and carries it out; false for a null command.</summary>
         public bool Execute(ICmd* pCmd)
         {
             if (pCmd == null)
@@ -57,6 +62,39 @@ namespace Evnofen.Command
                 list.Add((nint)pCmd);
             }
             m_nExecuted++;
+
+            // a command without tree data (a visual group's) changes nothing in the tree
+            CHWTreeData* pTarget = pCmd->m_pTarget;
+            if (pTarget == null)
+            {
+                return true;
+            }
+            switch (pCmd->m_nId)
+            {
+                case CHWTreeData.ID_CMD_INSERT_DEVICE:
+                    SampleProject.InsertDevice(pTarget, (SHWDeviceTypeEntry*)pCmd->m_pArgument);
+                    CHWTreeData.Notify(pTarget, null);
+                    break;
+
+                case CHWTreeData.ID_CMD_MOVE:
+                    CHWTreeData* pMoved = (CHWTreeData*)pCmd->m_pArgument;
+                    CHWTreeData* pOldParent = pMoved->m_pParent;
+                    SampleProject.PlaceAfterLast(pTarget, pMoved);
+                    pTarget->Adopt(pMoved);
+                    CHWTreeData.Notify(pTarget, null);
+                    CHWTreeData.Notify(pOldParent, null);
+                    break;
+
+                case CHWTreeData.ID_CMD_DELETE:
+                    if (!pTarget->get_DoRemove())
+                    {
+                        // the command keeps the node it removed (freed with the processor)
+                        pTarget->Remove();
+                        pCmd->m_pArgument = pTarget;
+                        CHWTreeData.Notify(pTarget, pTarget);
+                    }
+                    break;
+            }
             return true;
         }
 
@@ -74,7 +112,12 @@ namespace Evnofen.Command
                 {
                     foreach (nint cmd in list)
                     {
-                        NativeHeap.Free((void*)cmd);
+                        ICmd* pCmd = (ICmd*)cmd;
+                        if (pCmd->m_nId == CHWTreeData.ID_CMD_DELETE)
+                        {
+                            CHWTreeData.Destroy((CHWTreeData*)pCmd->m_pArgument);
+                        }
+                        NativeHeap.Free(pCmd);
                     }
                     s_history.Remove((nint)proc);
                 }

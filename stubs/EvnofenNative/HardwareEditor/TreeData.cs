@@ -2,8 +2,10 @@
 // side). The fields Module1 reads by offset sit where it reads them (32-bit layout): name at +112,
 // key at +120, count at +124, parent at +136, a flag byte at +224. What the IDE keeps elsewhere
 // (children, PLC and remove flags, visual configs, IO entries, detail view states, overlay colours)
-// the stand-in keeps in a table beside the node. The stand-in host (IProject.CreateSample) builds
-// the nodes; commands the node makes carry its id and target for the host's command processor.
+// the stand-in keeps in a table beside the node, with the observers attached to it (the editor's
+// project native parts, Module1.dut). The stand-in host (IProject.CreateSample) builds the nodes;
+// commands the node makes carry its id and target for the host's command processor, which moves
+// and removes nodes here and tells the observers of the tree's root (Notify).
 
 using System;
 using System.Collections.Generic;
@@ -52,7 +54,11 @@ namespace Evnofen.HardwareEditor
             public IPropertyContainer* PropertyContainer;
             public IPropertyContainer* ShownPropertyContainer;
             public readonly HashSet<string> UnusedConnectionKeys = new HashSet<string>();
+            public readonly Dictionary<nint, TreeNotice> Observers = new Dictionary<nint, TreeNotice>();
         }
+
+        /// <summary>What the node tells an observer: pDeleted was deleted from the tree, or (null) the tree below it changed.</summary>
+        public delegate void TreeNotice(CHWTreeData* pDeleted);
 
         static readonly Dictionary<nint, Info> s_info = new Dictionary<nint, Info>();
 
@@ -289,6 +295,51 @@ namespace Evnofen.HardwareEditor
         public ICmd* CreateMoveTreeDataCmd(CHWTreeData* pTreeData)
         {
             return ICmd.Create(ID_CMD_MOVE, NativeHeap.AddressOf(ref this), pTreeData);
+        }
+
+        // ---- observers and the commands the processor carries out ----
+
+        /// <summary>The observer is told of the changes below the node (Notify).</summary>
+        public void Attach(IObserverImpl* pObserver, TreeNotice notice)
+        {
+            MyInfo.Observers[(nint)pObserver] = notice;
+        }
+
+        public void Detach(IObserverImpl* pObserver)
+        {
+            MyInfo.Observers.Remove((nint)pObserver);
+        }
+
+        /// <summary>Move: pTreeData leaves its parent's children and becomes this node's last child.</summary>
+        internal void Adopt(CHWTreeData* pTreeData)
+        {
+            InfoOf(pTreeData->m_pParent).Children.Remove((nint)pTreeData);
+            pTreeData->m_pParent = NativeHeap.AddressOf(ref this);
+            MyInfo.Children.Add((nint)pTreeData);
+        }
+
+        /// <summary>Delete: the node leaves its parent's children and is marked as removed; it keeps its parent link and subtree.</summary>
+        internal void Remove()
+        {
+            MyInfo.DoRemove = true;
+            InfoOf(m_pParent).Children.Remove((nint)NativeHeap.AddressOf(ref this));
+        }
+
+        /// <summary>Tells the observers of the node's root: of pDeleted first when given, then that the tree changed.</summary>
+        internal static void Notify(CHWTreeData* node, CHWTreeData* pDeleted)
+        {
+            while (node->m_pParent != null)
+            {
+                node = node->m_pParent;
+            }
+            foreach (TreeNotice notice in new List<TreeNotice>(InfoOf(node).Observers.Values))
+            {
+                if (pDeleted != null)
+                {
+                    notice(pDeleted);
+                }
+                notice(null);
+            }
         }
     }
 }

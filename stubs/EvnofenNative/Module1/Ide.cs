@@ -5,8 +5,9 @@
 // IDE's tooltip control CExToolTipCtrl (ebr ctor, ebq Create, ebm/ebn/ebo settings, ebs show,
 // ebt hide, ebp move - it keeps text, position and state, it draws no window); routing builders
 // (cbh, cuj); the options dialog bodies (cwr, cws); the visual config of tree data (dsz); the
-// project native part (dut, duu, duv); and the tree commands (GetOwnerTree, ExecuteOnTree,
-// QueryOnTree, IsTreeDataHidden, IsTreeDataInactive).
+// project native part (dut attaches it to its node, whose tree notices then reach the glue's
+// ForwardTreeDataDeleted and ForwardSelectTreeData; duu; duv detaches it); and the tree commands
+// (GetOwnerTree, ExecuteOnTree, QueryOnTree, IsTreeDataHidden, IsTreeDataInactive).
 
 using System.Runtime.InteropServices;
 using ATL;
@@ -198,10 +199,22 @@ internal partial class Module1
         return pTreeData->get_VisualCfgFromTreeData(EVisualViewTypeId.eVIEWTYPE_NORMAL);
     }
 
-    /// <summary>The project native part observes the tree data.</summary>
+    /// <summary>The project native part observes the tree data: a deletion reaches ForwardTreeDataDeleted, a change ForwardSelectTreeData.</summary>
     internal static unsafe void dut(CHwProjectNativePart* part, CHWTreeData* pTreeData)
     {
         part->m_TreeDataObserver.m_pSubject = (ISubject*)pTreeData;
+        nint pPart = (nint)part;
+        pTreeData->Attach(&part->m_TreeDataObserver, delegate (CHWTreeData* pDeleted)
+        {
+            if (pDeleted != null)
+            {
+                ForwardTreeDataDeleted((CHwProjectNativePart*)pPart, pDeleted);
+            }
+            else
+            {
+                ForwardSelectTreeData((CHwProjectNativePart*)pPart);
+            }
+        });
     }
 
     /// <summary>The project native part takes the project its managed part reports.</summary>
@@ -213,6 +226,11 @@ internal partial class Module1
     /// <summary>The project native part lets go of tree data and project.</summary>
     internal static unsafe void duv(CHwProjectNativePart* part)
     {
+        CHWTreeData* pTreeData = (CHWTreeData*)part->m_TreeDataObserver.m_pSubject;
+        if (pTreeData != null)
+        {
+            pTreeData->Detach(&part->m_TreeDataObserver);
+        }
         part->m_TreeDataObserver.m_pSubject = null;
         part->m_pProject = null;
     }

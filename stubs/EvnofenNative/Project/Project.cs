@@ -1,7 +1,8 @@
 // Stand-ins for the IDE's native project objects (Evnofen.Project): IProject, IChannel and
 // IServerData. The IDE's project is not rebuilt: IProject holds only what the editor asks the host
 // for - the hardware tree (a PLC root and the unplaced root with their modules), the command
-// processor, and the device catalogue (categories with bus types, device types per bus type).
+// processor, the device catalogue (categories with bus types, device types per bus type), and the
+// connections and visual groups of the hardware view (HardwareEditor/Connection.cs).
 // IProject.CreateSample builds a small project in memory; Project/SampleProject.cs holds its data.
 
 using System.Collections.Generic;
@@ -52,11 +53,12 @@ namespace Evnofen.Project
             public readonly List<nint> BusTypes = new List<nint>();
         }
 
-        /// <summary>One device type: its bus type, name, description and image.</summary>
+        /// <summary>One device type: its bus type, name, channels, description and image.</summary>
         internal sealed class Device
         {
             public string BusType;
             public string Name;
+            public int Channels;
             public bool IsPlc;
             public AtlValue* Description;
             public AtlValue* ImgPath;
@@ -67,6 +69,9 @@ namespace Evnofen.Project
             public readonly List<Category> Categories = new List<Category>();
             public readonly List<Device> Devices = new List<Device>();
             public readonly List<nint> Blocks = new List<nint>();
+            // the hardware view beside the tree (HardwareEditor/Connection.cs)
+            public readonly List<nint> Connections = new List<nint>();
+            public readonly List<nint> Groups = new List<nint>();
         }
 
         static readonly Dictionary<nint, Catalogue> s_catalogues = new Dictionary<nint, Catalogue>();
@@ -167,7 +172,7 @@ namespace Evnofen.Project
             return device != null ? device.ImgPath : null;
         }
 
-        Device DeviceOf(SHWDeviceTypeEntry* pEntry)
+        internal Device DeviceOf(SHWDeviceTypeEntry* pEntry)
         {
             List<Device> devices = MyCatalogue.Devices;
             if (pEntry == null || pEntry->m_nDevice < 0 || pEntry->m_nDevice >= devices.Count)

@@ -1,10 +1,15 @@
 // Data of the stand-in host's sample project (not a host type): a PLC root with three modules
 // (CPU, digital input, digital output), one unplaced analog module, each with a visual config
-// (image, position, a name text, a RUN LED, one column with a connector and its pins on the
-// module's channels) and IO entries; and a catalogue with one category, one bus type and three
-// device types. Every block it allocates is recorded with the project and freed by IProject.Destroy.
+// (the module drawing 006 ships, position, a name text, a RUN LED, one column with a connector -
+// its drawing - and its pins on the module's channels) and IO entries; and a catalogue with one
+// category, one bus type and three device types; and one connection (a DI16 pin to a DO16 pin)
+// and one group framing DI16 and DO16 (SampleProject.Layout.cs). The command processor adds a
+// module of a device type through InsertDevice and places a moved one through PlaceAfterLast.
+// Every block it allocates is recorded with the project and freed by IProject.Destroy.
 
+using System;
 using System.Collections.Generic;
+using System.IO;
 using ATL;
 using Evnofen.Common;
 using Evnofen.HardwareEditor;
@@ -12,9 +17,17 @@ using std;
 
 namespace Evnofen.Project
 {
-    internal static unsafe class SampleProject
+    internal static unsafe partial class SampleProject
     {
         const string BusType = "EBUS";
+
+        /// <summary>The sample's modules stand this far apart (x 20, 140, 260).</summary>
+        const int ModuleStep = 120;
+
+        // The drawings of 006 (src/VisualComponents), which the build copies beside the host's
+        // executable; the IDE hands the editor absolute image paths.
+        static readonly string ModuleDrawing = Path.Combine(AppContext.BaseDirectory, "VisualComponents", "Base_Module.xaml");
+        static readonly string ConnectorDrawing = Path.Combine(AppContext.BaseDirectory, "VisualComponents", "Connectors", "Connector_3pin.xaml");
 
         internal static void Build(IProject* project)
         {
@@ -30,18 +43,78 @@ namespace Evnofen.Project
             CHWTreeData* unplaced = CHWTreeData.Create(project, null, "Unplaced", "UNPLACED", false);
             project->m_pUnplacedRoot = unplaced;
             b.AddModule(unplaced, "AI4", 20, 20, 2, true);
+            b.AddConnection(plc->GetChild(1), plc->GetChild(2), "PLC.DI16.X1.1", "PLC.DO16.X1.1");
+            b.AddGroup("Group1", "DI16 and DO16", 130, 10, 250, 130, "DI16", "DO16");
 
             IProject.Catalogue catalogue = IProject.CatalogueOf(project);
             IProject.Category category = new IProject.Category();
             category.Key = b.Key("I/O modules");
             category.BusTypes.Add((nint)b.Key(BusType));
             catalogue.Categories.Add(category);
-            b.AddDevice(catalogue, "DI16", "Digital input, 16 channels", "Images/DI16.png");
-            b.AddDevice(catalogue, "DO16", "Digital output, 16 channels", "Images/DO16.png");
-            b.AddDevice(catalogue, "AI4", "Analog input, 4 channels", "Images/AI4.png");
+            b.AddDevice(catalogue, "DI16", "Digital input, 16 channels", 4);
+            b.AddDevice(catalogue, "DO16", "Digital output, 16 channels", 4);
+            b.AddDevice(catalogue, "AI4", "Analog input, 4 channels", 2);
         }
 
-        sealed class Builder
+        /// <summary>
+        /// The module the IDE's insert command adds below parent for the device type entry: named
+        /// after the type (numbered until the project holds no node of that name), with a visual
+        /// config as the sample's modules have, offline, placed after the parent's last module.
+        /// </summary>
+        internal static void InsertDevice(CHWTreeData* parent, SHWDeviceTypeEntry* pEntry)
+        {
+            IProject* project = parent->GetProject();
+            IProject.Device device = project->DeviceOf(pEntry);
+            string name = device.Name;
+            for (int n = 1; HoldsName(project->GetPlcRoot(), name) || HoldsName(project->GetUnplacedRoot(), name); n++)
+            {
+                name = device.Name + "_" + n;
+            }
+            CPoint pt = NextPosition(parent);
+            new Builder(project, IProject.CatalogueOf(project).Blocks).AddModule(parent, name, pt.x, pt.y, device.Channels, false);
+        }
+
+        /// <summary>Moves the node's module (its normal view) to where a module added below parent goes.</summary>
+        internal static void PlaceAfterLast(CHWTreeData* parent, CHWTreeData* node)
+        {
+            IHwVisualConfig* config = node->get_VisualCfgFromTreeData(EVisualViewTypeId.eVIEWTYPE_NORMAL);
+            if (config != null)
+            {
+                config->m_ptPosition = NextPosition(parent);
+            }
+        }
+
+        /// <summary>ModuleStep right of the parent's last module, or where the sample's first module stands.</summary>
+        static CPoint NextPosition(CHWTreeData* parent)
+        {
+            CPoint pt = new CPoint { x = 20, y = 20 };
+            CHWTreeData* last = parent->GetChild(parent->GetChildCount() - 1);
+            IHwVisualConfig* config = last != null ? last->get_VisualCfgFromTreeData(EVisualViewTypeId.eVIEWTYPE_NORMAL) : null;
+            if (config != null)
+            {
+                pt.x = config->m_ptPosition.x + ModuleStep;
+                pt.y = config->m_ptPosition.y;
+            }
+            return pt;
+        }
+
+        static bool HoldsName(CHWTreeData* node, string name)
+        {
+            if (string.Equals(node->get_ComName4Project(), name, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+            for (int i = 0; i < node->GetChildCount(); i++)
+            {
+                if (HoldsName(node->GetChild(i), name))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        sealed partial class Builder
         {
             readonly IProject* m_project;
             readonly List<nint> m_blocks;
@@ -73,15 +146,16 @@ namespace Evnofen.Project
                 return key;
             }
 
-            public void AddDevice(IProject.Catalogue catalogue, string name, string description, string image)
+            public void AddDevice(IProject.Catalogue catalogue, string name, string description, int nChannels)
             {
                 IProject.Device device = new IProject.Device();
                 device.BusType = BusType;
                 device.Name = name;
+                device.Channels = nChannels;
                 device.Description = New<AtlValue>();
                 Set(device.Description, description);
                 device.ImgPath = New<AtlValue>();
-                Set(device.ImgPath, image);
+                Set(device.ImgPath, ModuleDrawing);
                 catalogue.Devices.Add(device);
             }
 
@@ -91,7 +165,7 @@ namespace Evnofen.Project
                 CHWTreeData* node = CHWTreeData.Create(m_project, parent, name, parent->GetKey() + "." + name, false);
 
                 IHwVisualConfig* config = New<IHwVisualConfig>();
-                Set(&config->m_strImgPath, "Images/" + name + ".png");
+                Set(&config->m_strImgPath, ModuleDrawing);
                 config->m_ptPosition.x = x;
                 config->m_ptPosition.y = y;
 
@@ -119,7 +193,7 @@ namespace Evnofen.Project
                 {
                     CHwVisualConnector* connector = New<CHwVisualConnector>();
                     Set(&connector->m_strKey, node->GetKey() + ".X1");
-                    Set(&connector->m_strImgPath, "Images/Connector.png");
+                    Set(&connector->m_strImgPath, ConnectorDrawing);
                     Set(&connector->m_strDescription, "X1");
                     connector->m_ptPosition.x = 4;
                     connector->m_ptPosition.y = 44;

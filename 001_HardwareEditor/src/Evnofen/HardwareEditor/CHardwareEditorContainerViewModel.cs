@@ -28,6 +28,7 @@ namespace Evnofen.HardwareEditor
             Module1.DisposeObservableList(base.ContainerItems);
             Module1.DisposeObservableList(base.ContainerUnplacedItems);
             Module1.DisposeObservableList(base.ContainerConnections);
+            Module1.DisposeObservableList(base.ContainerGroups);
             GC.SuppressFinalize(this);
         }
 

@@ -26,6 +26,8 @@ namespace Evnofen.HardwareEditor
         // Keys of the pins at both ends (empty: the first pin of the schema columns).
         private string m_strKeySrc;
         private string m_strKeyDst;
+        // The list the connection is shown in (the project part's ContainerConnections).
+        private ObservableList<ElementHWBase> m_pContainer;
 
         /**
          * @brief   Offline connection between two products.
@@ -57,8 +59,8 @@ namespace Evnofen.HardwareEditor
                     Module1.SetConnectionTreeData(m_pNativePart, pTreeDataSrc, pTreeDataDst);
                 }
 
-                // No Key: the view models are looked up by the products' keys (UpdateConnectionPoint),
-                // which a connection registered under the same key would hide.
+                // No Key: the view models are looked up by the products' project names
+                // (UpdateConnectionPoint), which a connection registered under the same name would hide.
 
                 m_pToolTip = new CHwToolTip(this);
                 m_pMouseClickHandler = new CHwMouseClickHandler(this);
@@ -105,6 +107,28 @@ namespace Evnofen.HardwareEditor
         }
 
         #region Public Methods
+
+        /**
+         * @brief   Shows the connection in the list; OnHwConnectionDeleted takes it out again.
+         */
+        public void AddTo(ObservableList<ElementHWBase> container)
+        {
+            m_pContainer = container;
+            container.Add(this);
+        }
+
+        /**
+         * @brief   true if this is the offline connection between these products and pins.
+         */
+        [return: MarshalAs(UnmanagedType.U1)]
+        unsafe public bool IsConnection(CHWTreeData* pTreeDataSrc, CHWTreeData* pTreeDataDst, CKey* keySrc, CKey* keyDst)
+        {
+            return (m_pNativePart != null)
+                && (m_pNativePart->GetTreeDataProduct() == pTreeDataSrc)
+                && (m_pNativePart->GetTreeDataProductChild() == pTreeDataDst)
+                && (m_strKeySrc == KeyToString(keySrc))
+                && (m_strKeyDst == KeyToString(keyDst));
+        }
 
         /**
          * @brief   The visual config of the connection changed (native notice, and once at init):
@@ -176,7 +200,7 @@ namespace Evnofen.HardwareEditor
 
             if (pTreeDataDestination != null)
             {
-                ElementContainer pProduct = ViewModelManager.GetViewModel(pTreeDataDestination->GetKey()) as ElementContainer;
+                ElementContainer pProduct = ViewModelManager.GetViewModel(pTreeDataDestination->get_ComName4Project()) as ElementContainer;
                 if (pProduct != null)
                 {
                     bValid = GetConnectionPin(pProduct.GetContainerItemsOfType(WpfHardwareEditor.ViewModels.Types.ElementTypes.ELEMENT_SCHEMA_COLUMN), false);

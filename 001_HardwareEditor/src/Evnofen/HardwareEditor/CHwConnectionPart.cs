@@ -248,6 +248,12 @@ namespace Evnofen.HardwareEditor
 
             if (this != null)
             {
+                // The connection leaves the list it is shown in before it is disposed.
+                if (m_pContainer != null)
+                {
+                    m_pContainer.Remove(this);
+                    m_pContainer = null;
+                }
                 Dispose();
             }
 
@@ -331,9 +337,10 @@ namespace Evnofen.HardwareEditor
 
                 if (pTreeData != null)
                 {
-                    // The view model is found by the tree node's key. It must be an
+                    // The view model is found by the tree node's project name, the key its module
+                    // part registers under (CHwModulePart.SetKey). It must be an
                     // ElementContainer, or the point is not updated and false is returned.
-                    ElementContainer pProduct = ViewModelManager.GetViewModel(pTreeData->GetKey()) as ElementContainer;
+                    ElementContainer pProduct = ViewModelManager.GetViewModel(pTreeData->get_ComName4Project()) as ElementContainer;
 
                     if (pProduct != null)
                     {

@@ -417,8 +417,9 @@ namespace Evnofen.HardwareEditor
         }
 
         /// <summary>
-        /// A module takes what its parent takes; a top-level module hands drops to the hardware
-        /// view (the DataContext of the container), which handles the PLC and unplaced lists.
+        /// A module takes what its parent takes; a top-level module (made without a parent part)
+        /// denies the request and refuses the drop. Drops on the empty canvas go to the hardware
+        /// view (CHardwareEditorContainerViewModel), not through the modules.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool DropLike(ViewModelBase sender, BaseEventArgs e)

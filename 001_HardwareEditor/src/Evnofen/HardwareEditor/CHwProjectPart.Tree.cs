@@ -1,9 +1,11 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;
 
+using ATL;
 using Evnofen.Common;
 using Evnofen.Project;
 
@@ -50,8 +52,9 @@ namespace Evnofen.HardwareEditor
         /// <summary>
         /// Rebuilds this part's list from the root's children under ViewModelManager.Lock: existing
         /// module view models are moved into place, new ones created, and the modules that are no
-        /// longer children are disposed. The unplaced part follows, then the connections are
-        /// refreshed.
+        /// longer children are disposed. The unplaced part follows; then the PLC part adds a part
+        /// for each of the project's connections and visual groups not shown yet, and refreshes
+        /// the connections.
         /// </summary>
         public unsafe void OnSelectTreeData()
         {
@@ -92,6 +95,12 @@ namespace Evnofen.HardwareEditor
 
                 if (m_pUnplacedProjectPart != null)
                     m_pUnplacedProjectPart.OnSelectTreeData();
+
+                if (m_bIsPlc)
+                {
+                    AddConnections();
+                    AddGroups();
+                }
             }
             finally
             {
@@ -101,6 +110,58 @@ namespace Evnofen.HardwareEditor
 
             if (m_bIsPlc)
                 UpdateConnections();
+        }
+
+        /// <summary>
+        /// A connection part into ContainerConnections for each of the project's connections that
+        /// no part there shows yet (same products and pin keys).
+        /// </summary>
+        private unsafe void AddConnections()
+        {
+            ObservableList<ElementHWBase> list = m_pMainWnd.ContainerConnections;
+            if (list == null)
+                return;
+
+            int count = m_pProject->GetConnectionCount();
+            for (int idx = 0; idx < count; idx++)
+            {
+                SHWConnection* pConnection = m_pProject->GetConnection(idx);
+                CHWTreeData* pSrc = pConnection->GetTreeDataProduct();
+                CHWTreeData* pDst = pConnection->GetTreeDataProductChild();
+                CKey* keySrc = pConnection->GetKeySrc();
+                CKey* keyDst = pConnection->GetKeyDst();
+
+                bool bShown = false;
+                foreach (ElementHWBase element in list)
+                {
+                    CHwConnectionPart connection = element as CHwConnectionPart;
+                    if ((connection != null) && connection.IsConnection(pSrc, pDst, keySrc, keyDst))
+                        bShown = true;
+                }
+
+                if (!bShown)
+                    new CHwConnectionPart(m_pProject, pSrc, pDst, keySrc, keyDst).AddTo(list);
+            }
+        }
+
+        /// <summary>
+        /// A group part into ContainerGroups for each of the project's visual groups whose key no
+        /// group there has yet. The container disposes them with its other lists.
+        /// </summary>
+        private unsafe void AddGroups()
+        {
+            ObservableList<ElementHWBase> list = m_pMainWnd.ContainerGroups;
+            if (list == null)
+                return;
+
+            int count = m_pProject->GetVisualGroupCount();
+            for (int idx = 0; idx < count; idx++)
+            {
+                IHwVisualGroup* pGroup = m_pProject->GetVisualGroup(idx);
+                string strKey = new string(Module1.GetString((ComStringBuffer*)pGroup->GetKey()));
+                if (!list.Any(element => element.Key == strKey))
+                    list.Add(new CHwGroupPart(m_pProject, pGroup));
+            }
         }
 
         /// <summary>
