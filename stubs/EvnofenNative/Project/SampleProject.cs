@@ -1,11 +1,11 @@
 // Data of the stand-in host's sample project (not a host type): a PLC root with three modules
 // (CPU, digital input, digital output), one unplaced analog module, each with a visual config
 // (the module drawing 006 ships, position, a name text, a RUN LED, one column with a connector -
-// its drawing - and its pins on the module's channels) and IO entries; and a catalogue with one
-// category, one bus type and three device types; and one connection (a DI16 pin to a DO16 pin)
-// and one group framing DI16 and DO16 (SampleProject.Layout.cs). The command processor adds a
-// module of a device type through InsertDevice and places a moved one through PlaceAfterLast.
-// Every block it allocates is recorded with the project and freed by IProject.Destroy.
+// its drawing - and its pins, without an image, on the module's channels) and IO entries; and a
+// catalogue with one category, one bus type and three device types; and one connection (a DI16 pin
+// to a DO16 pin) and one group framing DI16 and DO16 (SampleProject.Layout.cs). The command
+// processor adds a module of a device type through InsertDevice and places a moved one through
+// PlaceAfterLast. Every block it allocates is recorded with the project and freed by IProject.Destroy.
 
 using System;
 using System.Collections.Generic;
@@ -21,8 +21,8 @@ namespace Evnofen.Project
     {
         const string BusType = "EBUS";
 
-        /// <summary>The sample's modules stand this far apart (x 20, 140, 260).</summary>
-        const int ModuleStep = 120;
+        /// <summary>The sample's modules stand this far apart in mm (x 20, 60, 100; the drawing is 30 mm wide).</summary>
+        const int ModuleStep = 40;
 
         // The drawings of 006 (src/VisualComponents), which the build copies beside the host's
         // executable; the IDE hands the editor absolute image paths.
@@ -37,14 +37,14 @@ namespace Evnofen.Project
             CHWTreeData* plc = CHWTreeData.Create(project, null, "PLC", "PLC", true);
             project->m_pPlcRoot = plc;
             b.AddModule(plc, "CPU", 20, 20, 0, false);
-            b.AddModule(plc, "DI16", 140, 20, 4, true);
-            b.AddModule(plc, "DO16", 260, 20, 4, false);
+            b.AddModule(plc, "DI16", 60, 20, 4, true);
+            b.AddModule(plc, "DO16", 100, 20, 4, false);
 
             CHWTreeData* unplaced = CHWTreeData.Create(project, null, "Unplaced", "UNPLACED", false);
             project->m_pUnplacedRoot = unplaced;
             b.AddModule(unplaced, "AI4", 20, 20, 2, true);
             b.AddConnection(plc->GetChild(1), plc->GetChild(2), "PLC.DI16.X1.1", "PLC.DO16.X1.1");
-            b.AddGroup("Group1", "DI16 and DO16", 130, 10, 250, 130, "DI16", "DO16");
+            b.AddGroup("Group1", "DI16 and DO16", 55, 10, 80, 100, "DI16", "DO16");
 
             IProject.Catalogue catalogue = IProject.CatalogueOf(project);
             IProject.Category category = new IProject.Category();
@@ -217,7 +217,6 @@ namespace Evnofen.Project
 
                         IHwConnectorPin* pin = New<IHwConnectorPin>();
                         Set((AtlValue*)&pin->m_key, node->GetKey() + ".X1." + (i + 1));
-                        Set(&pin->m_strImage, "Images/Pin.png");
                         Set(&pin->m_strDescription, channelName);
                         Set(&pin->m_strBusType, BusType);
                         pin->m_ptPosition.x = 0;
