@@ -4,7 +4,7 @@ using Evnofen.Common;
 using Evnofen.HardwareEditor;
 
 /// <summary>
-/// Native-part glue for the elements inside a module (connections, connector pins, LEDs, watches):
+/// Native-part glue for the elements inside a module (connections, connector pins, watches):
 /// each managed part owns one native block that holds a GCHandle back to it, so the native
 /// observers can call the Notify* forwarders of Module1. Created and freed here in the same way as
 /// CreateLockerHandle / DisposeLocker.
@@ -44,6 +44,18 @@ internal partial class Module1
                 delete(block);
             }
         }
+    }
+
+    /// <summary>
+    /// The characters of a CString as a managed string; null for a null pointer.
+    /// </summary>
+    unsafe internal static string ToManagedString(ATL.AtlValue* str)
+    {
+        if (str == null)
+        {
+            return null;
+        }
+        return new string(GetString((ATL.ComStringBuffer*)str));
     }
 
     /// <summary>
@@ -136,31 +148,6 @@ internal partial class Module1
     }
 
     unsafe internal static void DeleteWatchNativePart(Evnofen.HardwareEditor.CHwWatchNativePart* d)
-    {
-        if (d != null)
-        {
-            if (d->m_handle != 0)
-            {
-                FreeGCHandle((GCHandleHolder*)&d->m_handle);
-            }
-            delete(d);
-        }
-    }
-
-    /// <summary>
-    /// Creates the native part of an LED with its back-handle.
-    /// </summary>
-    unsafe internal static Evnofen.HardwareEditor.CHwLedNativePart* CreateLedNativePart(CHwLedPart owner)
-    {
-        CHwLedNativePart* d = (CHwLedNativePart*)AllocateZeroed((uint)sizeof(CHwLedNativePart));
-        if (d != null)
-        {
-            StoreHandle(d, &d->m_handle, owner);
-        }
-        return d;
-    }
-
-    unsafe internal static void DeleteLedNativePart(Evnofen.HardwareEditor.CHwLedNativePart* d)
     {
         if (d != null)
         {

@@ -18,23 +18,6 @@ internal partial class Module1
     /// </summary>
     private const int CmdFactoryOwnerOffset = 16;
 
-    private const uint CmdFactorySize = 20u;
-
-    /// <summary>
-    /// Offset of the GCHandle in CHwProjectNativePart, as ForwardSelectTreeData reads it.
-    /// </summary>
-    private const int ProjectNativeHandleOffset = 208;
-
-    /// <summary>
-    /// Offset of the GCHandle in CHwModuleNativePart, as NotifyModuleUpdate reads it.
-    /// </summary>
-    private const int ModuleNativeHandleOffset = 140;
-
-    /// <summary>
-    /// CHwToolTipCtrl: the cached CExToolTipCtrl at +4 and the position mode byte at +8.
-    /// </summary>
-    private const uint ToolTipCtrlSize = 12u;
-
     private const uint TPM_RETURNCMD = 0x0100u;
     private const uint TPM_RIGHTBUTTON = 0x0002u;
 
@@ -63,7 +46,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe CHwCmdFactory* CreateCmdFactory(CHwCmdFactory* factory, IHwPart pOwner)
     {
-        new Span<byte>(factory, (int)CmdFactorySize).Clear();
+        new Span<byte>(factory, sizeof(CHwCmdFactory)).Clear();
         IntPtr tmpHandle = (IntPtr)GCHandle.Alloc(pOwner);
         *(int*)((byte*)factory + CmdFactoryOwnerOffset) = tmpHandle.ToInt32();
         return factory;
@@ -91,11 +74,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe CHwProjectNativePart* CreateProjectNativePart(CHwProjectPart owner)
     {
-        uint size = (uint)Math.Max(sizeof(CHwProjectNativePart), ProjectNativeHandleOffset + 4);
-        CHwProjectNativePart* d = (CHwProjectNativePart*)AllocateZeroed(size);
+        CHwProjectNativePart* d = (CHwProjectNativePart*)AllocateZeroed((uint)sizeof(CHwProjectNativePart));
         if (d != null)
         {
-            StoreHandle(d, (int*)((byte*)d + ProjectNativeHandleOffset), owner);
+            StoreHandle(d, &d->m_handle, owner);
         }
         return d;
     }
@@ -109,9 +91,9 @@ internal partial class Module1
         if (d != null)
         {
             ReleaseProjectNativePart(d);
-            if (*(int*)((byte*)d + ProjectNativeHandleOffset) != 0)
+            if (d->m_handle != 0)
             {
-                FreeGcHandle((hu*)((byte*)d + ProjectNativeHandleOffset));
+                FreeGcHandle((hu*)&d->m_handle);
             }
             delete(d);
         }
@@ -123,8 +105,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe CHwModuleNativePart* CreateModuleNativePart(CHwModulePart owner)
     {
-        uint size = (uint)Math.Max(sizeof(CHwModuleNativePart), ModuleNativeHandleOffset + 4);
-        CHwModuleNativePart* d = (CHwModuleNativePart*)AllocateZeroed(size);
+        CHwModuleNativePart* d = (CHwModuleNativePart*)AllocateZeroed((uint)sizeof(CHwModuleNativePart));
         if (d != null)
         {
             StoreHandle(d, &d->m_handle, owner);
@@ -177,8 +158,7 @@ internal partial class Module1
     {
         if (s_pHwToolTipCtrl == null)
         {
-            uint size = (uint)Math.Max(sizeof(CHwToolTipCtrl), (int)ToolTipCtrlSize);
-            s_pHwToolTipCtrl = (CHwToolTipCtrl*)AllocateZeroed(size);
+            s_pHwToolTipCtrl = (CHwToolTipCtrl*)AllocateZeroed((uint)sizeof(CHwToolTipCtrl));
         }
         return s_pHwToolTipCtrl;
     }

@@ -95,34 +95,25 @@ namespace HardwareEditorHost
             if (wnd->m_pHardwareEditorContainerViewModel != null)
             {
                 ((IDisposable)Target(wnd->m_pHardwareEditorContainerViewModel->m_handle)).Dispose();
-                FreeSlot(&wnd->m_pHardwareEditorContainerViewModel->m_handle);
+                Module1.FreeGCHandle((GCHandleHolder*)wnd->m_pHardwareEditorContainerViewModel);
                 Module1.delete(wnd->m_pHardwareEditorContainerViewModel);
                 wnd->m_pHardwareEditorContainerViewModel = null;
             }
             if (wnd->m_pWrapperWndHwMain != null)
             {
-                FreeSlot(&wnd->m_pWrapperWndHwMain->m_handle);
+                Module1.FreeGCHandle((GCHandleHolder*)wnd->m_pWrapperWndHwMain);
                 Module1.delete(wnd->m_pWrapperWndHwMain);
                 wnd->m_pWrapperWndHwMain = null;
             }
             // m_pWrapperWndView and m_pHardwareEditorContainerView are the same slot.
             if (wnd->m_pWrapperWndView != null)
             {
-                FreeSlot(&wnd->m_pWrapperWndView->m_handle);
+                Module1.FreeGCHandle((GCHandleHolder*)wnd->m_pWrapperWndView);
                 Module1.delete(wnd->m_pWrapperWndView);
                 wnd->m_pWrapperWndView = null;
                 wnd->m_pHardwareEditorContainerView = null;
             }
             NativeMemory.Free(wnd);
-        }
-
-        static void FreeSlot(int* handle)
-        {
-            if (*handle != 0)
-            {
-                GCHandle.FromIntPtr(new IntPtr(*handle)).Free();
-                *handle = 0;
-            }
         }
     }
 }

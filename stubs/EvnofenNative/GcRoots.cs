@@ -25,6 +25,6 @@ public partial struct SharedPointerHolder { }
 /// <summary>Reference to a CPropertyContainerBase (pointer-only).</summary>
 public partial struct PropertyContainerRef { }
 
-/// <summary>The name set of a device type entry (std::set of CKey, 12 bytes, see DeviceTypeNameBuffer).</summary>
+/// <summary>The name map of a device type entry (std::map keyed by CKey, 12 bytes, see DeviceTypeNameBuffer).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 12)]
 public partial struct DeviceTypeName { }

@@ -3,5 +3,4 @@
 
 public partial struct HWND__
 {
-    public int unused;
 }

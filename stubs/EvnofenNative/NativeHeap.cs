@@ -24,7 +24,11 @@ namespace Evnofen
             }
         }
 
-        /// <summary>Replaces the characters behind a CString-shaped pointer field with value (null or "" empties it).</summary>
+        /// <summary>
+        /// Replaces the characters behind a CString-shaped pointer field with value (null or ""
+        /// empties it), 8-bit as Module1.InitAtlValue writes them: the glue reads them back through
+        /// new string(sbyte*), which on Windows decodes the ANSI code page.
+        /// </summary>
         public static void SetString(sbyte** field, string value)
         {
             if (*field != null)
@@ -34,7 +38,7 @@ namespace Evnofen
             }
             if (!string.IsNullOrEmpty(value))
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(value);
+                byte[] bytes = Encoding.Latin1.GetBytes(value);
                 sbyte* data = (sbyte*)NativeMemory.Alloc((nuint)bytes.Length + 1);
                 Marshal.Copy(bytes, 0, (IntPtr)data, bytes.Length);
                 data[bytes.Length] = 0;

@@ -54,7 +54,6 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct KeyRangeAllocator { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct bs { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct bw { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct cc { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct il { }
 
     // trees (12 bytes: comparator, head node, size)

@@ -64,9 +64,6 @@ namespace OnlineEvnofen.Lasal32
   public enum DDeAttribute : uint
   {
     None = 0x00,
-    ReadOnly = 0x01,
-    Hidden = 0x02,
-    System = 0x04,
     LabelName = 0x08,
     Subdirectory = 0x10,
     Archive = 0x20

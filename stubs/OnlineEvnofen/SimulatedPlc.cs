@@ -37,7 +37,7 @@ namespace OnlineEvnofen.Lasal32
         SimulatedPlc plc;
         if (!plcs.TryGetValue(key, out plc))
         {
-          plc = new SimulatedPlc(key);
+          plc = new SimulatedPlc();
           plcs.Add(key, plc);
         }
         return plc;
@@ -76,7 +76,6 @@ namespace OnlineEvnofen.Lasal32
     private readonly List<Lasal32.RefreshList> refreshLists = new List<Lasal32.RefreshList>();
     private uint nextAddr = 0x00100000;
 
-    public string Connection { get; private set; }
     /// <summary>False makes the PLC answer no ping, login or status query.</summary>
     public bool Reachable { get; set; }
     public CpState State { get; set; }
@@ -89,9 +88,8 @@ namespace OnlineEvnofen.Lasal32
     internal byte[] OsImage;
     internal readonly SimFileSystem Files = new SimFileSystem();
 
-    private SimulatedPlc(string connection)
+    private SimulatedPlc()
     {
-      Connection = connection;
       Reachable = true;
       State = CpState.Init;
       LoaderVersion = 0x2250;

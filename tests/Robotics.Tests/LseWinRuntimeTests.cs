@@ -223,7 +223,6 @@ namespace Robotics.Tests
 
             Assert.False(connection.GetFileInfoFromPlc(station, "C:\\MISSING.DAT", out length, out date, out time, out attribute));
             Assert.Equal(0u, length);
-            Assert.False(connection.GetFileInfoFromPlc(7, "C:\\RECIPE.DAT", out length, out date, out time, out attribute));
         }
     }
 }

@@ -10,13 +10,11 @@ namespace LseWin.LSE.Alarms
     /// </summary>
     internal class LasalAlarm : ILasalAlarm
     {
-        private ILasalProject project;
         private List<ILasalAlarmPlc> alarmplc;
         private bool initialized;
 
         public LasalAlarm(ILasalProject main)
         {
-            project = main;
             alarmplc = new List<ILasalAlarmPlc>();
             initialized = false;
         }

@@ -25,9 +25,9 @@ namespace LseWin.LSE.Picturemask
 		public CIoScale(LseRawData rawdata, ILasalProject main, bool writeprotect)
 			: base(rawdata, main, writeprotect)
 		{
+			IndexBackgroundImage = UInt32.MaxValue;
 			if (rawdata.theurge != null)
 			{
-				IndexBackgroundImage = UInt32.MaxValue;
 				// Label slots 0 to 3 are minimum, maximum, graduations and sub-graduations; colour
 				// slots 0 and 1 the graduation colours.
 				ValMin = rawdata.theurge.GetVarLabel(0);

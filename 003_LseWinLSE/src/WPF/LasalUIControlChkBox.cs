@@ -147,16 +147,5 @@ namespace LseWin.LSE.WPF
 		}
 
 		#endregion
-
-		#region ILasalUIControl
-		Visibility ILasalUIControl.Visibility { get { return Visibility; } set { Visibility = value; } }
-		VerticalAlignment ILasalUIControl.VerticalAlignment { get { return VerticalAlignment; } set { VerticalAlignment = value; } }
-		HorizontalAlignment ILasalUIControl.HorizontalAlignment { get { return HorizontalAlignment; } set { HorizontalAlignment = value; } }
-		Thickness ILasalUIControl.Margin { get { return Margin; } set { Margin = value; } }
-		event MouseButtonEventHandler ILasalUIControl.MouseDown { add { MouseDown += value; } remove { MouseDown -= value; } }
-		event MouseButtonEventHandler ILasalUIControl.MouseUp { add { MouseUp += value; } remove { MouseUp -= value; } }
-		event RoutedEventHandler ILasalUIControl.LostFocus { add { LostFocus += value; } remove { LostFocus -= value; } }
-		event RoutedEventHandler ILasalUIControl.GotFocus { add { GotFocus += value; } remove { GotFocus -= value; } }
-		#endregion
 	}
 }

@@ -7,29 +7,19 @@ using WpfMvvmCore.Extensions;
 namespace WpfHardwareEditor.Common
 {
     /// <summary>
-    /// Shows a size the view models keep in millimetres as pixels. NaN (automatic size) stays NaN;
-    /// a value that is not a double is passed through.
+    /// Shows a size the view models keep in millimetres as pixels (one way). NaN (automatic size)
+    /// stays NaN; a value that is not a double is passed through.
     /// </summary>
     public class MillimeterToPixelConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is double)
-            {
-                double mm = (double)value;
-                return double.IsNaN(mm) ? mm : mm.GetPixelValue();
-            }
-            return value;
+            return value is double ? ((double)value).GetPixelValue() : value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is double)
-            {
-                double px = (double)value;
-                return double.IsNaN(px) ? px : px.GetMillimeterValue();
-            }
-            return value;
+            return Binding.DoNothing;
         }
     }
 

@@ -25,18 +25,10 @@ namespace WpfMvvmCore.Controls
 
         /// <summary>
         /// After a scroll by the given pixel deltas: pinned panels move along so they stay in view,
-        /// and all connectors are redrawn.
+        /// and all connectors are redrawn. When viewModel is given (an element that was moved), its
+        /// position on this canvas is read again first, so the connectors of its panels follow it.
         /// </summary>
-        public void UpdateConnectors(double verticalChange, double horizontalChange)
-        {
-            UpdateConnectors(verticalChange, horizontalChange, null);
-        }
-
-        /// <summary>
-        /// As above; when viewModel is given (an element that was moved), its position on this
-        /// canvas is read again first, so the connectors of its panels follow it.
-        /// </summary>
-        public void UpdateConnectors(double verticalChange, double horizontalChange, ViewModelBase viewModel)
+        public void UpdateConnectors(double verticalChange, double horizontalChange, ViewModelBase viewModel = null)
         {
             var moved = viewModel as IInteractionObject;
             if (moved != null)

@@ -87,24 +87,22 @@ namespace WpfMvvmCore.Controls
 
         private void Commit(TextBox textBox)
         {
-            if (textBox != null)
-                SetCurrentValue(TextProperty, textBox.Text);
-
+            SetCurrentValue(TextProperty, textBox.Text);
             IsInEditMode = false;
         }
 
         private void Adorner_TextBoxKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Enter || e.Key == Key.Return)
+            if (e.Key == Key.Enter)
             {
-                Commit(sender as TextBox);
+                Commit((TextBox)sender);
                 e.Handled = true;
             }
         }
 
         private void Adorner_TextBoxLostFocus(object sender, RoutedEventArgs e)
         {
-            Commit(sender as TextBox);
+            Commit((TextBox)sender);
         }
     }
 }

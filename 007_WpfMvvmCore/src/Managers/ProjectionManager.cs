@@ -4,6 +4,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
+using WpfMvvmCore.Common;
 using WpfMvvmCore.Controls;
 using WpfMvvmCore.Interfaces;
 
@@ -68,14 +69,13 @@ namespace WpfMvvmCore.Managers
         /// </summary>
         public static bool IsSourceTempObject(object source)
         {
-            var current = source as DependencyObject;
-            while (current != null)
+            var element = source as FrameworkElement ?? (source as DependencyObject).FindVisualParent<FrameworkElement>();
+            while (element != null)
             {
-                var element = current as FrameworkElement;
-                if (element != null && element.DataContext is IDetailViewElement)
+                if (element.DataContext is IDetailViewElement)
                     return true;
 
-                current = (current is Visual) ? VisualTreeHelper.GetParent(current) ?? LogicalTreeHelper.GetParent(current) : LogicalTreeHelper.GetParent(current);
+                element = element.FindVisualParent<FrameworkElement>();
             }
             return false;
         }

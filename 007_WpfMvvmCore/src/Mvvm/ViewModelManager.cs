@@ -217,22 +217,12 @@ namespace WpfMvvmCore.Mvvm
 
         #region Selection
 
-        private static List<IInteractionObject> _selectedViewModels = new List<IInteractionObject>();
-        private static readonly List<IInteractionObject> _clipElements = new List<IInteractionObject>();
-
-        public static List<IInteractionObject> SelectedViewModels
-        {
-            get { return _selectedViewModels; }
-            set { _selectedViewModels = value ?? new List<IInteractionObject>(); }
-        }
+        public static List<IInteractionObject> SelectedViewModels { get; set; } = new List<IInteractionObject>();
 
         /// <summary>
         /// Elements copied with Ctrl+C, pasted with Ctrl+V.
         /// </summary>
-        public static List<IInteractionObject> ClipElements
-        {
-            get { return _clipElements; }
-        }
+        public static List<IInteractionObject> ClipElements { get; } = new List<IInteractionObject>();
 
         /// <summary>
         /// Deselects every selected element (on a copy, since deselecting may change the list)
@@ -240,12 +230,12 @@ namespace WpfMvvmCore.Mvvm
         /// </summary>
         public static void ClearSelection()
         {
-            foreach (var item in _selectedViewModels.ToList())
+            foreach (var item in SelectedViewModels.ToList())
             {
                 if (item != null)
                     item.IsElementSelected = false;
             }
-            _selectedViewModels.Clear();
+            SelectedViewModels.Clear();
         }
 
         /// <summary>

@@ -39,8 +39,6 @@ namespace Evnofen.Command
 
     public unsafe partial struct ICmdProc
     {
-        public int m_nExecuted;
-
         static readonly Dictionary<nint, List<nint>> s_history = new Dictionary<nint, List<nint>>();
 
         /// <summary>Takes the command over and carries it out; false for a null command.</summary>
@@ -61,7 +59,6 @@ namespace Evnofen.Command
                 }
                 list.Add((nint)pCmd);
             }
-            m_nExecuted++;
 
             // a command without tree data (a visual group's) changes nothing in the tree
             CHWTreeData* pTarget = pCmd->m_pTarget;

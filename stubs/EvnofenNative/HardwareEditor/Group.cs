@@ -1,5 +1,5 @@
 // Stand-in for the IDE's native visual group (IHwVisualGroup): key, comment, position, size and
-// the keys of the elements it groups. Moving it stores the new position, as the IDE would.
+// the keys of the elements it groups.
 
 using ATL;
 using Evnofen.Command;
@@ -21,7 +21,6 @@ namespace Evnofen.HardwareEditor
         public AtlValue* GetKey() { return &NativeHeap.AddressOf(ref this)->m_strKey; }
         public AtlValue* GetComment() { return &NativeHeap.AddressOf(ref this)->m_strComment; }
         public void GetPosition(CPoint* pt) { *pt = m_ptPosition; }
-        public void SetPosition(CPoint* pt) { m_ptPosition = *pt; }
         /// <summary>Width in x, height in y.</summary>
         public void GetSize(CPoint* size) { *size = m_size; }
         public int GetElementCount() { return m_nElementCount; }

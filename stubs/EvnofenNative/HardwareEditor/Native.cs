@@ -45,12 +45,8 @@ namespace Evnofen.HardwareEditor
     public partial struct SHWLinkInfo { }
     public partial struct SHWDownlinkInfo { }
 
-    /// <summary>What the IDE knows of a hardware object behind a pin or an IO entry.</summary>
-    public unsafe partial struct SHWObjectInfo
-    {
-        public AtlValue m_strName;
-        public int m_nAddress;
-    }
+    /// <summary>What the IDE knows of a hardware object behind a pin or an IO entry (pointer-only: the editor passes it on).</summary>
+    public partial struct SHWObjectInfo { }
 
     /// <summary>An IO entry (channel) of a module, shown in its detail view.</summary>
     public unsafe partial struct SHWIOSEntry
@@ -65,15 +61,14 @@ namespace Evnofen.HardwareEditor
     }
 
     /// <summary>
-    /// A device type of the catalogue (24 bytes): its catalogue index at +0, the PLC flag at +4,
-    /// the bus type index at +8 and the set of its type names (std::set of CKey) at +12.
+    /// A device type of the catalogue (24 bytes): its catalogue index at +0, the PLC flag at +4
+    /// and the map of its type names (std::map keyed by CKey) at +12.
     /// </summary>
     [StructLayout(LayoutKind.Explicit, Size = 24)]
     public partial struct SHWDeviceTypeEntry
     {
         [FieldOffset(0)] public int m_nDevice;
         [FieldOffset(4)] public int m_bIsPlc;
-        [FieldOffset(8)] public int m_nBusType;
         [FieldOffset(12)] public std.DeviceTypeNameBuffer m_Names;
     }
 
@@ -172,7 +167,7 @@ namespace Evnofen.HardwareEditor
     }
 
     public partial struct CHwWatchNativePart { public int m_handle; }
-    public partial struct CHwLedNativePart { public int m_handle; }
+    public partial struct CHwLedNativePart { }
 
     public unsafe partial struct CHwUpdateLockerNative
     {
@@ -210,13 +205,10 @@ namespace Evnofen.HardwareEditor
         public ViewModelHandleSlot* m_pHardwareEditorContainerViewModel;
         public int m_iModus;
         public IProject* m_pProject;
-        /// <summary>Times the mouse (or a drag) left the editor.</summary>
-        public int m_nMouseLeaveCount;
 
-        /// <summary>The editor control reports that the mouse or a cancelled drop left it.</summary>
+        /// <summary>The editor control reports that the mouse or a cancelled drop left it (the stand-in window has nothing to update).</summary>
         public void OnMouseLeave()
         {
-            m_nMouseLeaveCount++;
         }
     }
 

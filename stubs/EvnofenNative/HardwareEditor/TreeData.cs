@@ -1,6 +1,6 @@
 // Stand-in for the IDE's native hardware tree node CHWTreeData (Evnofen.HardwareEditor, native
 // side). The fields Module1 reads by offset sit where it reads them (32-bit layout): name at +112,
-// key at +120, count at +124, parent at +136, a flag byte at +224. What the IDE keeps elsewhere
+// key at +120, parent at +136 (a 228-byte block). What the IDE keeps elsewhere
 // (children, PLC and remove flags, visual configs, IO entries, detail view states, overlay colours)
 // the stand-in keeps in a table beside the node, with the observers attached to it (the editor's
 // project native parts, Module1.dut). The stand-in host (IProject.CreateSample) builds the nodes;
@@ -32,15 +32,12 @@ namespace Evnofen.HardwareEditor
 
         [FieldOffset(112)] public CKey m_strName;
         [FieldOffset(120)] public CKey m_key;
-        [FieldOffset(124)] public int m_nCount;
         [FieldOffset(136)] public CHWTreeData* m_pParent;
-        [FieldOffset(224)] public byte m_bFlag;
 
         /// <summary>What the IDE keeps for a node outside the offsets the glue reads.</summary>
         internal sealed class Info
         {
             public IProject* Project;
-            public string ComName;
             public bool IsPlc;
             public bool DoRemove;
             public bool Hidden;
@@ -90,7 +87,6 @@ namespace Evnofen.HardwareEditor
             node->m_pParent = pParent;
             Info info = InfoOf(node);
             info.Project = pProject;
-            info.ComName = name;
             info.IsPlc = bPlc;
             if (pParent != null)
             {
@@ -134,7 +130,7 @@ namespace Evnofen.HardwareEditor
 
         public IProject* GetProject() { return MyInfo.Project; }
 
-        public string get_ComName4Project() { return MyInfo.ComName; }
+        public string get_ComName4Project() { return NativeHeap.GetString(m_strName.m_pszData); }
 
         public string GetKey() { return NativeHeap.GetString(m_key.m_pszData); }
 

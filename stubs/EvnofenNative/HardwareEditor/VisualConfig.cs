@@ -19,10 +19,7 @@ namespace Evnofen.HardwareEditor
     }
 
     /// <summary>The observable part of a visual configuration (the subject its observers attach to).</summary>
-    public partial struct CHwVisualConfigMBObject
-    {
-        public int m_nChangeCount;
-    }
+    public partial struct CHwVisualConfigMBObject { }
 
     public unsafe partial struct IHwVisualConfig
     {
@@ -186,9 +183,6 @@ namespace Evnofen.HardwareEditor
         public AtlValue m_strBusType1;
         public CPoint m_ptPosition;
         public int m_nPinType;
-        public int m_nPlace;
-        public int m_nPlace1;
-        public int m_nSubPlace;
         public IChannel* m_pChannel;
         public SHWObjectInfo* m_pObjectInfo;
         public SHWIOSEntry* m_pIOSEntry;
@@ -202,9 +196,6 @@ namespace Evnofen.HardwareEditor
         public AtlValue* GetBusType1() { return &NativeHeap.AddressOf(ref this)->m_strBusType1; }
         public void GetPosition(CPoint* pt) { *pt = m_ptPosition; }
         public int GetPinType() { return m_nPinType; }
-        public int GetPlace() { return m_nPlace; }
-        public int GetPlace1() { return m_nPlace1; }
-        public int GetSubPlace() { return m_nSubPlace; }
         public IChannel* GetChannel() { return m_pChannel; }
         public SHWObjectInfo* GetObjectInfo() { return m_pObjectInfo; }
         public SHWIOSEntry* GetIOSEntry() { return m_pIOSEntry; }

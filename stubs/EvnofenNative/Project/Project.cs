@@ -14,11 +14,8 @@ using Evnofen.HardwareEditor;
 
 namespace Evnofen.Project
 {
-    /// <summary>The online state of a hardware object's server.</summary>
-    public partial struct IServerData
-    {
-        public int m_bConnected;
-    }
+    /// <summary>The server data of a hardware object (the subject a pin's server observer attaches to).</summary>
+    public partial struct IServerData { }
 
     /// <summary>
     /// A channel (IO point) of a module: its value and its server data; observers attach to the
@@ -59,7 +56,6 @@ namespace Evnofen.Project
             public string BusType;
             public string Name;
             public int Channels;
-            public bool IsPlc;
             public AtlValue* Description;
             public AtlValue* ImgPath;
         }
@@ -153,7 +149,6 @@ namespace Evnofen.Project
             Device device = MyCatalogue.Devices[devices[idx]];
             SHWDeviceTypeEntry* entry = NativeHeap.Alloc<SHWDeviceTypeEntry>();
             entry->m_nDevice = devices[idx];
-            entry->m_bIsPlc = device.IsPlc ? 1 : 0;
             DeviceTypeNames.Init(&entry->m_Names, device.Name);
             return entry;
         }

@@ -36,13 +36,13 @@ namespace Evnofen.Project
 
             CHWTreeData* plc = CHWTreeData.Create(project, null, "PLC", "PLC", true);
             project->m_pPlcRoot = plc;
-            b.AddModule(plc, "CPU", 20, 20, 0, false);
-            b.AddModule(plc, "DI16", 60, 20, 4, true);
-            b.AddModule(plc, "DO16", 100, 20, 4, false);
+            b.AddModule(plc, "CPU", 20, 20, 0);
+            b.AddModule(plc, "DI16", 60, 20, 4);
+            b.AddModule(plc, "DO16", 100, 20, 4);
 
             CHWTreeData* unplaced = CHWTreeData.Create(project, null, "Unplaced", "UNPLACED", false);
             project->m_pUnplacedRoot = unplaced;
-            b.AddModule(unplaced, "AI4", 20, 20, 2, true);
+            b.AddModule(unplaced, "AI4", 20, 20, 2);
             b.AddConnection(plc->GetChild(1), plc->GetChild(2), "PLC.DI16.X1.1", "PLC.DO16.X1.1");
             b.AddGroup("Group1", "DI16 and DO16", 55, 10, 80, 100, "DI16", "DO16");
 
@@ -59,7 +59,7 @@ namespace Evnofen.Project
         /// <summary>
         /// The module the IDE's insert command adds below parent for the device type entry: named
         /// after the type (numbered until the project holds no node of that name), with a visual
-        /// config as the sample's modules have, offline, placed after the parent's last module.
+        /// config as the sample's modules have, placed after the parent's last module.
         /// </summary>
         internal static void InsertDevice(CHWTreeData* parent, SHWDeviceTypeEntry* pEntry)
         {
@@ -71,7 +71,7 @@ namespace Evnofen.Project
                 name = device.Name + "_" + n;
             }
             CPoint pt = NextPosition(parent);
-            new Builder(project, IProject.CatalogueOf(project).Blocks).AddModule(parent, name, pt.x, pt.y, device.Channels, false);
+            new Builder(project, IProject.CatalogueOf(project).Blocks).AddModule(parent, name, pt.x, pt.y, device.Channels);
         }
 
         /// <summary>Moves the node's module (its normal view) to where a module added below parent goes.</summary>
@@ -160,7 +160,7 @@ namespace Evnofen.Project
             }
 
             /// <summary>A module below parent with its visual config and nChannels channels (pins and IO entries).</summary>
-            public void AddModule(CHWTreeData* parent, string name, int x, int y, int nChannels, bool bOnline)
+            public void AddModule(CHWTreeData* parent, string name, int x, int y, int nChannels)
             {
                 CHWTreeData* node = CHWTreeData.Create(m_project, parent, name, parent->GetKey() + "." + name, false);
 
@@ -187,7 +187,6 @@ namespace Evnofen.Project
                 SetOne(&config->m_vLeds._Myfirst, &config->m_vLeds._Mylast, &config->m_vLeds._Myend, led);
 
                 IServerData* server = New<IServerData>();
-                server->m_bConnected = bOnline ? 1 : 0;
 
                 if (nChannels > 0)
                 {
@@ -206,8 +205,6 @@ namespace Evnofen.Project
                         channel->m_pServerData = server;
 
                         SHWObjectInfo* info = New<SHWObjectInfo>();
-                        Set(&info->m_strName, channelName);
-                        info->m_nAddress = i;
 
                         SHWIOSEntry* entry = New<SHWIOSEntry>();
                         Set(&entry->m_strName, channelName);
@@ -221,7 +218,6 @@ namespace Evnofen.Project
                         Set(&pin->m_strBusType, BusType);
                         pin->m_ptPosition.x = 0;
                         pin->m_ptPosition.y = 12 * i;
-                        pin->m_nPlace = i + 1;
                         pin->m_pChannel = channel;
                         pin->m_pObjectInfo = info;
                         pin->m_pIOSEntry = entry;

@@ -57,7 +57,6 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
                 return;
 
             var names = new HashSet<string>(PropertyDefinitions
-                .Where(d => d.TargetProperties != null)
                 .SelectMany(d => d.TargetProperties.Cast<object>())
                 .Select(n => Convert.ToString(n, CultureInfo.InvariantCulture)));
 
@@ -146,7 +145,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
 
         public Type PropertyType { get { return _property.PropertyType; } }
 
-        public bool IsReadOnly { get { return !_property.CanWrite || _property.SetMethod == null || !_property.SetMethod.IsPublic; } }
+        public bool IsReadOnly { get { return _property.GetSetMethod() == null; } }
 
         public Attributes.ItemCollection ItemsSource { get; private set; }
 
@@ -176,8 +175,6 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             }
             set
             {
-                if (IsReadOnly)
-                    return;
                 var converter = TypeDescriptor.GetConverter(PropertyType);
                 if (!converter.CanConvertFrom(typeof(string)))
                     return;
@@ -208,7 +205,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
             TargetProperties = new List<object>();
         }
 
-        public IList TargetProperties { get; set; }
+        public IList TargetProperties { get; private set; }
     }
 
     public class PropertyDefinitionCollection : ObservableCollection<PropertyDefinition>

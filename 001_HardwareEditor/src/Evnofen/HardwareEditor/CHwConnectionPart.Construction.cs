@@ -46,8 +46,8 @@ namespace Evnofen.HardwareEditor
             m_bValidConnection = false;
             m_pHwPartSource = null;
             m_pTreeDataDestination = null;
-            m_strKeySrc = KeyToString(keySrc);
-            m_strKeyDst = KeyToString(keyDst);
+            m_strKeySrc = Module1.ToManagedString((ATL.AtlValue*)keySrc);
+            m_strKeyDst = Module1.ToManagedString((ATL.AtlValue*)keyDst);
 
             // Same rule as CHwWatchPart: a half-built part is disposed and the exception goes on.
             bool bCreateSucceeded = false;
@@ -75,37 +75,6 @@ namespace Evnofen.HardwareEditor
             finally { if (!bCreateSucceeded) Dispose(); }
         }
 
-        /**
-         * @brief   Online connection, collected from the connection data: the source is a part, the
-         *          destination a tree data whose schema columns hold the destination pin.
-         *
-         * @param   pHwPartSource           The source part.
-         * @param   pTreeDataDestination    The destination tree data.
-         */
-        unsafe public CHwConnectionPart(IHwPart pHwPartSource, CHWTreeData* pTreeDataDestination)
-        {
-            m_pProject = null;
-            m_pNativePart = null;
-            m_bOnlineConnection = true;
-            m_bValidConnection = false;
-            m_pHwPartSource = pHwPartSource;
-            m_pTreeDataDestination = pTreeDataDestination;
-            m_strKeySrc = null;
-            m_strKeyDst = null;
-
-            bool bCreateSucceeded = false;
-            try
-            {
-                m_pToolTip = new CHwToolTip(this);
-                m_pMouseClickHandler = new CHwMouseClickHandler(this);
-                InitEvents();
-
-                UpdateOnlineConnection(m_pHwPartSource, m_pTreeDataDestination);
-                bCreateSucceeded = true;
-            }
-            finally { if (!bCreateSucceeded) Dispose(); }
-        }
-
         #region Public Methods
 
         /**
@@ -126,8 +95,8 @@ namespace Evnofen.HardwareEditor
             return (m_pNativePart != null)
                 && (m_pNativePart->GetTreeDataProduct() == pTreeDataSrc)
                 && (m_pNativePart->GetTreeDataProductChild() == pTreeDataDst)
-                && (m_strKeySrc == KeyToString(keySrc))
-                && (m_strKeyDst == KeyToString(keyDst));
+                && (m_strKeySrc == Module1.ToManagedString((ATL.AtlValue*)keySrc))
+                && (m_strKeyDst == Module1.ToManagedString((ATL.AtlValue*)keyDst));
         }
 
         /**
@@ -259,8 +228,7 @@ namespace Evnofen.HardwareEditor
 
         /**
          * @brief   A connection has no commands, properties or command processor of its own: they are
-         *          those of the part it starts at (the source product's module part, or the source
-         *          part of an online connection).
+         *          those of the part it starts at (the source product's module part).
          */
         unsafe public virtual IPropertyContainer* GetPropertyContainer()
         {
@@ -297,16 +265,11 @@ namespace Evnofen.HardwareEditor
         #region Private Methodes
 
         /**
-         * @brief   The part the connection starts at: the online source part, else the module part
-         *          registered under the source product's project name.
+         * @brief   The part the connection starts at: the module part registered under the source
+         *          product's project name.
          */
         unsafe private IHwPart GetOwnerPart()
         {
-            if (m_pHwPartSource != null)
-            {
-                return m_pHwPartSource;
-            }
-
             CHWTreeData* pTreeData = GetTreeData();
             if (pTreeData != null)
             {
@@ -382,15 +345,6 @@ namespace Evnofen.HardwareEditor
                 }
             }
             return null;
-        }
-
-        unsafe private static string KeyToString(CKey* key)
-        {
-            if ((key == null) || key->IsEmpty())
-            {
-                return null;
-            }
-            return new string(Module1.GetString((ATL.ComStringBuffer*)key));
         }
 
         /**

@@ -29,13 +29,13 @@ namespace Evnofen.HardwareEditor
                 {
                     // Key (the module part finds the connector again by it), image, description and
                     // position of the connector.
-                    this.Key = ToManagedString(m_pVisualConnector->GetKey());
+                    this.Key = Module1.ToManagedString(m_pVisualConnector->GetKey());
                     ATL.AtlValue* pImgPath = m_pVisualConnector->GetImgPath();
-                    if (!string.IsNullOrEmpty(ToManagedString(pImgPath)))
+                    if (!string.IsNullOrEmpty(Module1.ToManagedString(pImgPath)))
                     {
                         SetAbsImgPath(pImgPath);
                     }
-                    this.Description = ToManagedString(m_pVisualConnector->GetDescription());
+                    this.Description = Module1.ToManagedString(m_pVisualConnector->GetDescription());
                     CPoint pt = new CPoint();
                     m_pVisualConnector->GetPosition(&pt);
                     SetPosition(&pt);
@@ -68,15 +68,6 @@ namespace Evnofen.HardwareEditor
                 bCreateSucceeded = true;
             }
             finally { if (!bCreateSucceeded) Dispose(); }
-        }
-
-        private static unsafe string ToManagedString(ATL.AtlValue* str)
-        {
-            if (str == null)
-            {
-                return null;
-            }
-            return new string(Module1.GetString((ATL.ComStringBuffer*)str));
         }
 
         /// <summary>

@@ -87,11 +87,11 @@ namespace Evnofen.HardwareEditor
             }
             m_pVisualPin = pPin;
 
-            Key = ToManagedString(pPin->GetKey());
+            Key = Module1.ToManagedString((ATL.AtlValue*)pPin->GetKey());
 
             // AbsImgPath throws on an empty path, so a pin without an image keeps none.
             ATL.AtlValue* pImage = pPin->GetImage();
-            if (!string.IsNullOrEmpty(ToManagedString(pImage)))
+            if (!string.IsNullOrEmpty(Module1.ToManagedString(pImage)))
             {
                 SetAbsImgPath(pImage);
             }
@@ -106,16 +106,13 @@ namespace Evnofen.HardwareEditor
                 SetDescription(pDescription);
             }
 
-            m_strDataString = ToManagedString(pPin->GetDataString());
+            m_strDataString = Module1.ToManagedString(pPin->GetDataString());
             DataString = m_strDataString;
             ConnectorPinType = (ConnectorPinType)pPin->GetPinType();
 
-            // Bus type and place of the pin; a pin may carry a second bus (1).
-            m_strBustype = ToManagedString(pPin->GetBusType());
-            m_strBustype1 = ToManagedString(pPin->GetBusType1());
-            m_nPlace = pPin->GetPlace();
-            m_nPlace1 = pPin->GetPlace1();
-            m_nSubPlace = pPin->GetSubPlace();
+            // Bus types of the pin; a pin may carry a second bus (1).
+            m_strBustype = Module1.ToManagedString(pPin->GetBusType());
+            m_strBustype1 = Module1.ToManagedString(pPin->GetBusType1());
             m_bHasValidBustype = !string.IsNullOrEmpty(m_strBustype) || !string.IsNullOrEmpty(m_strBustype1);
 
             Connectable = m_bInteractionAllowed && m_bHasValidBustype;
@@ -279,20 +276,6 @@ namespace Evnofen.HardwareEditor
             UpdateVisualData(m_pVisualPin);
             ResetDetailView();
             OnDetailView();
-        }
-
-        unsafe private static string ToManagedString(ATL.AtlValue* str)
-        {
-            if (str == null)
-            {
-                return null;
-            }
-            return new string(Module1.GetString((ATL.ComStringBuffer*)str));
-        }
-
-        unsafe private static string ToManagedString(CKey* key)
-        {
-            return ToManagedString((ATL.AtlValue*)key);
         }
 
         /**

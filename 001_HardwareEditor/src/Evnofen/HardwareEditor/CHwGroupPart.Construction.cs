@@ -28,8 +28,8 @@ namespace Evnofen.HardwareEditor
 
                 if (m_pVisualGroup != null)
                 {
-                    Key = ToManagedString(m_pVisualGroup->GetKey());
-                    Comment = ToManagedString(m_pVisualGroup->GetComment());
+                    Key = Module1.ToManagedString(m_pVisualGroup->GetKey());
+                    Comment = Module1.ToManagedString(m_pVisualGroup->GetComment());
 
                     CPoint pt = new CPoint();
                     m_pVisualGroup->GetPosition(&pt);
@@ -43,7 +43,7 @@ namespace Evnofen.HardwareEditor
                     int count = m_pVisualGroup->GetElementCount();
                     for (int i = 0; i < count; i++)
                     {
-                        string strKey = ToManagedString(m_pVisualGroup->GetElementKey(i));
+                        string strKey = Module1.ToManagedString(m_pVisualGroup->GetElementKey(i));
                         if (!string.IsNullOrEmpty(strKey))
                         {
                             AddGroupElement(strKey);
@@ -101,22 +101,15 @@ namespace Evnofen.HardwareEditor
         }
 
         /// <summary>
-        /// The group was moved (its drop point is its own Left/Top): the new position is written to
-        /// the visual group. The grouped elements report their own moves.
+        /// As DropLike: handed to the parent, which a group does not have.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public virtual unsafe bool Drop(ViewModelBase sender, BaseEventArgs e)
+        public virtual bool Drop(ViewModelBase sender, BaseEventArgs e)
         {
-            if ((m_pVisualGroup == null) || (e == null))
-            {
-                return false;
-            }
+            if (GetParent() != null)
+                return GetParent().Drop(sender, e);
 
-            CPoint pt = new CPoint();
-            pt.x = (int)e.CurrentPoint.X;
-            pt.y = (int)e.CurrentPoint.Y;
-            m_pVisualGroup->SetPosition(&pt);
-            return true;
+            return false;
         }
 
         public virtual unsafe IPropertyContainer* GetPropertyContainer()
@@ -126,15 +119,6 @@ namespace Evnofen.HardwareEditor
                 return m_pVisualGroup->GetPropertyContainer();
             }
             return null;
-        }
-
-        private static unsafe string ToManagedString(ATL.AtlValue* str)
-        {
-            if (str == null)
-            {
-                return null;
-            }
-            return new string(Module1.GetString((ATL.ComStringBuffer*)str));
         }
     }
 }

@@ -15,24 +15,18 @@ namespace Evnofen.HardwareEditor
         {
             m_pParent = pParent;
             m_pVisualLed = pVisualLed;
-            m_pNative = null;
             m_pPropContainerIOS = null;
 
             // A half-built part is disposed and the exception goes on (as in CHwWatchPart).
             bool bCreateSucceeded = false;
             try
             {
-                m_pNative = Module1.CreateLedNativePart(this);
                 m_pToolTip = new CHwToolTip(this);
                 m_pMouseClickHandler = new CHwMouseClickHandler(this);
 
                 if (m_pVisualLed != null)
                 {
-                    ATL.AtlValue* pKey = m_pVisualLed->GetKey();
-                    if (pKey != null)
-                    {
-                        this.Key = new string(Module1.GetString((ATL.ComStringBuffer*)pKey));
-                    }
+                    this.Key = Module1.ToManagedString(m_pVisualLed->GetKey());
                     ATL.AtlValue* pDescription = m_pVisualLed->GetDescription();
                     if (pDescription != null)
                     {
@@ -52,7 +46,7 @@ namespace Evnofen.HardwareEditor
 
         /// <summary>
         /// The blinking is stopped (interval 0), the helpers are disposed and the bound properties
-        /// cleared; the native part goes last.
+        /// cleared.
         /// </summary>
         private unsafe void DisposeManaged()
         {
@@ -81,16 +75,10 @@ namespace Evnofen.HardwareEditor
         }
 
         /// <summary>
-        /// Deletes the native part (back-handle freed). The visual LED and the property container
-        /// belong to the host and are only dropped.
+        /// The visual LED and the property container belong to the host and are only dropped.
         /// </summary>
         private unsafe void ReleaseUnmanaged()
         {
-            if (m_pNative != null)
-            {
-                Module1.DeleteLedNativePart(m_pNative);
-                m_pNative = null;
-            }
             m_pVisualLed = null;
             m_pPropContainerIOS = null;
             m_pParent = null;

@@ -112,7 +112,7 @@ namespace Evnofen.HardwareEditor
                         if (*pText == null)
                             continue;
 
-                        if (!CheckUpdateableVisualElement(ContainerItems, &iContainerIdx, KeyOf((*pText)->GetKey())))
+                        if (!CheckUpdateableVisualElement(ContainerItems, &iContainerIdx, Module1.ToManagedString((*pText)->GetKey())))
                             ContainerItems.Insert(iContainerIdx, new CHwTextPart(this, *pText));
 
                         iContainerIdx++;
@@ -128,7 +128,7 @@ namespace Evnofen.HardwareEditor
                         if (*pLed == null)
                             continue;
 
-                        if (!CheckUpdateableVisualElement(ContainerItems, &iContainerIdx, KeyOf((*pLed)->GetKey())))
+                        if (!CheckUpdateableVisualElement(ContainerItems, &iContainerIdx, Module1.ToManagedString((*pLed)->GetKey())))
                             ContainerItems.Insert(iContainerIdx, new CHwLedPart(this, *pLed));
 
                         iContainerIdx++;
@@ -185,7 +185,7 @@ namespace Evnofen.HardwareEditor
                     if (pConnector == null)
                         continue;
 
-                    if (!CheckUpdateableVisualElement(column.ContainerItems, &iColumnIdx, KeyOf(pConnector->GetKey())))
+                    if (!CheckUpdateableVisualElement(column.ContainerItems, &iColumnIdx, Module1.ToManagedString(pConnector->GetKey())))
                         column.ContainerItems.Insert(iColumnIdx, new CHwConnectorPart(this, pConnector));
 
                     iColumnIdx++;
@@ -253,7 +253,7 @@ namespace Evnofen.HardwareEditor
         /// <summary>
         /// Disposes the elements from index on, last first.
         /// </summary>
-        private static void RemoveLeftovers(ObservableList<ElementHWBase> list, int index)
+        internal static void RemoveLeftovers(ObservableList<ElementHWBase> list, int index)
         {
             while (list.Count > index)
             {
@@ -264,14 +264,6 @@ namespace Evnofen.HardwareEditor
                 if (disposable != null)
                     disposable.Dispose();
             }
-        }
-
-        private static unsafe string KeyOf(AtlValue* pKey)
-        {
-            if (pKey == null)
-                return null;
-
-            return new string(Module1.GetString((ComStringBuffer*)pKey));
         }
 
         #endregion

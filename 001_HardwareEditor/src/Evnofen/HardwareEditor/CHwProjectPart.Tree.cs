@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using WpfHardwareEditor.ViewModels;
 using WpfHardwareEditor.ViewModels.Base;
 
-using ATL;
 using Evnofen.Common;
 using Evnofen.Project;
 
@@ -82,15 +81,7 @@ namespace Evnofen.HardwareEditor
                     }
 
                     // drop the modules that are no longer children of the root
-                    while (list.Count > iContainerIndex)
-                    {
-                        ElementHWBase leftover = list[list.Count - 1];
-                        list.RemoveAt(list.Count - 1);
-
-                        IDisposable disposable = leftover as IDisposable;
-                        if (disposable != null)
-                            disposable.Dispose();
-                    }
+                    CHwModulePart.RemoveLeftovers(list, iContainerIndex);
                 }
 
                 if (m_pUnplacedProjectPart != null)
@@ -158,7 +149,7 @@ namespace Evnofen.HardwareEditor
             for (int idx = 0; idx < count; idx++)
             {
                 IHwVisualGroup* pGroup = m_pProject->GetVisualGroup(idx);
-                string strKey = new string(Module1.GetString((ComStringBuffer*)pGroup->GetKey()));
+                string strKey = Module1.ToManagedString(pGroup->GetKey());
                 if (!list.Any(element => element.Key == strKey))
                     list.Add(new CHwGroupPart(m_pProject, pGroup));
             }

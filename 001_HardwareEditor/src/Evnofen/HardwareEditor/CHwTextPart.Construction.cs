@@ -45,14 +45,8 @@ namespace Evnofen.HardwareEditor
                 return;
             }
 
-            ATL.AtlValue* pKey = m_pVisualText->GetKey();
-            if (pKey != null)
-            {
-                this.Key = new string(Module1.GetString((ATL.ComStringBuffer*)pKey));
-            }
-
-            ATL.AtlValue* pText = m_pVisualText->GetText();
-            this.Caption = (pText != null) ? new string(Module1.GetString((ATL.ComStringBuffer*)pText)) : null;
+            this.Key = Module1.ToManagedString(m_pVisualText->GetKey());
+            this.Caption = Module1.ToManagedString(m_pVisualText->GetText());
 
             // Native coordinates are taken without scaling, as in the other parts' SetPosition.
             CPoint pt = new CPoint();

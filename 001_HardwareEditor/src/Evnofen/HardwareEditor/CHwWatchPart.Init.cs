@@ -80,7 +80,7 @@ namespace Evnofen.HardwareEditor
         {
             if (m_pWatchValue != null)
             {
-                m_pWatchValue.Text = (rstrNewValue != null) ? new string(Module1.GetString((ATL.ComStringBuffer*)rstrNewValue)) : null;
+                m_pWatchValue.Text = Module1.ToManagedString(rstrNewValue);
                 m_pWatchValue.IsReadOnly = bReadOnly;
             }
         }
