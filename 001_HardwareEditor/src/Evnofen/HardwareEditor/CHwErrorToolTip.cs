@@ -54,7 +54,7 @@ using System.Windows;
         /// </summary>
         private unsafe void DisposeManaged()
         {
-            if (m_pOwner is not null)
+            if (m_pOwner is not null && m_pOwner.GetElementHwBase() is not null)
             {
                 ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest -= this.OnActionRequest;
             }
