@@ -53,7 +53,7 @@ using System.Windows;
         /// </summary>
         private unsafe void DisposeManaged()
         {
-            if (m_pOwner != null)
+            if (m_pOwner != null && m_pOwner.GetElementHwBase() is not null)
             {
                 ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest -= this.OnActionRequest;
             }
