@@ -577,6 +577,10 @@ internal partial class Module1
 	{
 		// -2147024882 is the out-of-memory HRESULT, so it is raised as an MFC memory exception.
 		// Any other failure code becomes an OLE exception.
+		if (hr >= 0)
+		{
+			return;
+		}
 		if (hr == -2147024882)
 		{
 			AfxThrowMemoryException();
