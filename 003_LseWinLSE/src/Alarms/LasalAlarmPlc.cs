@@ -49,13 +49,12 @@ namespace LseWin.LSE.Alarms
 
         private void GotAlarm(ILasalAlarmData plcdata, ILasalAlarmConfig lsedata, uint station, uint index, bool overflow)
         {
-            if (configlist == null) return;
             if (plcdata == null) return;
 
 
             // The incoming config argument is replaced by the first config entry whose alarm
             // number matches, so the list wins over whatever the receiver passed in.
-            foreach (ILasalAlarmConfig cfg in configlist)
+            foreach (ILasalAlarmConfig cfg in configlist ?? new List<ILasalAlarmConfig>())
             {
                 if ((cfg != null) && (cfg.Alano == plcdata.Number))
                 {
