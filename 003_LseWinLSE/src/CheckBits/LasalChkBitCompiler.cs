@@ -397,7 +397,7 @@ namespace LseWin.LSE.CheckBits
                                 {
                                     // Bitwise NOT works on the 32-bit unsigned form; a value of 0
                                     // becomes 4294967295.
-                                    lex.value = (float)~((uint)lex.value);
+                                    lex.value = (double)~((uint)lex.value);
                                     inot = 0;
                                 }
 
