@@ -35,7 +35,8 @@ internal class LasalColorPalette : ArbitraryList, ILasalColorPalette
 					for (uint x = 0; x < num; x++)
 						{
 						LasalColor color = LasalColor.Create(file);
-						color.SetLabelOfMember("Color " + x);
+						if (color != null)
+							color.SetLabelOfMember("Color " + x);
 						mem_element[x] = color;
 						}
 					}
