@@ -176,7 +176,8 @@ namespace LseWin.LSE.Communication
         /// <summary>
         /// Connects to a station-less connection string and returns the first free slot from 256
         /// upward, or 0xffffffff on failure. On the first call the table does not exist yet, so 256
-        /// is taken. If every slot from 256 to 287 is taken, station stays 0xffffffff.
+        /// is taken. If every slot from 256 to 287 is taken, 0xffffffff is returned without
+        /// connecting.
         /// </summary>
         public UInt32 Online(string connection)
         {
@@ -193,6 +194,7 @@ namespace LseWin.LSE.Communication
                     }
                 }
             }
+            if (station == (uint)0xffffffff) return (uint)0xffffffff;
             // The string is upper-cased so that hash matching in SeekAlreadyDoneOnlinePort ignores
             // case.
             if (this.OnlineIntern(station, connection.ToUpper(), false))
