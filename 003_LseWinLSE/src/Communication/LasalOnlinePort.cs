@@ -288,10 +288,15 @@ namespace LseWin.LSE.Communication
         // ===> open output channel
         if (status == 1)
         {
-          // A new channel is opened on every pass that reaches status 1 and does not get further.
+          // A new channel is opened on every pass that reaches status 1; a failed one is closed again.
           ocb = Lsl32.OcbOpen();
           if (Lsl32.OnlineH(ocb, connection + ";RUNUC", 0, 0, 0, 0))
             status = 2;
+          else
+          {
+            Lsl32.OcbClose(ocb);
+            ocb = 0;
+          }
         }
 
         // ===> ip-timer
@@ -347,9 +352,14 @@ namespace LseWin.LSE.Communication
         pb.Finish();
       }
 
-      // On failure only the handle field is cleared; nothing here closes the channel.
+      // On failure an open channel is taken offline and closed, and the handle field is cleared.
       if (status != 255)
       {
+        if (ocb != 0)
+        {
+          Lsl32.OfflineH(ocb);
+          Lsl32.OcbClose(ocb);
+        }
         ocb = 0;
         return false;
       }
@@ -654,7 +664,7 @@ namespace LseWin.LSE.Communication
         if (check_alive)
         {
           error = false;
-          if (KeepAlive())
+          if (KeepAlive() && (errorcnt == 0))
           {
             uint crc = Lsl32.GetDescCrc(ocb);
             reconnect = true;
