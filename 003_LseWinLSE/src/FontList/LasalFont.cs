@@ -46,8 +46,7 @@ namespace LseWin.LSE.FontList
         #region ILasalListMember Member
 
         /// <summary>
-        /// The hash is taken from the label given at creation, not from Name, so renaming does not
-        /// change it; a null label throws here.
+        /// The hash is taken from the label, not from Name; a null label throws here.
         /// </summary>
         public int GetCrcOfMember()
         {
@@ -56,12 +55,12 @@ namespace LseWin.LSE.FontList
 
         public string GetLabelOfMember()
         {
-            return Name;
+            return label;
         }
 
         public void SetLabelOfMember(string name)
         {
-            Name = name;
+            label = name;
         }
 
         #endregion

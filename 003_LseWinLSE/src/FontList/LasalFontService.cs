@@ -61,7 +61,7 @@ namespace LseWin.LSE.FontList
             ILasalFont mem_font = project.FontList.Get(fontindex) as ILasalFont;
             if (mem_font != null)
             {
-                return XChange(mem_font.Name, fontfilename, size, bold, italic, underline);
+                return XChange(project.FontList.GetLabel(fontindex), fontfilename, size, bold, italic, underline);
             }
             return false;
         }
