@@ -243,8 +243,8 @@ namespace LseWin.LSE.Functions
             {
                 for (uint i = 0; i < mem_FunctionLine.Length; i++)
                 {
-                    // Null lines are not skipped here, unlike in Call.
-                    if (mem_FunctionLine[i].Overload(loader, main))
+                    // Null lines are skipped here, as in Call.
+                    if (mem_FunctionLine[i] != null && mem_FunctionLine[i].Overload(loader, main))
                         ret = true;
                 }
             }
