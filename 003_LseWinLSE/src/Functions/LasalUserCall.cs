@@ -4,6 +4,7 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 
 namespace LseWin.LSE.Functions
 {
@@ -25,12 +26,16 @@ namespace LseWin.LSE.Functions
     private BackgroundWorker ToolCatBackWork;
     private SaveFileDialog ToolCatSaveDlg;
     private OpenFileDialog ToolCatLoadDlg;
+    private readonly Dispatcher dispatcher;
 
     public LasalUserCall (ILasalProject main)
     {
       used = 0;
       mem_ucn = null;
       project = main;
+      // The project makes this object on its UI thread; a runtime in a native host has no
+      // Application whose dispatcher could be asked.
+      dispatcher = Dispatcher.CurrentDispatcher;
       ToolCatBusy = false;
       ToolCatBackWork = null;
       Set (102, UserCallSaveToolCat);
@@ -63,8 +68,8 @@ namespace LseWin.LSE.Functions
     }
 
     /// <summary>
-    /// Runs on a worker thread, but the dialog is created and shown there, and then reused for
-    /// later calls.
+    /// Runs on a worker thread; the dialog is created there but shown on the UI thread, and then
+    /// reused for later calls.
     /// </summary>
     private void BackWorkSaveToolCat_DoWork (object sender,
       DoWorkEventArgs e)
@@ -81,7 +86,7 @@ namespace LseWin.LSE.Functions
           Filter = "Textfile (*.txt)|*.txt"
         };
       }
-      bool? result = ToolCatSaveDlg.ShowDialog ();
+      bool? result = dispatcher.Invoke (() => ToolCatSaveDlg.ShowDialog ());
       // Proceeds only when the dialog returned true; HasValue is already covered by
       // GetValueOrDefault.
       if (result.GetValueOrDefault () && result.HasValue)
@@ -126,7 +131,7 @@ namespace LseWin.LSE.Functions
         };
       }
 
-      bool? result = ToolCatLoadDlg.ShowDialog ();
+      bool? result = dispatcher.Invoke (() => ToolCatLoadDlg.ShowDialog ());
       if (result.GetValueOrDefault () && result.HasValue)
       {
         Variables.LasalToolCat t = new Variables.LasalToolCat (project);
