@@ -208,15 +208,17 @@ namespace LseWin.LSE.Images {
                                 // Bright greys blend from the tint colour up to white, dark greys
                                 // from black up to the tint; value 255 gives 255, value 128 gives
                                 // the tint.
-                                if (g > 127) {
+                                if (r > 127) {
                                     r = (byte)((((imib) * (r - 128)) + 64) / 127 + ib);
-
-                                    g = (byte)((((imig) * (g - 128)) + 64) / 127 + ig);
                                     b = (byte)((((imir) * (b - 128)) + 64) / 127 + ir);
                                 } else {
                                     r = (byte)(((r * ib) + 63) / 127);
-                                    g = (byte)(((g * ig) + 63) / 127);
                                     b = (byte)(((b * ir) + 63) / 127);
+                                }
+                                if (g > 127) {
+                                    g = (byte)((((imig) * (g - 128)) + 64) / 127 + ig);
+                                } else {
+                                    g = (byte)(((g * ig) + 63) / 127);
                                 }
                             }
                         }
