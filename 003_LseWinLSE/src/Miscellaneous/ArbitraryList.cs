@@ -175,6 +175,7 @@ namespace LseWin.LSE.Miscellaneous
                                             tmp.SetLabelOfMember(str);
                                         }
                                     }
+                                    MakeTable();
                                 }
                             }
                         }
