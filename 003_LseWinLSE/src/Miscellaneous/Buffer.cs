@@ -38,8 +38,8 @@ namespace LseWin.LSE.Miscellaneous
         {
             for (uint count = 0; count < memo.Length; count++)
             {
-                // Uses Equals on the stored element, so a null stored reference type throws.
-                if (memo[count].Equals(element))
+                // Uses the static object.Equals, so a null stored reference type is compared safely.
+                if (object.Equals(memo[count], element))
                 {
                     return true;                           //found already exists -> true
                 }
@@ -58,16 +58,16 @@ namespace LseWin.LSE.Miscellaneous
                     return;
                 }
                 uint i = 0;
-                // Sized for one removal; with duplicates present, the slots after the last copied
-                // element stay at default(T).
+                // Sized for one removal; trimmed to the number of copied elements afterwards.
                 T[] newmemo = new T[memo.Length - 1];
                 for (uint count = 0; count < memo.Length; count++)
                 {
-                    if (!memo[count].Equals(element))
+                    if (!object.Equals(memo[count], element))
                     {
                         newmemo[i++] = memo[count];
                     }
                 }
+                Array.Resize(ref newmemo, (int)i);
                 memo = newmemo;
             }
         }
