@@ -47,6 +47,7 @@ namespace LseWin.LSE.Miscellaneous {
       private String MakeStrValue(Int64 val, UInt32 length, Boolean leading_zero) {
          String result = val.ToString();
          if(false == leading_zero) return result;
+         if(GetDigits(val) > length) return result;
 
          switch(length - GetDigits(val)) {
             case 0: return result;
@@ -78,6 +79,7 @@ namespace LseWin.LSE.Miscellaneous {
 
             if(vl.Ima == VarLabelIma.VarNo) {
                ILasalVariable lv = this.project.VariableList.Get((UInt32)vl.Value);
+               if(null == lv) return result;
                if(lv.Vartype == VarType.VtStr) {
                   String str;
                   if(this.project.VariableList.GetString(out str, vl, add_to_reflist)) {
@@ -145,6 +147,7 @@ namespace LseWin.LSE.Miscellaneous {
                      case VarType.VtUnsignedDecimal:
                      case VarType.VtSignedDecimal:
                      case VarType.VtBitmap:
+                     case VarType.VtHexDecimal:
                         ILasalUnit unit = null;
                         if(true == use_recalculation) {
                            unit = this.project.VariableList.GetUnit(varno);
@@ -742,7 +745,11 @@ namespace LseWin.LSE.Miscellaneous {
                   case '[':
                      pzi--;
                      Boolean inc_pre;
+                     String before_add = src;
                      src = this.DoAddition(src, preselect, pzi, vl, parameter, out inc_pre, xindex_varno, languageid);
+                     if(before_add == src) {
+                        pzi++;
+                     }
                      if(true == inc_pre) {
                         preselect++;
                      }
@@ -999,7 +1006,7 @@ namespace LseWin.LSE.Miscellaneous {
          return result;
       }
       /// <summary>
-      /// Missing minutes or seconds count as 0. A 'p' anywhere in the text moves hours 1..12 into
+      /// Missing minutes or seconds count as 0. A 'p' anywhere in the text moves hours 1..11 into
       /// the afternoon by adding 12; invalid input gives UInt32.MaxValue.
       /// </summary>
       public UInt32 ToTime(String src) {
@@ -1020,7 +1027,7 @@ namespace LseWin.LSE.Miscellaneous {
                   sec = 0.0;
                }
                if(src.Contains('p') || src.Contains('P')) { // AM-/PM-Format -> 24h-Format für weitere Berechnung aufbereiten
-                  if(hour >= 1.0 && hour < 13.0) {
+                  if(hour >= 1.0 && hour < 12.0) {
                      hour += 12.0;
                   }
                }
