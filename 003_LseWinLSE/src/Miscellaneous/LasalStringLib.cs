@@ -105,7 +105,7 @@ namespace LseWin.LSE.Miscellaneous
             }
             else
             {
-                dst = null;
+                dst = (StrLen(dst) > 0) ? dst : null;
             }
             return dst;
         }
