@@ -205,6 +205,7 @@ namespace LseWin.LSE.Miscellaneous
 		public void Close() {
 			data = null;
             Name = null;
+            lsecrc32_valid = false;
 			error = ErrorState.FileNotOpen;
 		}
 		
