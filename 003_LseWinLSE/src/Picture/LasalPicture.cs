@@ -255,12 +255,12 @@ namespace LseWin.LSE.Picture {
                             room.Y2 = grRoom.Y2;
                         }
                         globalmask.AddXYOffset(-room.X1, -room.Y1);
-                        // Subtracting the negated corner adds it back to the room bounds after
+                        // Subtracting the corner moves the room bounds the same way
                         // AddXYOffset has moved the elements.
-                        globalmask.Room.X2 -= -room.X1;
-                        globalmask.Room.X1 -= -room.X1;
-                        globalmask.Room.Y1 -= -room.Y1;
-                        globalmask.Room.Y2 -= -room.Y1;
+                        globalmask.Room.X2 -= room.X1;
+                        globalmask.Room.X1 -= room.X1;
+                        globalmask.Room.Y1 -= room.Y1;
+                        globalmask.Room.Y2 -= room.Y1;
                     }
                 }
                 int w = room.X2 - room.X1 + 1; // Die Breiten sind hier mit+1 richtig gerechnet, bisher wurde einigemale die +1 vergessen
@@ -270,10 +270,10 @@ namespace LseWin.LSE.Picture {
                 if (room.X1 > 0 || room.Y1 > 0) {
                     picturemask.AddXYOffset(-room.X1, -room.Y1);
                     // Anpasseung fuer Picturemask_Room
-                    picturemask.Room.X2 -= -room.X1;
-                    picturemask.Room.X1 -= -room.X1;
-                    picturemask.Room.Y1 -= -room.Y1;
-                    picturemask.Room.Y2 -= -room.Y1;
+                    picturemask.Room.X2 -= room.X1;
+                    picturemask.Room.X1 -= room.X1;
+                    picturemask.Room.Y2 -= room.Y1;
+                    picturemask.Room.Y1 -= room.Y1;
                 }
 
                 // The simulator window uses these values
