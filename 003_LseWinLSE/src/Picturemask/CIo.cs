@@ -226,11 +226,11 @@ namespace LseWin.LSE.Picturemask
 			}
 			else
 			{
-				p.ColorBackground = ColorBackground.Get();
-				p.ColorHatch = ColorHatch.Get();
-				p.ColorText = ColorText.Get();
-				p.ColorTopLeft = ColorFrameTopLeft.Get();
-				p.ColorBottomRight = ColorFrameBottomRight.Get();
+				if (ColorBackground != null) p.ColorBackground = ColorBackground.Get();
+				if (ColorHatch != null) p.ColorHatch = ColorHatch.Get();
+				if (ColorText != null) p.ColorText = ColorText.Get();
+				if (ColorFrameTopLeft != null) p.ColorTopLeft = ColorFrameTopLeft.Get();
+				if (ColorFrameBottomRight != null) p.ColorBottomRight = ColorFrameBottomRight.Get();
 			}
 		}
 		
@@ -267,11 +267,11 @@ namespace LseWin.LSE.Picturemask
 			}
 			else
 			{
-				p.ColorBackground = ColorBackground.Get();
-				p.ColorHatch = ColorHatch.Get();
-				p.ColorText = ColorText.Get();
-				p.ColorTopLeft = ColorFrameTopLeft.Get();
-				p.ColorBottomRight = ColorFrameBottomRight.Get();
+				if (ColorBackground != null) p.ColorBackground = ColorBackground.Get();
+				if (ColorHatch != null) p.ColorHatch = ColorHatch.Get();
+				if (ColorText != null) p.ColorText = ColorText.Get();
+				if (ColorFrameTopLeft != null) p.ColorTopLeft = ColorFrameTopLeft.Get();
+				if (ColorFrameBottomRight != null) p.ColorBottomRight = ColorFrameBottomRight.Get();
 			}
 		}
 		
@@ -308,11 +308,11 @@ namespace LseWin.LSE.Picturemask
 			}
 			else
 			{
-				p.ColorBackground = ColorBackground.Get();
-				p.ColorHatch = ColorHatch.Get();
-				p.ColorText = ColorText.Get();
-				p.ColorTopLeft = ColorFrameTopLeft.Get();
-				p.ColorBottomRight = ColorFrameBottomRight.Get();
+				if (ColorBackground != null) p.ColorBackground = ColorBackground.Get();
+				if (ColorHatch != null) p.ColorHatch = ColorHatch.Get();
+				if (ColorText != null) p.ColorText = ColorText.Get();
+				if (ColorFrameTopLeft != null) p.ColorTopLeft = ColorFrameTopLeft.Get();
+				if (ColorFrameBottomRight != null) p.ColorBottomRight = ColorFrameBottomRight.Get();
 			}
 		}
 		
