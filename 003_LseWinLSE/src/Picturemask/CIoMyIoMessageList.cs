@@ -166,6 +166,12 @@ namespace LseWin.LSE.Picturemask
       Fill(20);
 
       // start watching for new messags in this buffer
+      if (watch_timer == null)
+      {
+        watch_timer = new System.Windows.Threading.DispatcherTimer();
+        watch_timer.Interval = TimeSpan.FromMilliseconds(27);
+        watch_timer.Tick += new EventHandler(WatchTimerMethod);
+      }
       watch_timer.Start();
     }
 
