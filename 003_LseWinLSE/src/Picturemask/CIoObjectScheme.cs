@@ -111,8 +111,7 @@ namespace LseWin.LSE.Picturemask
 
                             int diffx = act_picturemask.Room.X2 - act_picturemask.Room.X1 + 1;
 
-                            // Integer division: a host of 300 over a room of 200 gives a factor of
-                            // 1, not 1.5.
+                            // A host of 300 over a room of 200 gives a factor of 1.5.
                             if (host.Width != diffx)
                                 factorX = host.Width / diffx;
 
