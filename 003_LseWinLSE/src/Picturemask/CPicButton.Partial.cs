@@ -663,10 +663,10 @@ namespace LseWin.LSE.Picturemask
 		
 		public override bool IsFocusableWithKeyboard(bool preselect)
 		{
-			// Buttons set to stop only on writable variables are never reached by keyboard focus;
-			// all others follow the preselect request.
+			// Buttons set to stop only on writable variables are reached by keyboard focus only
+			// while their variable is writable; all others follow the preselect request.
 			if(cursorstop_selector == ECursorStopSelector.StopOnlyWritableVariables)
-				return false;
+				return preselect && server != null && !Writeprotected;
 			else
 				return preselect;
 		}
