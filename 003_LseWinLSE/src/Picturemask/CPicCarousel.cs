@@ -371,11 +371,11 @@ namespace LseWin.LSE.Picturemask
 		}
 
 		/// <summary>
-		/// Lookup is delegated to the first item alone; an empty item array would throw here.
+		/// Lookup is delegated to the first item alone; an empty item array yields null.
 		/// </summary>
 		public override IPicBase GetElement(int posx, int posy)
 		{
-			if (MemKaru != null)
+			if (MemKaru != null && MemKaru.Length > 0)
 			{
 				return MemKaru[0].GetElement(posx, posy);
 			}
