@@ -44,6 +44,11 @@ namespace LseWin.LSE.Picturemask
         /// </summary>
         protected override void OnRender(DrawingContext drawingContext)
         {
+            if (player != null)
+            {
+                player.MediaEnded -= player_MediaEnded;
+                player.Close();
+            }
             player = new MediaPlayer();
             Uri m_Uri = new Uri(dpne);
             player.Open(m_Uri);
