@@ -1034,7 +1034,11 @@ namespace LseWin.LSE.Project
          // Windows are closed before the picture, hooks and lists end; the lists are then
          // recreated so the object can load another project.
          CloseWindow(null);
-         if(picture != null) { picture.OnEnd(); }
+         if(picture != null) { picture.OnEnd(); picture = null; }
+         globalpicture = null;
+         dashboard = null;
+         is_global_picture_on_screen = false;
+         IsInitialized = false;
          if (HookService != null) { HookService.Offline(); HookService.Close(); }
          if(OnProjectEnd != null) { OnProjectEnd(this); }
          VariableList.OnEnd();
@@ -1299,6 +1303,7 @@ namespace LseWin.LSE.Project
          // LseProjectCrc keep their old values and false is returned.
          if (projectlist.ReadFile(ProjectPath + ne) == true)
          {
+            lsecrcfile_crc = 0;
             this.LseProjectCrc = projectlist.LseCrc32;
             ProjectList = projectlist;
             ret = true;
