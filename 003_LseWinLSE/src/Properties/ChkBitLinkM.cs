@@ -80,7 +80,6 @@ namespace LseWin.LSE.Properties {
             // Once done is set (static check-bit mode), the cached state is returned and no change
             // is reported until Overload clears done.
             if(this.done) {
-                has_changed = false;
                 return act_state;
             }
 
