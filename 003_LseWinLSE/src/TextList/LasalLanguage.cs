@@ -34,7 +34,8 @@ namespace LseWin.LSE.TextList
       if (memTextlist != null)
       {
         for (Int32 i = 0; i < memTextlist.Count; i++)
-          memTextlist[i].Dispose();
+          if (memTextlist[i] != null)
+            memTextlist[i].Dispose();
         memTextlist = null;
       }
       LanguageInfo = null;
