@@ -259,8 +259,16 @@ namespace LseWin.LSE.Variables
                 {
                     // Limits are added before the variable itself, so on loading they are set
                     // first and the value is checked against the loaded limits.
+                    if (varno < Inserted.Length)
+                    {
+                        Inserted[varno] = true;
+                    }
                     AddEntry(var.LoLimit); // add lowlimit
                     AddEntry(var.HiLimit); // add highlimit
+                    if (varno < Inserted.Length)
+                    {
+                        Inserted[varno] = false;
+                    }
                     return Insert(varno, var.IsTypeString());
                 }
             }
@@ -373,7 +381,8 @@ namespace LseWin.LSE.Variables
             if (project != null)
             {
                 LseWin.LSE.Miscellaneous.FileSave file = new Miscellaneous.FileSave();
-                if (file.Open(dpne) == true)
+                Boolean opened = file.Open(dpne);
+                if (opened == true)
                 {
                     project.MessageBuffer.AddMessage(LseWin.LSE.Messages.LasalMessageType.System, "Save Toolcat [" + dpne + "]");
                     // The header result is not checked; a failed write still goes on to the
@@ -396,10 +405,10 @@ namespace LseWin.LSE.Variables
                     project.MessageBuffer.AddMessage(LseWin.LSE.Messages.LasalMessageType.System, "Save Toolcat Ready.");
                 }
 
-                // Close is called even when Open failed, and true is returned as long as a project
-                // exists, whether or not the file opened.
+                // Close is called even when Open failed, and true is returned only when the file
+                // opened.
                 file.Close();
-                return true;
+                return opened;
             }
             return false;
         }
@@ -588,17 +597,22 @@ namespace LseWin.LSE.Variables
                 int i;
                 int position = line.Length;
                 int end = line.Length - 1;
+                Boolean quoted = false;
 
                 // Stops one char short of the end, because a match needs two chars.
                 for (i = 0; i < end; i++)
                 {
-                    if ((line[i] == '/') && (line[i + 1] == '/'))
+                    if (line[i] == '"')
+                    {
+                        quoted = !quoted;
+                    }
+                    else if ((quoted == false) && (line[i] == '/') && (line[i + 1] == '/'))
                     {
                         position = i;
                         break;
                     }
                 }
-                // Everything from the first "//" on is dropped, even inside a quoted value.
+                // Everything from the first "//" outside a quoted value on is dropped.
                 return line.Substring(0, position);
 
             }
