@@ -51,7 +51,7 @@ namespace LseWin.LSE.Variables
 						supresscom = true;
 						project.Connection.SuppressDynamic = true;
 					}
-					foreach (KeyValuePair<VariableChangeDelegate, ILasalVariableWatch> kvp in list)
+					foreach (KeyValuePair<VariableChangeDelegate, ILasalVariableWatch> kvp in new List<KeyValuePair<VariableChangeDelegate, ILasalVariableWatch>>(list))
 					{
 						var watch = kvp.Value;
 						if (watch != null)
