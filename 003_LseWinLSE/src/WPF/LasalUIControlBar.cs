@@ -165,7 +165,7 @@ namespace LseWin.LSE.WPF
          {
 			double range = this.value_max - this.value_min;
 			double fill  = val * this.Height  / range;
-			double y1    = 0;
+			double y1    = this.Height;
 
 			if(this.value_min < 0)
 				y1 = this.Height - ( - this.value_min   * this.Height / range);
