@@ -228,6 +228,12 @@ namespace LseWin.LSE.WPF
             base.OnClosing(e);
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            base.OnClosed(e);
+        }
+
         protected override void OnPreviewKeyDown(System.Windows.Input.KeyEventArgs e)
         {
             if (Picture != null)
