@@ -122,7 +122,7 @@ namespace Evnofen.VisualObjView
 
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposing)
+            if (disposing)
             {
                 this.ReleaseControllers();
             }
