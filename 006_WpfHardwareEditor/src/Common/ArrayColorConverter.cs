@@ -53,7 +53,7 @@ namespace WpfHardwareEditor.Common
 
                 // The new value is read through its text form, so both numbers and numeric strings
                 // are accepted; other text leaves the background unchanged.
-                if (int.TryParse(e.NewValue.ToString(), out newColor))
+                if (e.NewValue != null && int.TryParse(e.NewValue.ToString(), out newColor))
                 {
                     switch (newColor)
                     {

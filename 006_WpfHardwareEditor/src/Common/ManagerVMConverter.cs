@@ -17,13 +17,13 @@ namespace WpfHardwareEditor.Common
 
         /// <summary>
         /// Replaces the element's DataContext with the view model registered under the attached
-        /// value's text; a null value throws on ToString.
+        /// value's text; a null value gives a null DataContext.
         /// </summary>
         static void DoConvertChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var element = d as FrameworkElement;
             if (element != null)
-                element.DataContext = ViewModelManager.GetViewModel(e.NewValue.ToString());
+                element.DataContext = ViewModelManager.GetViewModel(e.NewValue?.ToString());
         }
 
     }
