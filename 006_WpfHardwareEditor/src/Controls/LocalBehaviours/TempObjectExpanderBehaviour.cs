@@ -39,10 +39,12 @@ namespace WpfHardwareEditor.Controls.LocalBehaviours
                 // attached.
                 if ((bool)e.NewValue)
                 {
-                    // ActualHeight is zero before load, so measuring waits for Loaded.
+                    // ActualHeight is zero before load, so measuring waits for Loaded. Loaded stays
+                    // attached, so the panel is measured and wired again each time it is reloaded.
+                    element.Loaded -= element_Loaded;
+                    element.Loaded += element_Loaded;
                     if (!element.IsLoaded)
                     {
-                        element.Loaded += element_Loaded;
                         element.Unloaded += element_Unloaded;
                     }
                     else
@@ -58,7 +60,6 @@ namespace WpfHardwareEditor.Controls.LocalBehaviours
             var element = sender as FrameworkElement;
             if (element != null)
             {
-                element.Loaded -= element_Loaded;
                 element.Unloaded -= element_Unloaded;
             }
         }
