@@ -145,8 +145,8 @@ namespace WpfHardwareEditor.ViewModels.Elements
         }
         public override void RequestActionHandling(object args)
         {
-            // Each selected source is copied; a copy that is not an ElementHWBase is skipped, and
-            // a null source would throw.
+            // Each selected source is copied; a source or copy that is not an ElementHWBase is
+            // skipped.
             if (EventType == Events.DROPELEMENT && DropAllowed && args != null && args is BaseEventArgs)
             {
                 BaseEventArgs dargs = args as BaseEventArgs;
@@ -155,7 +155,7 @@ namespace WpfHardwareEditor.ViewModels.Elements
                 {
                     ElementHWBase dragValue = source as ElementHWBase;
 
-                    ElementHWBase elementValue = dragValue.GetCopy() as ElementHWBase;
+                    ElementHWBase elementValue = dragValue == null ? null : dragValue.GetCopy() as ElementHWBase;
 
                     if (elementValue == null)
                     {
