@@ -51,11 +51,17 @@ namespace WpfHardwareEditor.ViewModels.Elements
         #region Events
 
         /// <summary>
-        /// Only added items get hooked; removed items keep their handler. The unsubscribe before
+        /// Added items get hooked and removed items are unhooked. The unsubscribe before
         /// subscribe stops a re-added item from firing twice.
         /// </summary>
         private void _containerItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.OldItems != null && e.OldItems.Count > 0)
+            {
+                foreach (var item in e.OldItems.Cast<ViewModelBase>())
+                    item.PropertyChanged -= element_PropertyChanged;
+            }
+
             if (e.NewItems != null && e.NewItems.Count > 0)
             {
                 foreach (var item in e.NewItems.Cast<ViewModelBase>())
@@ -125,8 +131,8 @@ namespace WpfHardwareEditor.ViewModels.Elements
 
                     // An index equal to Count is not inserted, so hovering or dropping on the last
                     // element leaves no placeholder and InsertionIndex unchanged. A -1 index
-                    // passes this check, and Insert rejects it with an exception.
-                    if (index < ContainerItems.Count)
+                    // is not inserted either.
+                    if (index >= 0 && index < ContainerItems.Count)
                     {
                         ViewModelManager.InsertionIndex = index;   
                         ContainerItems.Insert(index, _dummyElement);
