@@ -83,7 +83,7 @@ namespace WpfMvvmCore.Behaviours
 		}
 
 		/// <summary>
-		/// Loaded is unhooked too, so a reloaded Thumb stays inert until IsDraggable is set again.
+		/// Loaded and Unloaded stay hooked, so a reloaded Thumb gets its drag handlers again.
 		/// </summary>
 		private static void dragElement_Unloaded(object sender, RoutedEventArgs e)
 		{
@@ -92,9 +92,7 @@ namespace WpfMvvmCore.Behaviours
 
 			dragElement.DragDelta -= dragElement_DragDelta;
 			dragElement.DragCompleted -= dragElement_DragCompleted;
-			dragElement.Loaded -= dragElement_Loaded;
 			dragElement.DragStarted -= dragElement_DragStarted;
-			dragElement.Unloaded -= dragElement_Unloaded;
 		}
 
 		/// <summary>
@@ -145,6 +143,8 @@ namespace WpfMvvmCore.Behaviours
 					scrollViewer.ResizeToContent();
 				}
 			}
+
+			CleanUpSnappedDevice();
 
 			//Reset global fields
 			_dragElement = null;
@@ -198,6 +198,19 @@ namespace WpfMvvmCore.Behaviours
 
 		private static void dragElement_Loaded(object sender, RoutedEventArgs e)
 		{
+			// A reloaded Thumb gets back the drag handlers that Unloaded removed, while IsDraggable
+			// is still true.
+			var thumb = sender as Thumb;
+			if (thumb != null && (bool) thumb.GetValue(IsDraggableProperty))
+			{
+				thumb.DragDelta -= dragElement_DragDelta;
+				thumb.DragDelta += dragElement_DragDelta;
+				thumb.DragCompleted -= dragElement_DragCompleted;
+				thumb.DragCompleted += dragElement_DragCompleted;
+				thumb.DragStarted -= dragElement_DragStarted;
+				thumb.DragStarted += dragElement_DragStarted;
+			}
+
 			var contentCtrl = (sender as FrameworkElement).FindVisualParent<ContentControl>();
 
 			if (contentCtrl == null || contentCtrl.DataContext == null) return;
@@ -233,8 +246,11 @@ namespace WpfMvvmCore.Behaviours
 			// visual.
 			viewModel.SetValue("ContentCtrl", contentCtrl);
 
+			viewModel.PropertyChanged -= ElementMargin_PropertyChanged;
 			viewModel.PropertyChanged += ElementMargin_PropertyChanged;
+			viewModel.DisposingWatch -= viewModel_DisposingWatch;
 			viewModel.DisposingWatch += viewModel_DisposingWatch;
+			viewModel.ActionRequest -= viewModel_ActionRequest;
 			viewModel.ActionRequest += viewModel_ActionRequest;
 		}
 
