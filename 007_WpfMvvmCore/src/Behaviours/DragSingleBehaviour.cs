@@ -91,13 +91,12 @@ namespace WpfMvvmCore.Behaviours
             Thumb dragElement = sender as Thumb;
             if (dragElement != null)
             {
-                // Unloaded is never removed here, so after a reload the handlers are not attached
-                // again by this path.
+                // Unloaded and Loaded stay attached, so the handlers are attached again when the
+                // element is loaded again.
                 dragElement.DragDelta -= dragElement_DragDelta;
                 dragElement.DragDelta -= dragElement_DragDelta;
                 dragElement.DragStarted -= dragElement_DragStarted;
                 dragElement.DragCompleted -= dragElement_DragCompleted;
-                dragElement.Loaded -= dragElement_Loaded;
                 dragElement.MouseMove -= dragElement_MouseMove;
             }
         }
@@ -235,11 +234,24 @@ namespace WpfMvvmCore.Behaviours
         /// <summary>
         /// Fills in sizes still NaN once layout exists. A detail panel gets only its MinWidth as
         /// width, and then the method returns. Other elements take their rendered size, converted
-        /// to millimetres.
+        /// to millimetres. The drag handlers that Unloaded removed are attached again first.
         /// </summary>
         private static void dragElement_Loaded(object sender, RoutedEventArgs e)
         {
             FrameworkElement dragElement = sender as FrameworkElement;
+
+            Thumb thumb = sender as Thumb;
+            if (thumb != null)
+            {
+                thumb.DragDelta -= dragElement_DragDelta;
+                thumb.DragDelta += dragElement_DragDelta;
+                thumb.DragStarted -= dragElement_DragStarted;
+                thumb.DragStarted += dragElement_DragStarted;
+                thumb.DragCompleted -= dragElement_DragCompleted;
+                thumb.DragCompleted += dragElement_DragCompleted;
+                thumb.MouseMove -= dragElement_MouseMove;
+                thumb.MouseMove += dragElement_MouseMove;
+            }
 
             if (dragElement != null && dragElement.DataContext is IInteractionObject)
             {
@@ -386,14 +398,14 @@ namespace WpfMvvmCore.Behaviours
                                             }
                                             else if (value.LeftPosition.GetPixelValue() > lRight - parentControl.ActualWidth && !Utilities.IsPinnedElementOutOfRange(parentControl, false))
                                             {
-                                                if (e.HorizontalChange > 0 && bindingModel.Width - e.HorizontalChange >= bindingModel.MinWidth)
+                                                if (e.HorizontalChange > 0 && bindingModel.Width - e.HorizontalChange.GetMillimeterValue() >= bindingModel.MinWidth)
                                                 {
                                                     if (marginElement.MarginLeftOverflow == 0)
                                                     {
                                                         marginElement.MarginLeftOverflow = bindingModel.Width;
                                                     }
 
-                                                    bindingModel.Width -= e.HorizontalChange;
+                                                    bindingModel.Width -= e.HorizontalChange.GetMillimeterValue();
                                                 }
 
                                                 // Sticks the panel to the right edge with a 1.5 mm
@@ -429,14 +441,14 @@ namespace WpfMvvmCore.Behaviours
                                             {
                                                 value.TopPosition = lBottom.GetMillimeterValue() - parentControl.ActualHeight.GetMillimeterValue() - (detailElement.IsExpanded ? 1.5 : 0.5);
 
-                                                if (e.VerticalChange > 0 && bindingModel.Height - e.VerticalChange >= 0)
+                                                if (e.VerticalChange > 0 && bindingModel.Height - e.VerticalChange.GetMillimeterValue() >= 0)
                                                 {
                                                     if (marginElement.MarginTopOverflow == 0)
                                                     {
                                                         marginElement.MarginTopOverflow = bindingModel.Height;
                                                     }
 
-                                                    bindingModel.Height -= e.VerticalChange;
+                                                    bindingModel.Height -= e.VerticalChange.GetMillimeterValue();
                                                 }
                                             }
                                             else if (e.VerticalChange < 0 && marginElement.MarginTopOverflow > 0)
