@@ -24,7 +24,7 @@ namespace WpfMvvmCore.Behaviours
 
         /// <summary>
         /// Static, so shared across all windows; the key is the data item's ProjectionKey and an
-        /// entry lives only until its control unloads.
+        /// entry lives only until a rectangle painted with its control unloads.
         /// </summary>
         private static Dictionary<string, ContentControl> _projectionElements = new Dictionary<string, ContentControl>();
 
@@ -36,6 +36,15 @@ namespace WpfMvvmCore.Behaviours
 
             // Hooked on every change, so setting the name again adds another Loaded handler.
             shape.Loaded += control_Loaded;
+            shape.Unloaded += shape_Unloaded;
+        }
+
+        private static void shape_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var shape = sender as Rectangle;
+            var brush = shape != null ? shape.Fill as VisualBrush : null;
+            if (brush != null)
+                content_Unloaded(brush.Visual, e);
         }
 
         private static void control_Loaded(object sender, RoutedEventArgs e)
@@ -104,7 +113,7 @@ namespace WpfMvvmCore.Behaviours
             if (ctrl != null)
             {
                 var key = ctrl.GetValue("ContentCtrl", null) as string;
-                if (key != null && _projectionElements.ContainsKey(key))
+                if (key != null && _projectionElements.ContainsKey(key) && _projectionElements[key] == ctrl)
                 {
                     _projectionElements.Remove(key);
                 }
