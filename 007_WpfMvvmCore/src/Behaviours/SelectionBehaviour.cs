@@ -63,9 +63,9 @@ namespace WpfMvvmCore.Behaviours
 
             if (fe != null)
             {
+                // Loaded and Unloaded stay attached, so a reloaded element gets PreviewMouseDown
+                // again.
                 fe.PreviewMouseDown -= new MouseButtonEventHandler(element_PreviewMouseDown);
-                fe.Loaded -= new RoutedEventHandler(element_Loaded);
-                fe.Unloaded -= new RoutedEventHandler(element_Unloaded);
             }
         }
 
@@ -129,6 +129,7 @@ namespace WpfMvvmCore.Behaviours
                     if ((last != null && last == current)
                         || CheckCurrentSelection(current, e))
                     {
+                        ViewModelManager.HandleUndoRedo = true;
                         return;
                     }
 
@@ -173,6 +174,9 @@ namespace WpfMvvmCore.Behaviours
 
             if (element != null)
             {
+                element.PreviewMouseDown -= new MouseButtonEventHandler(element_PreviewMouseDown);
+                element.PreviewMouseDown += new MouseButtonEventHandler(element_PreviewMouseDown);
+
                 bool isMain = false;
 
                 if (element.DataContext != null &&
