@@ -59,14 +59,14 @@ namespace WpfMvvmCore.Behaviours
         }
 
         /// <summary>
-        /// Detaches this Viewbox and the hover, press and release handlers of its first inner grid.
+        /// Detaches the hover, press and release handlers of its first inner grid, and this handler;
+        /// Loaded, which stays attached, attaches them again.
         /// </summary>
         private static void viewBox_Unloaded(object sender, RoutedEventArgs e)
         {
             Viewbox viewBox = sender as Viewbox;
             if (viewBox != null)
             {
-                viewBox.Loaded -= viewBox_Loaded;
                 viewBox.Unloaded -= viewBox_Unloaded;
             }
 
@@ -85,10 +85,20 @@ namespace WpfMvvmCore.Behaviours
         private static void viewBox_Loaded(object sender, RoutedEventArgs e)
         {
             Viewbox viewBox = sender as Viewbox;
+            if (viewBox != null)
+            {
+                viewBox.Unloaded -= viewBox_Unloaded;
+                viewBox.Unloaded += viewBox_Unloaded;
+            }
 
             Grid grid = Utilities.FindVisualChild<Grid>(viewBox);
             if (grid != null)
             {
+                if (DependencyPropertyHelper.GetValueSource(grid, SingleSelectionProperty).BaseValueSource != BaseValueSource.Default)
+                {
+                    grid.PreviewMouseUp -= grid_PreviewMouseUp;
+                    grid.PreviewMouseUp += grid_PreviewMouseUp;
+                }
                 grid.MouseEnter -= grid_MouseEnter;
                 grid.MouseEnter += grid_MouseEnter;
                 grid.MouseLeave -= grid_MouseLeave;
