@@ -35,6 +35,22 @@ namespace WpfMvvmCore.Behaviours {
 
                 textbox.Unloaded -= textbox_Unloaded;
                 textbox.Unloaded += textbox_Unloaded;
+
+                textbox.Loaded -= textbox_Loaded;
+                textbox.Loaded += textbox_Loaded;
+            }
+        }
+
+        private static void textbox_Loaded(object sender, RoutedEventArgs e) {
+            var textbox = sender as TextBox;
+
+            if (textbox != null) {
+                textbox.MouseDoubleClick -= textbox_MouseDoubleClick;
+                textbox.MouseDoubleClick += textbox_MouseDoubleClick;
+                textbox.LostFocus -= textbox_LostFocus;
+                textbox.LostFocus += textbox_LostFocus;
+                textbox.PreviewKeyUp -= textbox_PreviewKeyUp;
+                textbox.PreviewKeyUp += textbox_PreviewKeyUp;
             }
         }
 
@@ -43,7 +59,7 @@ namespace WpfMvvmCore.Behaviours {
 
             if (textbox != null) {
                 // Removes the handlers when the text box unloads. Unloaded itself stays
-                // subscribed, and a later Attach change adds the handlers again.
+                // subscribed, and a later load or Attach change adds the handlers again.
                 textbox.MouseDoubleClick -= textbox_MouseDoubleClick;
                 textbox.LostFocus -= textbox_LostFocus;
                 textbox.PreviewKeyUp -= textbox_PreviewKeyUp;
