@@ -119,11 +119,12 @@ namespace WpfMvvmCore.Common.Lists
         /// <param name="collection"></param>
         public new void AddRange(IEnumerable<T> collection)
         {
-            base.AddRange(collection);
+            var items = new List<T>(collection);
+            base.AddRange(items);
             if (SuppressPropertyChange) return;
-            // The items are copied into a new list; a sequence that can be enumerated only once
-            // yields no items here after base.AddRange consumed it. No start index is given.
-            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new List<T>(collection));
+            // The items are copied into a new list first, so the sequence is enumerated only
+            // once. No start index is given.
+            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, items);
             OnCollectionChanged(args);
         }
 
@@ -149,8 +150,8 @@ namespace WpfMvvmCore.Common.Lists
         {
             base.Insert(i, item);
             if (SuppressPropertyChange) return;
-            // No index is passed, so listeners are not told where the item was inserted.
-            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item);
+            // The index is passed, so listeners are told where the item was inserted.
+            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, i);
             OnCollectionChanged(args);
         }
 
@@ -162,9 +163,10 @@ namespace WpfMvvmCore.Common.Lists
         /// <param name="collection"></param>
         public new void InsertRange(int i, IEnumerable<T> collection)
         {
-            base.InsertRange(i, collection);
+            var items = new List<T>(collection);
+            base.InsertRange(i, items);
             if (SuppressPropertyChange) return;
-            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, collection);
+            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, items, i);
             OnCollectionChanged(args);
         }
 
