@@ -56,13 +56,17 @@ namespace WpfMvvmCore.Controls
 
         void InitializeCanvas(IEnumerable<IConnection> connections)
         {
-            // Each call adds another ItemsControl to Children without removing an earlier one.
+            // Each call replaces the ItemsControl from an earlier call with a new one at index 0.
+            if (_pathItems != null)
+            {
+                Children.Remove(_pathItems);
+            }
             _pathItems = new ItemsControl();
             FrameworkElementFactory factory = new FrameworkElementFactory(typeof(Grid));
             ItemsPanelTemplate itemsPanelTemplate = new ItemsPanelTemplate();
             itemsPanelTemplate.VisualTree = factory;
             _pathItems.ItemsPanel = itemsPanelTemplate;
-            Children.Add(_pathItems);
+            Children.Insert(0, _pathItems);
             _connections = connections;
 
             Loaded -= ConnectionCanvas_Loaded;
@@ -115,8 +119,8 @@ namespace WpfMvvmCore.Controls
         {
             if (Children.Count > 0)
             {
-                // Stops at index 1, so Children[0] is never examined; in practice that slot holds
-                // the ItemsControl added first by InitializeCanvas. Walking backwards keeps the
+                // Stops at index 1, so Children[0] is never examined; that slot holds the
+                // ItemsControl InitializeCanvas inserts at index 0. Walking backwards keeps the
                 // remaining indices valid after each RemoveAt.
                 for (int i = (Children.Count - 1); i > 0; i--)
                 {
@@ -232,11 +236,17 @@ namespace WpfMvvmCore.Controls
                                     currentSourceConnector = verticeConnector;
                                 }
 
-                                geometryGroup.Children.Add(currentSourceConnector.LinkTo(currentTargetConnector));
+                                LineGeometry closingGeometry = currentSourceConnector.LinkTo(currentTargetConnector);
+                                closingGeometry.SetValue("SourceConnector", currentSourceConnector);
+                                closingGeometry.SetValue("TargetConnector", currentTargetConnector);
+                                geometryGroup.Children.Add(closingGeometry);
                             }
                             else
                             {
-                                geometryGroup.Children.Add(currentSourceConnector.LinkTo(currentTargetConnector));
+                                LineGeometry singleGeometry = currentSourceConnector.LinkTo(currentTargetConnector);
+                                singleGeometry.SetValue("SourceConnector", currentSourceConnector);
+                                singleGeometry.SetValue("TargetConnector", currentTargetConnector);
+                                geometryGroup.Children.Add(singleGeometry);
                             }
                         }
                     }
@@ -392,10 +402,8 @@ namespace WpfMvvmCore.Controls
                                             var lineGeometry = geometry as LineGeometry;
                                             if (lineGeometry != null)
                                             {
-                                                // These values are only set on segments built in the
-                                                // vertex loop of GenerateConnections; the closing
-                                                // segment to the target and single-segment links
-                                                // lack them, so Ctrl-clicks there raise no request.
+                                                // These values are set on every segment built in
+                                                // GenerateConnections.
                                                 Connector sConnector = lineGeometry.GetValue("SourceConnector", null) as Connector;
                                                 Connector tConnector = lineGeometry.GetValue("TargetConnector", null) as Connector;
 
@@ -617,9 +625,9 @@ namespace WpfMvvmCore.Controls
                     viewModelBase.EventType = Events.VerticePositionChanged;
                     BaseEventArgs baseEventArgs = new BaseEventArgs(Events.VerticePositionChanged);
                     baseEventArgs.OldValue = verticePoint;
-                    // The new position is the top-left margin converted to millimetres, without
-                    // adding back the 4-pixel centring offset applied on creation.
-                    baseEventArgs.CurrentValue = new Point(connector.Margin.Left.GetMillimeterValue(), connector.Margin.Top.GetMillimeterValue());
+                    // The new position is the top-left margin plus the 4-pixel centring offset
+                    // applied on creation, converted to millimetres.
+                    baseEventArgs.CurrentValue = new Point((connector.Margin.Left + 4).GetMillimeterValue(), (connector.Margin.Top + 4).GetMillimeterValue());
                     viewModelBase.RequestActionHandling(baseEventArgs);
                 }
             }
