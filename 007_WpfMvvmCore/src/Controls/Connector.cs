@@ -251,6 +251,7 @@ namespace WpfMvvmCore.Controls
         {
             // Reset first so a refused drag never inherits the previous drag's permission.
             _dragAllowed = false;
+            _connectionAllowed = false;
             _sourceObj = sender as FrameworkElement;
 
             // Connection view models cannot start another connection, so no DragAllowed request is
@@ -262,6 +263,7 @@ namespace WpfMvvmCore.Controls
                 ViewModelBase vmb = _sourceObj.DataContext as ViewModelBase;
                 // The view model decides; it calls back viewModel_DragAllowed only if a drag may
                 // begin.
+                vmb.DragAllowedHandler -= new ViewModelBase.BaseEventHandler(viewModel_DragAllowed);
                 vmb.DragAllowedHandler += new ViewModelBase.BaseEventHandler(viewModel_DragAllowed);
                 vmb.EventType = Events.DragAllowed;
 
@@ -279,7 +281,7 @@ namespace WpfMvvmCore.Controls
         {
             // A line can only be drawn when the panel, both geometry groups and the canvas were
             // found on load.
-            if (_panel != null && _geoGroup != null && _connCanvas != null)
+            if (_panel != null && _geoGroup != null && _tempGeoGroup != null && _connCanvas != null)
             {
                 _startPos = GetMarginPoint(this);
                 // Start at the connector's centre: with a margin point of (100, 40) and a 10x10
@@ -409,6 +411,7 @@ namespace WpfMvvmCore.Controls
 
                         BaseEventArgs bea = new BaseEventArgs(Events.DragEnter);
                         bea.SelectedItems = new List<ViewModelBase>() { startObj.DataContext as ViewModelBase };
+                        vmb.DragEnterHandler -= new ViewModelBase.BaseEventHandler(viewModel_DragEnterHandler);
                         vmb.DragEnterHandler += new ViewModelBase.BaseEventHandler(viewModel_DragEnterHandler);
                         vmb.RequestActionHandling(bea);
                     }
@@ -499,11 +502,10 @@ namespace WpfMvvmCore.Controls
             Point p = new Point(connector.Margin.Left, connector.Margin.Top);
 
             // With detail shown, the view model's element margin replaces the control's own
-            // Margin; the test uses this connector's DataContext even when another connector is
-            // passed.
-            if (DataContext is IInteractionObject)
+            // Margin; the test uses the DataContext of the connector that is passed.
+            if (connector.DataContext is IInteractionObject)
             {
-                IInteractionObject vmb = DataContext as IInteractionObject;
+                IInteractionObject vmb = connector.DataContext as IInteractionObject;
 
                 if (vmb.HasDetail)
                 {
