@@ -213,11 +213,8 @@ namespace WpfMvvmCore.Controls
         private void ScrollViewerEx_Unloaded(object sender, RoutedEventArgs e)
         {
             //unhook events
-            Loaded -= ScrollViewerEx_Loaded;
             PreviewKeyDown -= ScrollViewerEx_PreviewKeyDown;
             PreviewKeyUp -= ScrollViewerEx_PreviewKeyUp;
-            Unloaded -= ScrollViewerEx_Unloaded;
-            SizeChanged -= ScrollViewerEx_SizeChanged;
 
             FrameworkElement scaleElement = GetZoomableElement();
 
