@@ -27,6 +27,7 @@ namespace WpfMvvmCore.Controls
 
         private double _textHeight;
         private double _textWidth;
+        private ViewModelBase _viewModel;
 
         #endregion
 
@@ -84,10 +85,12 @@ namespace WpfMvvmCore.Controls
 
         private void TextBlockEx_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Both handlers are removed after the first unload, so an element that is loaded again
-            // never recomputes its padding on load.
-            Loaded -= TextBlockEx_Loaded;
-            Unloaded -= TextBlockEx_Unloaded;
+            // The view model subscription is released on unload and made again on the next load.
+            if (_viewModel != null)
+            {
+                _viewModel.PropertyChanged -= viewmodel_PropertyChanged;
+                _viewModel = null;
+            }
         }
 
         #endregion
@@ -99,9 +102,10 @@ namespace WpfMvvmCore.Controls
             if (DataContext is ViewModelBase)
             {
                 var viewmodel = DataContext as ViewModelBase;
-                // Subscribes to the view model on every load with no matching unsubscribe, so the
-                // view model keeps this element referenced.
+                // Subscribes to the view model on load; the subscription is released on unload.
+                viewmodel.PropertyChanged -= viewmodel_PropertyChanged;
                 viewmodel.PropertyChanged += viewmodel_PropertyChanged;
+                _viewModel = viewmodel;
             }
         }
 
@@ -135,10 +139,10 @@ namespace WpfMvvmCore.Controls
                     // Created a deep copy to measure text block sizes
             if (tb != null)
             {
-                tb.Measure(new Size(ActualWidth, ActualHeight));
-                // The clone is arranged at this control's DesiredSize, not the size it measured
-                // itself at.
-                tb.Arrange(new Rect(DesiredSize));
+                tb.Height = double.NaN;
+                tb.Measure(new Size(ActualWidth, double.PositiveInfinity));
+                // The clone is arranged at the size it measured itself at.
+                tb.Arrange(new Rect(tb.DesiredSize));
                 _textHeight = tb.ActualHeight;
                 _textWidth = tb.ActualWidth;
             }
