@@ -26,9 +26,6 @@ namespace WpfMvvmCore.Controls
 
 		private void TreeViewEx_Unloaded(object sender, RoutedEventArgs e)
 		{
-			Loaded -= TreeViewEx_Loaded;
-			Unloaded -= TreeViewEx_Unloaded;
-
 			if (scrollPresenter != null)
 				scrollPresenter.RequestBringIntoView -= scrollPresenter_RequestBringIntoView;
 		}
