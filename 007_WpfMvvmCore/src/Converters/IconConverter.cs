@@ -14,14 +14,14 @@ namespace WpfMvvmCore.Converters
             // A pack path such as "/Lib;component/Img/a.png" becomes "Lib.Img.a.png". Slashes and
             // semicolons turn into dots, the leading dot and "component." are removed, and "Lib"
             // names the assembly.
-            var _asmBuiltin = value.ToString().Replace('/', '.').Replace(';', '.');
+            var _asmBuiltin = (value?.ToString() ?? string.Empty).Replace('/', '.').Replace(';', '.');
 
             if(_asmBuiltin.StartsWith("."))
             {
                 _asmBuiltin = _asmBuiltin.Remove(0, 1);
             }
 
-            var assemblyName = _asmBuiltin.Split('.')[0];
+            var assemblyName = _asmBuiltin.Contains(".component.") ? _asmBuiltin.Substring(0, _asmBuiltin.IndexOf(".component.", StringComparison.Ordinal)) : _asmBuiltin.Split('.')[0];
 
             _asmBuiltin = _asmBuiltin.Replace("component.", string.Empty);
 
