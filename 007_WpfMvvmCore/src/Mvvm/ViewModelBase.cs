@@ -542,6 +542,7 @@ namespace WpfMvvmCore.Mvvm
                 if (!_propertyStack.ContainsKey(propertyName))
                 {
                     _propertyStack[propertyName] = propertyName;
+                    ViewModelManager.LockAction -= ViewModelManager_LockAction;
                     ViewModelManager.LockAction += ViewModelManager_LockAction;
                 }
             }
