@@ -486,5 +486,91 @@ namespace Robotics.Tests
             Assert.Equal(CpState.UnKnown, connection.GetPlcState(5));
             Assert.False(connection.GetFileInfoFromPlc(5, "C:\\PLANT.DAT", out uint length, out uint date, out uint time, out DDeAttribute attribute));
         }
+
+        [Fact]
+        public void CheckBitBitwiseNotKeepsAllThirtyTwoBits()
+        {
+            const int A_AND = 9, A_NOT = 11;
+            // ~5 & 255
+            Bytes b = new Bytes();
+            Op(b, A_NOT); Const(b, 5); Op(b, A_AND); Const(b, 255); Op(b, END);
+            LasalChkBitCompiler compiler = new LasalChkBitCompiler(null);
+            Assert.True(compiler.Call(out double value, b.ToArray()));
+            Assert.Equal(250.0, value);
+
+            Bytes zero = new Bytes();
+            Op(zero, A_NOT); Const(zero, 0); Op(zero, END);
+            Assert.True(compiler.Call(out value, zero.ToArray()));
+            Assert.Equal(4294967295.0, value);
+        }
+
+        [Fact]
+        public void OnlineByConnectionStringFailsWhenEverySlotIsTaken()
+        {
+            LasalConnection connection = new LasalConnection(null);
+            try
+            {
+                for (uint station = 256; station < connection.GetMaxNumberOfStations(); station++)
+                {
+                    Assert.Equal(station, connection.Online("INTERN"));
+                }
+                Assert.Equal(0xffffffffu, connection.Online("INTERN"));
+            }
+            finally
+            {
+                connection.Offline();
+            }
+        }
+
+        [Fact]
+        public void ReconnectIsReportedOnlyOnceTheControllerRunsAgain()
+        {
+            List<string> reported = new List<string>();
+            LasalOnlinePort port = PortOnSimulatedPlc(out SimulatedPlc plc, reported);
+            // answers, but does not run; Observe is off
+            plc.State = CpState.Stop;
+            for (int i = 0; i < 3; i++)
+            {
+                port.KeepAlive();
+            }
+            Assert.True(port.Error);
+
+            Assert.False(port.TryToReconnect(out bool restart, out bool reconnect));
+            Assert.False(reconnect);
+            Assert.False(restart);
+            Assert.True(port.Error);
+
+            plc.State = CpState.Run;
+            Assert.True(port.TryToReconnect(out restart, out reconnect));
+            Assert.True(reconnect);
+            Assert.False(port.Error);
+        }
+
+        [Fact]
+        public void LseFileComputesTheChecksumOfAFileOpenedAfterClose()
+        {
+            string lse = WriteContainer("first.lse", 55, null, new byte[4]);
+            string other = Path.Combine(dir, "other.bin");
+            File.WriteAllBytes(other, new byte[] { 1, 2, 3, 4, 5 });
+            LseFile fresh = new LseFile(null);
+            Assert.True(fresh.OpenStandard(other));
+
+            LseFile file = new LseFile(null);
+            Assert.True(file.OpenLse(lse));
+            file.Close();
+            Assert.True(file.OpenStandard(other));
+            Assert.Equal(fresh.LseCrc32, file.LseCrc32);
+        }
+
+        [Fact]
+        public void LibraryParsesTheNoonHourAndPassesOverAnUnresolvedSchemePlaceholder()
+        {
+            LasalLibrary library = new LasalLibrary(null);
+            Assert.Equal(0x0C1E0000u, library.ToTime("12:30:00 pm"));
+
+            var run = System.Threading.Tasks.Task.Run(() => library.FormatParameterString("50%[x] done", null, null, UInt32.MaxValue, 0));
+            Assert.True(run.Wait(TimeSpan.FromSeconds(5)));
+            Assert.Equal("50%[x] done", run.Result);
+        }
     }
 }

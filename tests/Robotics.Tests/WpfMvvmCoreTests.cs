@@ -344,5 +344,21 @@ namespace Robotics.Tests
             string callerRoot = string.Format("{0}\\VisualComponents", AppDomain.CurrentDomain.BaseDirectory);
             Assert.Equal(".\\Leds\\red.xaml", Utilities.GetRelativePath(callerRoot + "\\Leds\\red.xaml"));
         }
+
+        [Fact]
+        public void ObservableListInsertsReportTheIndexAndEachItem()
+        {
+            var list = new ObservableList<int> { 1, 5 };
+            var changes = new List<NotifyCollectionChangedEventArgs>();
+            list.CollectionChanged += (s, e) => changes.Add(e);
+
+            list.Insert(1, 2);
+            list.InsertRange(2, new[] { 3, 4 });
+
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, list.ToArray());
+            Assert.Equal(1, changes[0].NewStartingIndex);
+            Assert.Equal(2, changes[1].NewStartingIndex);
+            Assert.Equal(new object[] { 3, 4 }, changes[1].NewItems.Cast<object>().ToArray());
+        }
     }
 }
