@@ -17,14 +17,14 @@ internal partial class Module1
 			return false;
 		}
 		// 1073741823 is the largest count whose byte size (count * 4) still fits in 32 bits.
-		// Anything larger goes to cmq before any allocation is tried.
+		// Anything larger goes to ThrowVisualTextVectorTooLong before any allocation is tried.
 		if (1073741823u < _Capacity)
 		{
-			cmq();
+			ThrowVisualTextVectorTooLong();
 		}
 		// With 4-byte pointer slots, a capacity of 10 gives last == first and end == first + 40.
 		// The vector starts empty but can hold 10 elements.
-		Evnofen.HardwareEditor.CHwVisualText** buffer = cmr((std.VisualTextAllocator*)self, _Capacity);
+		Evnofen.HardwareEditor.CHwVisualText** buffer = AllocateVisualTextBlock((std.VisualTextAllocator*)self, _Capacity);
 		*(int*)((nint)self + 4) = (int)buffer;
 		*(int*)((nint)self + 8) = (int)buffer;
 		*(int*)((nint)self + 12) = (int)((int)_Capacity * 4 + (nint)buffer);
@@ -49,7 +49,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Same layout and rules as InitVisualTextStorage, with CHwVisualLed pointer slots. The
-	/// overflow path goes through cms instead.
+	/// overflow path goes through ThrowVisualLedVectorTooLong instead.
 	/// </summary>
 	internal static unsafe bool InitVisualLedStorage(std.VisualLedVector* self, uint _Capacity)
 	{
@@ -62,9 +62,9 @@ internal partial class Module1
 		}
 		if (1073741823u < _Capacity)
 		{
-			cms();
+			ThrowVisualLedVectorTooLong();
 		}
-		Evnofen.HardwareEditor.CHwVisualLed** buffer = cmt((std.jc*)self, _Capacity);
+		Evnofen.HardwareEditor.CHwVisualLed** buffer = AllocateVisualLedBlock((std.VisualLedAllocator*)self, _Capacity);
 		*(int*)((nint)self + 4) = (int)buffer;
 		*(int*)((nint)self + 8) = (int)buffer;
 		*(int*)((nint)self + 12) = (int)((int)_Capacity * 4 + (nint)buffer);
@@ -85,7 +85,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Same layout and rules as InitVisualTextStorage, with CHwVisualConnector pointer slots. The
-	/// overflow path goes through cmu instead.
+	/// overflow path goes through ThrowVisualConnectorVectorTooLong instead.
 	/// </summary>
 	internal static unsafe bool InitConnectorStorage(std.VisualConnectorVector* self, uint _Capacity)
 	{
@@ -98,9 +98,9 @@ internal partial class Module1
 		}
 		if (1073741823u < _Capacity)
 		{
-			cmu();
+			ThrowVisualConnectorVectorTooLong();
 		}
-		Evnofen.HardwareEditor.CHwVisualConnector** buffer = cmv((std.je*)self, _Capacity);
+		Evnofen.HardwareEditor.CHwVisualConnector** buffer = AllocateVisualConnectorBlock((std.VisualConnectorAllocator*)self, _Capacity);
 		*(int*)((nint)self + 4) = (int)buffer;
 		*(int*)((nint)self + 8) = (int)buffer;
 		*(int*)((nint)self + 12) = (int)((int)_Capacity * 4 + (nint)buffer);
@@ -119,15 +119,15 @@ internal partial class Module1
 		*(int*)((nint)self + 12) = 0;
 	}
 
-	internal static unsafe sbyte* GetNodeValue2(std.cz._Node* _Pnode)
+	internal static unsafe sbyte* GetNodeValue2(std.KeyTree._Node* _Pnode)
 	{
-		// The node value starts 16 bytes into a cz node, after the link fields.
+		// The node value starts 16 bytes into a KeyTree node, after the link fields.
 		return (sbyte*)((nint)_Pnode + 16);
 	}
 
-	internal static unsafe std.cz._Node** GetNodeLeftLink2(std.cz._Node* _Pnode)
+	internal static unsafe std.KeyTree._Node** GetNodeLeftLink2(std.KeyTree._Node* _Pnode)
 	{
-		return (std.cz._Node**)((nint)_Pnode + 4);
+		return (std.KeyTree._Node**)((nint)_Pnode + 4);
 	}
 
 	internal static unsafe void DeallocateKeyNode(std.KeyAllocator* self, Evnofen.Common.CKey* _Ptr, uint count)
@@ -135,13 +135,13 @@ internal partial class Module1
 		delete((void*)_Ptr);
 	}
 
-	internal static unsafe void DeallocateTreeNode(std.TreeNodeAllocator* self, std.cz._Node* _Ptr, uint count)
+	internal static unsafe void DeallocateTreeNode(std.TreeNodeAllocator* self, std.KeyTree._Node* _Ptr, uint count)
 	{
 		delete((void*)_Ptr);
 	}
 
 	/// <summary>
-	/// Runs dtq on each 4-byte element in [_First, _Last) but does not free the memory itself. An
+	/// Runs DestroyAtlValue on each 4-byte element in [_First, _Last) but does not free the memory itself. An
 	/// empty range (_First == _Last) does nothing.
 	/// </summary>
 	internal static unsafe void DestroyAuRange(std.AuAllocator* self, ATL.AtlValue* _First, ATL.AtlValue* _Last)
@@ -153,7 +153,7 @@ internal partial class Module1
 		{
 			while (true)
 			{
-				dtq(current);
+				DestroyAtlValue(current);
 				current = (ATL.AtlValue*)((nint)current + 4);
 				if ((nint)current == (nint)_Last)
 				{
@@ -168,26 +168,26 @@ internal partial class Module1
 		delete((void*)_Ptr);
 	}
 
-	internal static unsafe sbyte* GetJgNodeValue(std.jg._Node* _Pnode)
+	internal static unsafe sbyte* GetJgNodeValue(std.DeviceTypeNameTree._Node* _Pnode)
 	{
-		// For jg nodes, offset 21 is the byte EraseJgTreeNodes tests to stop recursion.
+		// For DeviceTypeNameTree nodes, offset 21 is the byte EraseJgTreeNodes tests to stop recursion.
 		// GetJgNodeValueAt20 reads the byte just before it.
 		return (sbyte*)((nint)_Pnode + 21);
 	}
 
-	internal static unsafe std.jg._Node** GetJgNodeSelf(std.jg._Node* _Pnode)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetJgNodeSelf(std.DeviceTypeNameTree._Node* _Pnode)
 	{
-		return (std.jg._Node**)_Pnode;
+		return (std.DeviceTypeNameTree._Node**)_Pnode;
 	}
 
-	internal static unsafe std.jg._Node** GetJgNodeRightLink(std.jg._Node* _Pnode)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetJgNodeRightLink(std.DeviceTypeNameTree._Node* _Pnode)
 	{
-		return (std.jg._Node**)((nint)_Pnode + 4);
+		return (std.DeviceTypeNameTree._Node**)((nint)_Pnode + 4);
 	}
 
-	internal static unsafe std.jg._Node** GetJgNodeParentLink(std.jg._Node* _Pnode)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetJgNodeParentLink(std.DeviceTypeNameTree._Node* _Pnode)
 	{
-		return (std.jg._Node**)((nint)_Pnode + 8);
+		return (std.DeviceTypeNameTree._Node**)((nint)_Pnode + 8);
 	}
 
 	internal static unsafe Evnofen.Common.CKey* CastToConnectorKey(std.ConnectorKeyElement* _Val)
@@ -195,14 +195,14 @@ internal partial class Module1
 		return (Evnofen.Common.CKey*)_Val;
 	}
 
-	internal static unsafe void DeallocateJgNode(std.JgNodeAllocator* self, std.jg._Node* _Ptr, uint count)
+	internal static unsafe void DeallocateJgNode(std.JgNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr, uint count)
 	{
 		delete((void*)_Ptr);
 	}
 
 	/// <summary>
 	/// Same walk as DestroyAuRange, applied to CKey elements. Each one is destroyed through the
-	/// same dtq routine.
+	/// same DestroyAtlValue routine.
 	/// </summary>
 	internal static unsafe void DestroyKeyRange(std.KeyRangeAllocator* self, Evnofen.Common.CKey* _First, Evnofen.Common.CKey* _Last)
 	{
@@ -211,7 +211,7 @@ internal partial class Module1
 		{
 			while (true)
 			{
-				dtq((ATL.AtlValue*)current);
+				DestroyAtlValue((ATL.AtlValue*)current);
 				current = (Evnofen.Common.CKey*)((nint)current + 4);
 				if ((nint)current == (nint)_Last)
 				{
@@ -233,18 +233,18 @@ internal partial class Module1
 
 	internal static unsafe std.DeviceTypeNameBuffer.const_iterator* ResetConstIterator(std.DeviceTypeNameBuffer.const_iterator* self)
 	{
-		cne(self);
+		DecrementDeviceTypeNameIterator(self);
 		return self;
 	}
 
-	internal static unsafe sbyte* GetJgNodeValueAt20(std.jg._Node* _Pnode)
+	internal static unsafe sbyte* GetJgNodeValueAt20(std.DeviceTypeNameTree._Node* _Pnode)
 	{
 		return (sbyte*)((nint)_Pnode + 20);
 	}
 
-	internal static unsafe std.jg._Node** GetTreeBeginNode(std.DeviceTypeNameBuffer* self)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetTreeBeginNode(std.DeviceTypeNameBuffer* self)
 	{
-		return (std.jg._Node**)(*(int*)((nint)self + 4) + 4);
+		return (std.DeviceTypeNameTree._Node**)(*(int*)((nint)self + 4) + 4);
 	}
 
 	/// <summary>
@@ -252,21 +252,21 @@ internal partial class Module1
 	/// walks the link at offset 0 in a loop, so recursion depth follows only one side. A node whose
 	/// byte at 17 is nonzero ends the walk and is never freed here.
 	/// </summary>
-	internal static unsafe void EraseTreeNodes(std.TreeBase* self, std.cz._Node* _Rootnode)
+	internal static unsafe void EraseTreeNodes(std.TreeBase* self, std.KeyTree._Node* _Rootnode)
 	{
-		std.cz._Node* next = _Rootnode;
+		std.KeyTree._Node* next = _Rootnode;
 		if (*(sbyte*)((nint)_Rootnode + 17) == 0)
 		{
 			while (true)
 			{
-				EraseTreeNodes(self, *(std.cz._Node**)((nint)next + 8));
+				EraseTreeNodes(self, *(std.KeyTree._Node**)((nint)next + 8));
 				// The next link must be read before the node is deleted, because the node's memory
 				// is gone afterwards.
-				next = *(std.cz._Node**)next;
+				next = *(std.KeyTree._Node**)next;
 				// The key at offset 12 is destroyed before the node storage is freed, so any
 				// memory the key owns is released too.
 				Evnofen.Common.CKey* key = (Evnofen.Common.CKey*)((nint)_Rootnode + 12);
-				dtq((ATL.AtlValue*)key);
+				DestroyAtlValue((ATL.AtlValue*)key);
 				delete((void*)_Rootnode);
 				_Rootnode = next;
 				if (*(sbyte*)((nint)next + 17) != 0)
@@ -277,26 +277,26 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void DestroyTreeNodeKey(std.TreeNodeAllocator* self, std.cz._Node* _Ptr)
+	internal static unsafe void DestroyTreeNodeKey(std.TreeNodeAllocator* self, std.KeyTree._Node* _Ptr)
 	{
 		Evnofen.Common.CKey* key = (Evnofen.Common.CKey*)((nint)_Ptr + 12);
-		dtq((ATL.AtlValue*)key);
+		DestroyAtlValue((ATL.AtlValue*)key);
 	}
 
 	/// <summary>
-	/// Same erase pattern as EraseTreeNodes, for jg nodes whose end-marker byte sits at offset 21.
+	/// Same erase pattern as EraseTreeNodes, for DeviceTypeNameTree nodes whose end-marker byte sits at offset 21.
 	/// </summary>
-	internal static unsafe void EraseJgTreeNodes(std.DeviceTypeNameBuffer* self, std.jg._Node* _Rootnode)
+	internal static unsafe void EraseJgTreeNodes(std.DeviceTypeNameBuffer* self, std.DeviceTypeNameTree._Node* _Rootnode)
 	{
-		std.jg._Node* next = _Rootnode;
+		std.DeviceTypeNameTree._Node* next = _Rootnode;
 		if (*(sbyte*)((nint)_Rootnode + 21) == 0)
 		{
 			while (true)
 			{
-				EraseJgTreeNodes(self, *(std.jg._Node**)((nint)next + 8));
-				next = *(std.jg._Node**)next;
+				EraseJgTreeNodes(self, *(std.DeviceTypeNameTree._Node**)((nint)next + 8));
+				next = *(std.DeviceTypeNameTree._Node**)next;
 				std.ConnectorKeyElement* key = (std.ConnectorKeyElement*)((nint)_Rootnode + 12);
-				dtq((ATL.AtlValue*)key);
+				DestroyAtlValue((ATL.AtlValue*)key);
 				delete((void*)_Rootnode);
 				_Rootnode = next;
 				if (*(sbyte*)((nint)next + 21) != 0)
@@ -307,10 +307,10 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void DestroyJgNodeKey(std.JgNodeAllocator* self, std.jg._Node* _Ptr)
+	internal static unsafe void DestroyJgNodeKey(std.JgNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr)
 	{
 		std.ConnectorKeyElement* key = (std.ConnectorKeyElement*)((nint)_Ptr + 12);
-		dtq((ATL.AtlValue*)key);
+		DestroyAtlValue((ATL.AtlValue*)key);
 	}
 
 	/// <summary>
@@ -329,7 +329,7 @@ internal partial class Module1
 			{
 				source = (ATL.AtlValue*)((nint)source - 4);
 				target = (ATL.AtlValue*)((nint)target - 4);
-				dtm(target, source);
+				AssignAtlValue(target, source);
 			}
 			while ((nint)source != (nint)_First);
 		}
@@ -337,7 +337,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Backward copy for CKey elements. It uses the same dtm assignment and the same overlap rule
+	/// Backward copy for CKey elements. It uses the same AssignAtlValue assignment and the same overlap rule
 	/// as CopyAuBackward.
 	/// </summary>
 	internal static unsafe Evnofen.Common.CKey* CopyKeysBackward(Evnofen.Common.CKey* _First, Evnofen.Common.CKey* _Last, Evnofen.Common.CKey* _Dest)
@@ -351,7 +351,7 @@ internal partial class Module1
 			{
 				source = (Evnofen.Common.CKey*)((nint)source - 4);
 				target = (Evnofen.Common.CKey*)((nint)target - 4);
-				dtm((ATL.AtlValue*)target, (ATL.AtlValue*)source);
+				AssignAtlValue((ATL.AtlValue*)target, (ATL.AtlValue*)source);
 			}
 			while ((nint)source != (nint)_First);
 		}
@@ -437,7 +437,7 @@ internal partial class Module1
 				constructed = true;
 				return;
 			}
-			dra(_Ptr, _Val);
+			ConstructAtlValue(_Ptr, _Val);
 			constructed = true;
 		}
 		catch
@@ -457,7 +457,7 @@ internal partial class Module1
 
 	internal static unsafe boost._bi.BindingJm* AllocateJmArray(std.AllocatorBoxJm* self, uint _Count)
 	{
-		return cpk(_Count, 0);
+		return AllocateBindingJmBlock(_Count, 0);
 	}
 
 	internal static unsafe std.AllocatorBoxJn* GetAllocatorSelfJq(std.AllocatorBoxJn* self)
@@ -467,7 +467,7 @@ internal partial class Module1
 
 	internal static unsafe boost._bi.BindingJn* AllocateJnArray(std.AllocatorBoxJn* self, uint _Count)
 	{
-		return cpl(_Count, 0);
+		return AllocateBindingJnBlock(_Count, 0);
 	}
 
 	internal static unsafe void DeallocateJmArray(std.AllocatorBoxJm* self, boost._bi.BindingJm* _Ptr, uint count)
@@ -508,7 +508,7 @@ internal partial class Module1
 
 	internal static unsafe bool AreKeysEqual(Evnofen.Common.CKey* lhs, Evnofen.Common.CKey* rhs)
 	{
-		return dzx((ATL.AtlValue*)lhs, (ATL.AtlValue*)rhs) == 0;
+		return CompareKeys((ATL.AtlValue*)lhs, (ATL.AtlValue*)rhs) == 0;
 	}
 
 	/// <summary>
@@ -518,9 +518,9 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void InitLhdEditorHandle(Evnofen.HardwareEditor.CWpfWrapperWndLHDEditor* self)
 	{
-		kh* handleBox;
+		LhdEditorHandleSlot* handleBox;
 		WpfHardwareEditor.Controls.LHDEditor editor = new WpfHardwareEditor.Controls.LHDEditor();
-		kh* allocated = (kh*)@new(4u);
+		LhdEditorHandleSlot* allocated = (LhdEditorHandleSlot*)@new(4u);
 		try
 		{
 			if (allocated == null)
@@ -552,10 +552,10 @@ internal partial class Module1
 		if (viewModelBox != 0u)
 		{
 			nint handlePtr;
-			kj* box = (kj*)viewModelBox;
+			LhdViewModelHandleSlot* box = (LhdViewModelHandleSlot*)viewModelBox;
 			handlePtr = new System.IntPtr(*(int*)box);
 			System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
-			((WpfHardwareEditor.ViewModels.LHDEditorViewModel)handle.Target).LoadDeviceFile(new string(dtc((ATL.bt*)strFile)));
+			((WpfHardwareEditor.ViewModels.LHDEditorViewModel)handle.Target).LoadDeviceFile(new string(GetStringChars((ATL.AtlSimpleString*)strFile)));
 		}
 	}
 
@@ -590,12 +590,12 @@ internal partial class Module1
 
 	internal static unsafe void RegisterExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&cra));
+		_atexit_m((delegate*<void>)(&ClearRefreshMessage));
 	}
 
 	internal static unsafe void RegisterRefreshMessage()
 	{
-		auk = RegisterWindowMessageA(avv);
+		RefreshMessageId = RegisterWindowMessageA(RefreshMessageName);
 	}
 
 	/// <summary>
@@ -681,7 +681,7 @@ internal partial class Module1
 
 	internal static unsafe Evnofen.Common.CDoubleRect* GetRoutingDataBounds(Evnofen.HardwareEditor.CHwRoutingData* self, Evnofen.Common.CDoubleRect* result)
 	{
-		drl(result, (Evnofen.Common.CDoubleRect*)((nint)self + 8));
+		CopyDoubleRect(result, (Evnofen.Common.CDoubleRect*)((nint)self + 8));
 		return result;
 	}
 
@@ -697,7 +697,7 @@ internal partial class Module1
 
 	internal static unsafe void SetRoutingDataKey(Evnofen.HardwareEditor.CHwRoutingData* self, Evnofen.Common.CKey* rKey)
 	{
-		dtm((ATL.AtlValue*)((nint)self + 40), (ATL.AtlValue*)rKey);
+		AssignAtlValue((ATL.AtlValue*)((nint)self + 40), (ATL.AtlValue*)rKey);
 	}
 
 	/// <summary>
@@ -721,7 +721,7 @@ internal partial class Module1
 
 	internal static unsafe void ClearBaseData(std.RoutingDataBase* self)
 	{
-		ckg((std.TreeBase*)self);
+		DestroyKeyTree((std.TreeBase*)self);
 	}
 
 	internal static unsafe Evnofen.HardwareEditor.CHWTreeProject* GetTreeProject(Evnofen.HardwareEditor.CHWProjectData* self)
@@ -755,7 +755,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// If the segment vector at offset 84 is empty, (end - begin) &amp; -4 being 0, cuj builds both
+	/// If the segment vector at offset 84 is empty, (end - begin) &amp; -4 being 0, BuildRoutingConnectionSide builds both
 	/// sides before the list is returned. A later call on a filled list then does no work.
 	/// </summary>
 	internal static unsafe std.ConnectionSegmentList* GetConnectionRoutingList(Evnofen.HardwareEditor.CHwRoutingConnection* self)
@@ -765,8 +765,8 @@ internal partial class Module1
 		list = (std.ConnectionSegmentList*)listStart;
 		if ((*(int*)((nint)list + 8) - *(int*)((nint)list + 4) & -4) == 0)
 		{
-			cuj(self, true);
-			cuj(self, false);
+			BuildRoutingConnectionSide(self, true);
+			BuildRoutingConnectionSide(self, false);
 		}
 		return (std.ConnectionSegmentList*)listStart;
 	}
@@ -782,7 +782,7 @@ internal partial class Module1
 		// still empty.
 		if (*(byte*)((nint)self + 80) == 0 && (*(int*)((nint)self + 84 + 8) - *(int*)((nint)self + 84 + 4) & -4) == 0)
 		{
-			cuj(self, true);
+			BuildRoutingConnectionSide(self, true);
 		}
 		return (std.ConnectionSegments*)((nint)self + 44);
 	}
@@ -799,25 +799,25 @@ internal partial class Module1
 
 	internal static unsafe void RefreshConnectionStartSide(Evnofen.HardwareEditor.CHwRoutingConnection* self)
 	{
-		cuj(self, true);
+		BuildRoutingConnectionSide(self, true);
 	}
 
 	internal static unsafe void RefreshConnectionEndSide(Evnofen.HardwareEditor.CHwRoutingConnection* self)
 	{
-		cuj(self, false);
+		BuildRoutingConnectionSide(self, false);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal static unsafe boost.BoostBindingBo* CopyAssignBo(boost.BoostBindingBo* self, boost.BoostBindingBo* other)
 	{
-		cup((boost.bu*)self, (boost.bu*)other);
+		AssignSharedPointerBo((boost.SharedPointerBo*)self, (boost.SharedPointerBo*)other);
 		return self;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal static unsafe boost.BoostBindingBp* CopyAssignBp(boost.BoostBindingBp* self, boost.BoostBindingBp* other)
 	{
-		cur((boost.bv*)self, (boost.bv*)other);
+		AssignSharedPointerBp((boost.SharedPointerBp*)self, (boost.SharedPointerBp*)other);
 		return self;
 	}
 
@@ -828,7 +828,7 @@ internal partial class Module1
 
 	internal static unsafe CRuntimeClass* GetRuntimeClass()
 	{
-		return ebl();
+		return GetDialogRuntimeClass();
 	}
 
 	internal static unsafe void DoDataExchangeControls(Evnofen.HardwareEditor.CDlgHWManagedItfOptions* self, CDataExchange* pDX)
@@ -838,20 +838,20 @@ internal partial class Module1
 
 	internal static unsafe int InitDialogNow(Evnofen.HardwareEditor.CDlgHWManagedItfOptions* self)
 	{
-		ebf((CDialog*)self);
-		cwr(self);
+		CDialogOnInitDialog((CDialog*)self);
+		LoadDialogOptions(self);
 		return 1;
 	}
 
 	internal static unsafe void CleanupDialog(Evnofen.HardwareEditor.CDlgHWManagedItfOptions* self)
 	{
-		cws(self);
-		ebe((CDialog*)self);
+		StoreDialogOptions(self);
+		CWndOnDestroy((CDialog*)self);
 	}
 
 	internal static unsafe void DismissDialog(Evnofen.HardwareEditor.CDlgHWManagedItfOptions* self)
 	{
-		ebd((CDialog*)self);
+		CDialogOnOK((CDialog*)self);
 	}
 
 	internal static unsafe void SendDialogSysCommand(Evnofen.HardwareEditor.CDlgHWManagedItfOptions* self)
@@ -864,7 +864,7 @@ internal partial class Module1
 	{
 		if (GetOrCreateToolTipControl(self) != null)
 		{
-			ebt(GetOrCreateToolTipControl(self));
+			HideToolTipCtrl(GetOrCreateToolTipControl(self));
 		}
 	}
 
@@ -876,11 +876,11 @@ internal partial class Module1
 		{
 			if (*(byte*)((nint)self + 8) == 0)
 			{
-				ebs(GetOrCreateToolTipControl(self), strText, null, false, false);
+				ShowToolTipCtrl(GetOrCreateToolTipControl(self), strText, null, false, false);
 			}
 			else
 			{
-				ebs(GetOrCreateToolTipControl(self), strText, pt, true, false);
+				ShowToolTipCtrl(GetOrCreateToolTipControl(self), strText, pt, true, false);
 			}
 		}
 	}
@@ -904,7 +904,7 @@ internal partial class Module1
 				}
 				else
 				{
-					toolTip = ebr(allocated);
+					toolTip = ConstructToolTipCtrl(allocated);
 				}
 			}
 			catch
@@ -926,11 +926,11 @@ internal partial class Module1
 			}
 			byte autoPosition;
 			int createMode = mode;
-			ebq(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), dzs(dzr()), createMode);
-			ebn(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), true);
+			CreateToolTipCtrl(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), GetTopLevelParent(AfxGetMainWnd()), createMode);
+			SetToolTipCtrlBalloon(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), true);
 			autoPosition = (byte)(*(byte*)((nint)self + 8) == 0 ? 1 : 0);
-			ebm(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), autoPosition != 0);
-			ebo(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), true);
+			SetToolTipCtrlAutoPosition(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), autoPosition != 0);
+			SetToolTipCtrlTopMost(*(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4), true);
 		}
 		return *(Evnofen.GUI.CExToolTipCtrl**)((nint)self + 4);
 	}
@@ -939,7 +939,7 @@ internal partial class Module1
 	{
 		if (GetOrCreateToolTipControl(self) != null)
 		{
-			ebp(GetOrCreateToolTipControl(self), pt);
+			MoveToolTipCtrl(GetOrCreateToolTipControl(self), pt);
 		}
 	}
 
@@ -948,18 +948,18 @@ internal partial class Module1
 		if (pChannel != null)
 		{
 			Evnofen.Project.IChannel* subject = (Evnofen.Project.IChannel*)((nint)pChannel + 12);
-			ecd((Evnofen.Common.IObserverImpl*)((nint)self + 72), (Evnofen.Common.ISubject*)subject, false);
+			AttachObserver((Evnofen.Common.IObserverImpl*)((nint)self + 72), (Evnofen.Common.ISubject*)subject, false);
 		}
 	}
 
 	internal static unsafe Evnofen.Project.IServerData* GetServerDataFromPin(Evnofen.HardwareEditor.CHwConnectorPinNativePart* self)
 	{
-		return ebx((Evnofen.Common.ie*)((nint)self + 4));
+		return GetObservedServerData((Evnofen.Common.ServerDataObserver*)((nint)self + 4));
 	}
 
 	internal static unsafe Evnofen.Project.IChannel* GetChannelFromPin(Evnofen.HardwareEditor.CHwConnectorPinNativePart* self)
 	{
-		return ecc((Evnofen.Common.ii*)((nint)self + 72));
+		return GetObservedChannel((Evnofen.Common.ChannelObserver*)((nint)self + 72));
 	}
 
 	/// <summary>
@@ -1013,7 +1013,7 @@ internal partial class Module1
 
 	internal static unsafe boost._bi.BindingMa* AllocateMaArray(std.AllocatorMa* self, uint _Count)
 	{
-		return czc(_Count, 0);
+		return AllocateBindingMaBlock(_Count, 0);
 	}
 
 	internal static unsafe void DeallocateMaArray(std.AllocatorMa* self, boost._bi.BindingMa* _Ptr, uint count)
@@ -1087,7 +1087,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The property container is refreshed only when the managed target exists and dzn reports true
+	/// The property container is refreshed only when the managed target exists and IsViewActive reports true
 	/// for the property view.
 	/// </summary>
 	internal static unsafe void NotifyPropertyContainerUpdate(Evnofen.HardwareEditor.CHwModuleNativePart* self)
@@ -1097,7 +1097,7 @@ internal partial class Module1
 		nint checkPtr = new System.IntPtr(*(int*)((nint)self + 140));
 		System.Runtime.InteropServices.GCHandle targetHandle;
 		System.Runtime.InteropServices.GCHandle checkHandle = (System.Runtime.InteropServices.GCHandle)checkPtr;
-		if (checkHandle.Target != null && dzn(Evnofen.GUI.IHardwareEditorView.eHardwareEditorView.ePropertyView) == expected)
+		if (checkHandle.Target != null && IsViewActive(Evnofen.GUI.IHardwareEditorView.eHardwareEditorView.ePropertyView) == expected)
 		{
 			targetPtr = new System.IntPtr(*(int*)((nint)self + 140));
 			targetHandle = (System.Runtime.InteropServices.GCHandle)targetPtr;

@@ -23,17 +23,17 @@ internal partial class Module1
         }
         // Detaching comes after OnHWTreeDataDeleted, so the managed handler runs while both
         // observers are still attached.
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeDataObserver);
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeViewModeObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeDataObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeViewModeObserver);
     }
 
     unsafe internal static void NotifySelectTreeData(Evnofen.HardwareEditor.CHwModuleNativePart* d)
     {
-        // Both conditions must hold. A live target alone is not enough, because dzn must also
+        // Both conditions must hold. A live target alone is not enough, because IsViewActive must also
         // return true for eHwEditor.
         if (((CHwModulePart)((GCHandle)(new IntPtr(d->m_handle))).Target)
                    != null == true &&
-               dzn(Evnofen.GUI.IHardwareEditorView.eHardwareEditorView.eHwEditor) == true
+               IsViewActive(Evnofen.GUI.IHardwareEditorView.eHardwareEditorView.eHwEditor) == true
            )
         {
             ((CHwModulePart)((GCHandle)(new IntPtr(
@@ -45,7 +45,7 @@ internal partial class Module1
     unsafe internal static Evnofen.HardwareEditor.CHWTreeData* GetTreeData(Evnofen.HardwareEditor.CHwModuleNativePart* d)
     {
         Evnofen.HardwareEditor.CHWTreeData* ret;
-        ret = ecf(&d->m_ModuleTreeDataObserver);
+        ret = GetObservedTreeData(&d->m_ModuleTreeDataObserver);
 
         return ret;
     }
@@ -58,19 +58,19 @@ internal partial class Module1
             ece(d);
             // Each observer is attached only while it reports no subject, so a second call with
             // other tree data keeps the first subject.
-            if (ecf(&d->m_ModuleTreeDataObserver) == null)
+            if (GetObservedTreeData(&d->m_ModuleTreeDataObserver) == null)
             {
-                ecd((Evnofen.Common.IObserverImpl*)(&d->m_ModuleTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeData),
+                AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ModuleTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeData),
                         false);
             }
             // The view mode observer needs both an unattached observer and a visual config from
             // the tree data. A null config leaves it unattached, and a later call can attach it.
-            if (eci(&d->m_ModuleTreeViewModeObserver) == null
-                    && dsz(pTreeData) != null)
+            if (GetObservedVisualConfig(&d->m_ModuleTreeViewModeObserver) == null
+                    && GetTreeDataVisualConfig(pTreeData) != null)
             {
                 Evnofen.HardwareEditor.IHwVisualConfig* visualConfig
-                        = dsz(pTreeData);
-                ecd((Evnofen.Common.IObserverImpl*)(&d->m_ModuleTreeViewModeObserver), (visualConfig != null)
+                        = GetTreeDataVisualConfig(pTreeData);
+                AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ModuleTreeViewModeObserver), (visualConfig != null)
                             ? (Evnofen.Common.ISubject*)&visualConfig->baseCHwVisualConfigMBObject
                             : null, false);
             }
@@ -79,8 +79,8 @@ internal partial class Module1
 
     unsafe internal static void DetachObservers(Evnofen.HardwareEditor.CHwModuleNativePart* d)
     {
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeDataObserver);
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeViewModeObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeDataObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeViewModeObserver);
     }
 
     unsafe internal static VisualTextVector* AssignVisualTextPointers(VisualTextVector* d, VisualTextVector* _Right)
@@ -93,7 +93,7 @@ internal partial class Module1
             int _Newsize = checked((int)(_Right->_Mylast - _Right->_Myfirst));
             if (_Newsize == 0)
             {
-                daw(d);
+                TidyVisualTextVector(d);
             }
             else
             {
@@ -153,7 +153,7 @@ internal partial class Module1
             int _Newsize = checked((int)(_Right->_Mylast - _Right->_Myfirst));
             if (_Newsize == 0)
             {
-                dax(d);
+                TidyVisualLedVector(d);
             }
             else
             {
@@ -292,7 +292,7 @@ internal partial class Module1
 
     unsafe internal static LedNode* AllocateEntries(LedNodeAllocator* d, uint _Count)
     {
-        return (dbu(_Count, 0));
+        return (AllocateLedNodeBlock(_Count, 0));
     }
 
     /// <summary>
@@ -492,7 +492,7 @@ internal partial class Module1
 
     unsafe internal static WatchNode* AllocateWatchEntries(WatchNodeAllocator* d, uint _Count)
     {
-        return (dem(_Count, 0));
+        return (AllocateWatchNodeBlock(_Count, 0));
     }
 
     unsafe internal static void DeallocateWatchEntries(WatchNodeAllocator* d,
@@ -556,7 +556,7 @@ internal partial class Module1
 
     unsafe internal static ConnectionNode* AllocateConnectionNodes(ConnectionNodeAllocator* d, uint _Count)
     {
-        return (dfj(_Count, 0));
+        return (AllocateConnectionNodeBlock(_Count, 0));
     }
 
     unsafe internal static void DeallocateConnectionNodes(ConnectionNodeAllocator* d,
@@ -598,12 +598,12 @@ internal partial class Module1
     {
         if (pTreeDataSrc != null)
         {
-            ecd((Evnofen.Common.IObserverImpl*)(&d->m_ConnSrcTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeDataSrc),
+            AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ConnSrcTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeDataSrc),
                     false);
         }
         if (pTreeDataDst != null)
         {
-            ecd((Evnofen.Common.IObserverImpl*)(&d->m_ConnDstTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeDataDst),
+            AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ConnDstTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeDataDst),
                     false);
         }
     }
@@ -634,9 +634,9 @@ internal partial class Module1
     /// </summary>
     unsafe internal static void DetachConnectionObservers(Evnofen.HardwareEditor.CHwConnectionNativePart* d)
     {
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ConnPropObserver);
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ConnSrcTreeDataObserver);
-        ecj((Evnofen.Common.IObserverImpl*)&d->m_ConnDstTreeDataObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ConnPropObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ConnSrcTreeDataObserver);
+        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ConnDstTreeDataObserver);
     }
 
     /// <summary>
@@ -649,7 +649,7 @@ internal partial class Module1
             int _Newsize = checked((int)(_Right->_Mylast - _Right->_Myfirst));
             if (_Newsize == 0)
             {
-                dgv(d);
+                TidyConnectorPinVector(d);
             }
             else
             {
@@ -737,7 +737,7 @@ internal partial class Module1
 
     unsafe internal static ControlNode* AllocateLinkNodes(ControlNodeAllocator* d, uint _Count)
     {
-        return (dhh(_Count, 0));
+        return (AllocateControlNodeBlock(_Count, 0));
     }
 
     unsafe internal static void DeallocateLinkNodes(ControlNodeAllocator* d,
@@ -914,12 +914,12 @@ internal partial class Module1
     {
         bool blnFoundVM;
         blnFoundVM = false;
-        // When dsp returns true for the key, the existing selection is left unchanged and no
+        // When IsStringEmpty returns true for the key, the existing selection is left unchanged and no
         // lookup is made.
-        if (!dsp((ComStringBuffer*)strKey))
+        if (!IsStringEmpty((ComStringBuffer*)strKey))
         {
             WpfMvvmCore.Mvvm.ViewModelManager.ClearSelection();
-            System.String varNames = new string(dtc((ComStringBuffer*)strKey));
+            System.String varNames = new string(GetStringChars((ComStringBuffer*)strKey));
             char[] separators = { ';' };
 
             // StringSplitOptions.None keeps empty entries. Example: "A;;B" gives "A", "" and "B",
@@ -939,7 +939,7 @@ internal partial class Module1
             }
         }
         // The property browser is refreshed only when no view model was selected, which includes
-        // the case where dsp skipped the lookup.
+        // the case where IsStringEmpty skipped the lookup.
         if (!blnFoundVM && d->m_pHardwareEditorContainerViewModel != null)
         {
             ((((CHardwareEditorContainerViewModel)((System.Runtime.InteropServices.GCHandle)(new System.IntPtr(

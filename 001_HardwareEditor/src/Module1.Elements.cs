@@ -108,7 +108,7 @@ internal partial class Module1
                 Evnofen.Project.IServerData* pServerData = pChannel->GetServerData();
                 if (pServerData != null)
                 {
-                    ecd((Evnofen.Common.IObserverImpl*)&d->m_ServerDataObserver, (Evnofen.Common.ISubject*)pServerData, false);
+                    AttachObserver((Evnofen.Common.IObserverImpl*)&d->m_ServerDataObserver, (Evnofen.Common.ISubject*)pServerData, false);
                 }
             }
         }
@@ -123,8 +123,8 @@ internal partial class Module1
     {
         if (d != null)
         {
-            ecj((Evnofen.Common.IObserverImpl*)&d->m_ChannelObserver);
-            ecj((Evnofen.Common.IObserverImpl*)&d->m_ServerDataObserver);
+            DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ChannelObserver);
+            DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ServerDataObserver);
             if (d->m_handle != 0)
             {
                 FreeGCHandle((GCHandleHolder*)&d->m_handle);

@@ -83,7 +83,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The project native part's destructor: detached from its node (duv), its handle freed, the
+    /// The project native part's destructor: detached from its node (DetachProjectNativePart), its handle freed, the
     /// block deleted.
     /// </summary>
     internal static unsafe void DeleteProjectNativePart(CHwProjectNativePart* d)
@@ -93,7 +93,7 @@ internal partial class Module1
             ReleaseProjectNativePart(d);
             if (d->m_handle != 0)
             {
-                FreeGcHandle((hu*)&d->m_handle);
+                FreeGcHandle((ProjectHandleSlot*)&d->m_handle);
             }
             delete(d);
         }

@@ -90,7 +90,7 @@ internal partial class Module1
     {
         LHDEditorViewModel viewModel = new LHDEditorViewModel();
         editor.DataContext = viewModel;
-        kj* box = (kj*)@new(4u);
+        LhdViewModelHandleSlot* box = (LhdViewModelHandleSlot*)@new(4u);
         try
         {
             if (box != null)

@@ -9,7 +9,7 @@ partial class Module1
     internal static unsafe Evnofen.Common.CDoubleRect* AssignRoutingRect(Evnofen.HardwareEditor.CHwRoutingNetwork* network, Evnofen.Common.CDoubleRect* result)
     {
         // The routing rectangle is stored at offset 8 of the network and copied into result.
-        drl(result, (Evnofen.Common.CDoubleRect*)((byte*)network + 8));
+        CopyDoubleRect(result, (Evnofen.Common.CDoubleRect*)((byte*)network + 8));
         return result;
     }
     internal static unsafe Evnofen.Common.CKey* GetRoutingKey(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
@@ -22,23 +22,23 @@ partial class Module1
         var strRef = (ConnectionSegmentList*)((byte*)network + 44);
         ptr = (ConnectionSegmentList*)strRef;
         // Masking the byte span with -4 clears its low two bits, so the test is zero only when the
-        // list holds no 4-byte entries. An empty pin list triggers cbh on the network before the
+        // list holds no 4-byte entries. An empty pin list triggers BuildRoutingNetwork on the network before the
         // list is handed out.
         if (((*(int*)((byte*)ptr + 8) - *(int*)((byte*)ptr + 4)) & -4) == 0)
         {
-            cbh(network);
+            BuildRoutingNetwork(network);
         }
         return (ConnectionSegmentList*)strRef;
     }
-    internal static unsafe std.bs* GetConnectionList(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
+    internal static unsafe std.AutoroutingConnectionVector* GetConnectionList(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
     {
         // Checks the same pin-list emptiness as GetConnectorPinList, at offset 44. The connection
-        // list returned at offset 60 may depend on cbh having filled the pins.
+        // list returned at offset 60 may depend on BuildRoutingNetwork having filled the pins.
         if (((*(int*)((byte*)network + 44 + 8) - *(int*)((byte*)network + 44 + 4)) & -4) == 0)
         {
-            cbh(network);
+            BuildRoutingNetwork(network);
         }
-        return (std.bs*)((byte*)network + 60);
+        return (std.AutoroutingConnectionVector*)((byte*)network + 60);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsRoutable(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
@@ -46,7 +46,7 @@ partial class Module1
         int result;
         // Routable means the key at offset 80 is not empty and both values at 84 and 88 are
         // non-zero.
-        if ((byte)(!dsp((ATL.bt*)((byte*)network + 80)) ? 1 : 0) == 0 && *(int*)((byte*)network + 84) != 0 && *(int*)((byte*)network + 88) != 0)
+        if ((byte)(!IsStringEmpty((ATL.AtlSimpleString*)((byte*)network + 80)) ? 1 : 0) == 0 && *(int*)((byte*)network + 84) != 0 && *(int*)((byte*)network + 88) != 0)
         {
             result = 1;
         }
@@ -63,7 +63,7 @@ partial class Module1
         // Unrouted is the exact opposite state: the key is empty and both values are zero. A
         // network can therefore be neither routable nor unrouted, for example when it has a key
         // but one of the values is zero.
-        if ((byte)(!dsp((ATL.bt*)((byte*)network + 80)) ? 1 : 0) == 1 && *(int*)((byte*)network + 84) == 0 && *(int*)((byte*)network + 88) == 0)
+        if ((byte)(!IsStringEmpty((ATL.AtlSimpleString*)((byte*)network + 80)) ? 1 : 0) == 1 && *(int*)((byte*)network + 84) == 0 && *(int*)((byte*)network + 88) == 0)
         {
             result = 1;
         }
@@ -76,7 +76,7 @@ partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsKeyEqual(AtlValue* str1, AtlValue* str2)
     {
-        return (byte)(dst(str1, dtc((ATL.bt*)str2)) == 0 ? 1 : 0) != 0;
+        return (byte)(CompareString(str1, GetStringChars((ATL.AtlSimpleString*)str2)) == 0 ? 1 : 0) != 0;
     }
     internal static unsafe void ClearConnectorPinList(ConnectionSegmentList* list)
     {
@@ -89,7 +89,7 @@ partial class Module1
         *(int*)((byte*)list + 8) = 0;
         *(int*)((byte*)list + 12) = 0;
     }
-    internal static unsafe void ClearConnectionList(std.bs* list)
+    internal static unsafe void ClearConnectionList(std.AutoroutingConnectionVector* list)
     {
         uint ptr = (uint)(*(int*)((byte*)list + 4));
         if (ptr != 0u)
@@ -118,12 +118,12 @@ partial class Module1
             int value4;
             var value5 = *(int*)((byte*)_Right + 8);
             _First = (*(int*)((byte*)_Right + 4));
-            // An empty source takes a separate path through ccm, which leaves the target empty as
+            // An empty source takes a separate path through TidyConnectionSegments, which leaves the target empty as
             // well.
             var num = (value5 - _First) >> 4;
             if (num == 0)
             {
-                ccm(segments);
+                TidyConnectionSegments(segments);
             }
             else
             {
@@ -134,7 +134,7 @@ partial class Module1
                 // reallocation happens, and the capacity stays as it was.
                 if ((uint)num <= (uint)num2)
                 {
-                    cdd(_First, value5, value);
+                    CopyPointRange(_First, value5, value);
                     *(int*)((byte*)segments + 8) = (((*(int*)((byte*)_Right + 8) - (*(int*)((byte*)_Right + 4))) >> 4) * 16 + *(int*)((byte*)segments + 4));
                 }
                 else
@@ -154,8 +154,8 @@ partial class Module1
                     {
                         value4 = *(int*)((byte*)_Right + 4);
                         value2 = (Evnofen.Common.CDoublePoint*)(num2 * 16 + value4);
-                        cdd(value4, value2, value);
-                        *(int*)((byte*)segments + 8) = cde(segments, value2, *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 8));
+                        CopyPointRange(value4, value2, value);
+                        *(int*)((byte*)segments + 8) = AppendPointRange(segments, value2, *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 8));
                     }
                     else
                     {
@@ -170,7 +170,7 @@ partial class Module1
                         var capacity = (*(int*)((byte*)_Right + 8) - (*(int*)((byte*)_Right + 4))) >> 4;
                         if (AllocateRoutingPoints(segments, (uint)capacity))
                         {
-                            *(int*)((byte*)segments + 8) = cde(segments, *(int*)((byte*)_Right + 4), *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 4));
+                            *(int*)((byte*)segments + 8) = AppendPointRange(segments, *(int*)((byte*)_Right + 4), *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 4));
                         }
                     }
                 }
@@ -188,17 +188,17 @@ partial class Module1
     {
         return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
     }
-    internal static unsafe std.ck* ReadNodeValue(VisualConnectorVector* vector, std.ck* result)
+    internal static unsafe std.VisualConnectorIterator* ReadNodeValue(VisualConnectorVector* vector, std.VisualConnectorIterator* result)
     {
         *(int*)result = *(int*)((byte*)vector + 4);
         return result;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsSameCkNode(std.ck* iterator, std.ck* _Right)
+    internal static unsafe bool IsSameCkNode(std.VisualConnectorIterator* iterator, std.VisualConnectorIterator* _Right)
     {
         return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
     }
-    internal static unsafe Evnofen.HardwareEditor.IHwConnectorPin** GetPinsPointer(std.cd* pins)
+    internal static unsafe Evnofen.HardwareEditor.IHwConnectorPin** GetPinsPointer(std.ConnectorPinIterator* pins)
     {
         return (Evnofen.HardwareEditor.IHwConnectorPin**)(*(int*)pins);
     }
@@ -222,7 +222,7 @@ partial class Module1
         }
         return (Evnofen.Common.Autorouting.IAutoroutingData**)((int)(_Count * 4u) + (byte*)_Ptr);
     }
-    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** UninitCopyConnectionPointers(std.bs* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint _Count, Evnofen.Common.Autorouting.IAutoroutingConnection** _Val)
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** UninitCopyConnectionPointers(std.AutoroutingConnectionVector* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint _Count, Evnofen.Common.Autorouting.IAutoroutingConnection** _Val)
     {
         Evnofen.Common.Autorouting.IAutoroutingConnection** ptr;
         var i = _Count;
@@ -253,27 +253,27 @@ partial class Module1
             return false;
         }
         // 268435455 is 0x0FFFFFFF, the largest count whose byte size (count times 16) still fits
-        // in 32 bits. Larger requests go to ccy instead of allocating a wrapped, too small size.
+        // in 32 bits. Larger requests go to ThrowPointVectorTooLong instead of allocating a wrapped, too small size.
         if (_Capacity > 268435455u)
         {
-            ccy();
+            ThrowPointVectorTooLong();
         }
         var num = ((int)((int)_Capacity * 16));
-        Evnofen.Common.CDoublePoint* ptr = (Evnofen.Common.CDoublePoint*)ccz((std.da*)segments, _Capacity);
+        Evnofen.Common.CDoublePoint* ptr = (Evnofen.Common.CDoublePoint*)AllocatePointBlock((std.PointAllocator*)segments, _Capacity);
         *(int*)((byte*)segments + 4) = ((int)ptr);
         *(int*)((byte*)segments + 8) = ((int)ptr);
         *(int*)((byte*)segments + 12) = num + (int)ptr;
         return true;
     }
-    internal static unsafe void FreeRoutingPoints(std.da* allocator, Evnofen.Common.CDoublePoint* _Ptr, uint __unnamed001)
+    internal static unsafe void FreeRoutingPoints(std.PointAllocator* allocator, Evnofen.Common.CDoublePoint* _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
-    internal static unsafe void FreeDataPointers(std.cl* allocator, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr, uint __unnamed001)
+    internal static unsafe void FreeDataPointers(std.AutoroutingDataAllocator* allocator, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
-    internal static unsafe void FreeConnectionPointers(std.cn* allocator, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint __unnamed001)
+    internal static unsafe void FreeConnectionPointers(std.AutoroutingConnectionAllocator* allocator, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
@@ -311,7 +311,7 @@ partial class Module1
         }
         return ptr;
     }
-    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** RelocateConnectionForward(std.bs* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _First, Evnofen.Common.Autorouting.IAutoroutingConnection** _Last, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr)
+    internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** RelocateConnectionForward(std.AutoroutingConnectionVector* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _First, Evnofen.Common.Autorouting.IAutoroutingConnection** _Last, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr)
     {
         int val;
         var num2 = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
@@ -345,16 +345,16 @@ partial class Module1
             *_Right = sbyte_Tmp;
         }
     }
-    internal static unsafe void ReleaseSharedCount(boost.detail.dk* counter)
+    internal static unsafe void ReleaseSharedCount(boost.detail.SharedCountBlock* counter)
     {
-        cfa((boost.detail.sp_counted_base*)counter);
+        ReleaseCountBlock((boost.detail.sp_counted_base*)counter);
     }
     /// <summary>
-    /// If the copy in drh throws, flag stays false and the placement delete runs. That delete has
+    /// If the copy in CopyDoublePoint throws, flag stays false and the placement delete runs. That delete has
     /// an empty body here, so nothing is released. A null target is treated as success and nothing
     /// is copied.
     /// </summary>
-    internal static unsafe void ConstructPointAt(std.da* allocator, Evnofen.Common.CDoublePoint* _Ptr, Evnofen.Common.CDoublePoint* _Val)
+    internal static unsafe void ConstructPointAt(std.PointAllocator* allocator, Evnofen.Common.CDoublePoint* _Ptr, Evnofen.Common.CDoublePoint* _Val)
     {
         Evnofen.Common.CDoublePoint* ptr;
         void* placement = (void*)_Ptr;
@@ -368,7 +368,7 @@ partial class Module1
             }
             else
             {
-                drh(_Ptr, _Val);
+                CopyDoublePoint(_Ptr, _Val);
                 flag = true;
             }
         }
@@ -382,7 +382,7 @@ partial class Module1
     }
     internal static unsafe void DestroyPropertyContainer(PropertyContainerRef* container)
     {
-        dte((Evnofen.Common.CPropertyContainerBase*)container);
+        ReleasePropertyContainer((Evnofen.Common.CPropertyContainerBase*)container);
     }
     internal static unsafe void delete(void* block, void* place)
     {
@@ -390,16 +390,16 @@ partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsKeyNotEmpty(Evnofen.Common.CKey* key)
     {
-        return (byte)(!dsp((ATL.bt*)key) ? 1 : 0) != 0;
+        return (byte)(!IsStringEmpty((ATL.AtlSimpleString*)key) ? 1 : 0) != 0;
     }
     /// <summary>
-    /// dtb returning 0 means the keys compare equal, so this returns true only when they differ.
+    /// CompareStringNoCase returning 0 means the keys compare equal, so this returns true only when they differ.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsKeyEqualToRoutingKey(AtlValue* lhs, Evnofen.Common.CKey* rhs)
     {
         int result;
-        if (dtb(lhs, dtc((ATL.bt*)rhs)) == 0)
+        if (CompareStringNoCase(lhs, GetStringChars((ATL.AtlSimpleString*)rhs)) == 0)
         {
             result = 0;
         }
@@ -412,26 +412,26 @@ partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsKeyEqualToString(AtlValue* str1, sbyte* psz2)
     {
-        return (byte)(dst(str1, psz2) == 0 ? 1 : 0) != 0;
+        return (byte)(CompareString(str1, psz2) == 0 ? 1 : 0) != 0;
     }
     internal static unsafe Evnofen.Common.CKey* AssignRoutingKey(Evnofen.Common.CKey* key, Evnofen.Common.CKey* source)
     {
-        dtm((AtlValue*)key, (AtlValue*)source);
+        AssignAtlValue((AtlValue*)key, (AtlValue*)source);
         return key;
     }
     internal static unsafe Evnofen.Common.CKey* AssignKeyFromString(Evnofen.Common.CKey* key, AtlValue* strValue)
     {
-        dra((AtlValue*)key, (AtlValue*)strValue);
+        ConstructAtlValue((AtlValue*)key, (AtlValue*)strValue);
         return key;
     }
     internal static unsafe Evnofen.Common.CKey* ClearRoutingKey(Evnofen.Common.CKey* key)
     {
-        dra((AtlValue*)key);
+        ConstructAtlValue((AtlValue*)key);
         return key;
     }
     internal static unsafe void DestroyRoutingKey(Evnofen.Common.CKey* key)
     {
-        dtq((AtlValue*)key);
+        DestroyAtlValue((AtlValue*)key);
     }
     internal static unsafe void ReleaseObserver(Evnofen.Common.IObserver* observer)
     {
@@ -443,7 +443,7 @@ partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe Evnofen.Common.CKey* CopyRoutingKey(Evnofen.Common.CKey* key, Evnofen.Common.CKey* source)
     {
-        dra((AtlValue*)key, (AtlValue*)source);
+        ConstructAtlValue((AtlValue*)key, (AtlValue*)source);
         return key;
     }
     /// <summary>
@@ -461,23 +461,23 @@ partial class Module1
         uint ptr = (uint)(*(int*)count);
         if (ptr != 0u)
         {
-            cfc((void*)ptr);
+            ReleaseUntypedCountBlock((void*)ptr);
         }
     }
     internal static unsafe void RestoreModifiedFlags(Evnofen.Command.ICmdImpl* command)
     {
-        dtw((Evnofen.Command.CBackupAndRestoreModifiedFlags*)((byte*)command + 4));
+        DestroyBackupAndRestoreModifiedFlags((Evnofen.Command.CBackupAndRestoreModifiedFlags*)((byte*)command + 4));
     }
     internal static unsafe void ReleaseBoostCount(SharedPointerHolder* holder)
     {
         uint ptr = (uint)(*(int*)((byte*)holder + 4));
         if (ptr != 0u)
         {
-            cfc((void*)ptr);
+            ReleaseUntypedCountBlock((void*)ptr);
         }
     }
     /// <summary>
-    /// Copies the object pointer and the shared count, and raises the count through cfb only when
+    /// Copies the object pointer and the shared count, and raises the count through AddRefCountBlock only when
     /// one exists. This keeps the copy's later release through ReleaseBoostCount balanced.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
@@ -489,11 +489,11 @@ partial class Module1
         *(int*)strRef = value;
         if (value != 0)
         {
-            cfb((void*)value);
+            AddRefCountBlock((void*)value);
         }
         return holder;
     }
-    internal static unsafe Evnofen.Command.ICmdProc* GetCmdProcessor(boost.gd* pointer)
+    internal static unsafe Evnofen.Command.ICmdProc* GetCmdProcessor(boost.CmdProcSharedPointer* pointer)
     {
         return (Evnofen.Command.ICmdProc*)(*(int*)pointer);
     }
@@ -533,18 +533,18 @@ partial class Module1
         var gchandle = (GCHandle)intPtr;
         gchandle.Target = pOwner;
     }
-    internal static unsafe void ReleaseFactorySharedCount(boost.gd* pointer)
+    internal static unsafe void ReleaseFactorySharedCount(boost.CmdProcSharedPointer* pointer)
     {
         ReleaseSharedCountRef((boost.detail.shared_count*)((byte*)pointer + 4));
     }
     internal static unsafe void ClearDeviceTypeEntryList(Evnofen.HardwareEditor.SHWDeviceTypeEntry* entry)
     {
         DeviceTypeName* ptr = (DeviceTypeName*)((byte*)entry + 12);
-        ckm((DeviceTypeNameBuffer*)ptr);
+        DestroyDeviceTypeNameMap((DeviceTypeNameBuffer*)ptr);
     }
     internal static unsafe void ClearNameList(DeviceTypeName* names)
     {
-        ckm((DeviceTypeNameBuffer*)names);
+        DestroyDeviceTypeNameMap((DeviceTypeNameBuffer*)names);
     }
     internal static unsafe void ReleaseOpenEditorCommand(Evnofen.GUI.CCmdOpenHardwareEditor* command)
     {
@@ -552,7 +552,7 @@ partial class Module1
     }
     internal static unsafe void ClearDownlinkInfo(Evnofen.HardwareEditor.SHWDownlinkInfo* info)
     {
-        csw((Evnofen.HardwareEditor.SHWLinkInfo*)info);
+        DestroyLinkInfo((Evnofen.HardwareEditor.SHWLinkInfo*)info);
     }
     /// <summary>
     /// A null tree data pointer is ignored.
@@ -561,7 +561,7 @@ partial class Module1
     {
         if (pTreeData != null)
         {
-            dut(part, pTreeData);
+            AttachProjectNativePart(part, pTreeData);
         }
     }
     /// <summary>
@@ -581,7 +581,7 @@ partial class Module1
         }
     }
     /// <summary>
-    /// Passes the managed part's project back into the native part through duu.
+    /// Passes the managed part's project back into the native part through SetProjectNativePartProject.
     /// </summary>
     internal static unsafe void ForwardGetProject(Evnofen.HardwareEditor.CHwProjectNativePart* part)
     {
@@ -592,7 +592,7 @@ partial class Module1
             nint intPtr2 = new System.IntPtr(*(int*)((byte*)part + 208));
             var gchandle2 = (GCHandle)intPtr2;
             var cHwProjectPart = (Evnofen.HardwareEditor.CHwProjectPart)gchandle2.Target;
-            duu(part, cHwProjectPart.GetProject());
+            SetProjectNativePartProject(part, cHwProjectPart.GetProject());
         }
     }
     internal static unsafe void ForwardTreeDataDeleted(Evnofen.HardwareEditor.CHwProjectNativePart* part, Evnofen.HardwareEditor.CHWTreeData* pDeleted)
@@ -609,7 +609,7 @@ partial class Module1
     }
     internal static unsafe void ReleaseProjectNativePart(Evnofen.HardwareEditor.CHwProjectNativePart* part)
     {
-        duv(part);
+        DetachProjectNativePart(part);
     }
     internal static unsafe TreeBase.iterator* GetFirstIterator(TreeBase* tree, TreeBase.iterator* result)
     {
@@ -638,7 +638,7 @@ partial class Module1
     /// Frees the GCHandle and zeroes the stored value.
     /// </summary>
     [DebuggerStepThrough()]
-    internal static unsafe void FreeGcHandle(hu* handle)
+    internal static unsafe void FreeGcHandle(ProjectHandleSlot* handle)
     {
         nint intPtr = new System.IntPtr(*(int*)handle);
         var gchandle = (GCHandle)intPtr;
@@ -732,10 +732,10 @@ partial class Module1
     }
     internal static unsafe DeviceTypeNameBuffer.const_iterator* IncrementConstIterator(DeviceTypeNameBuffer.const_iterator* iterator)
     {
-        cku(iterator);
+        IncrementDeviceTypeNameIterator(iterator);
         return iterator;
     }
-    internal static unsafe void ClearServerConnections(std.il* list)
+    internal static unsafe void ClearServerConnections(std.ServerConnectionVector* list)
     {
         DestroyServerConnectionList(list);
     }
@@ -772,7 +772,7 @@ partial class Module1
     }
     internal static unsafe std.ir.const_iterator* IncrementIrIterator(std.ir.const_iterator* iterator)
     {
-        cld(iterator);
+        AdvanceIrIterator(iterator);
         return iterator;
     }
     [return: MarshalAs(UnmanagedType.U1)]
@@ -795,7 +795,7 @@ partial class Module1
     }
     internal static unsafe void DestroyKeyItem(ConnectorKeyElement* element)
     {
-        dtq((AtlValue*)element);
+        DestroyAtlValue((AtlValue*)element);
     }
     internal static unsafe void FreeSharedStorage(std.cy* storage)
     {
@@ -805,29 +805,29 @@ partial class Module1
     /// The node value starts at byte offset 17 inside a node; the left link is at 0 and the right
     /// link at 8.
     /// </summary>
-    internal static unsafe sbyte* GetNodeValue(std.cz._Node* _Pnode)
+    internal static unsafe sbyte* GetNodeValue(std.KeyTree._Node* _Pnode)
     {
         return (sbyte*)((byte*)_Pnode + 17);
     }
-    internal static unsafe std.cz._Node** GetNodeLeftLink(std.cz._Node* _Pnode)
+    internal static unsafe std.KeyTree._Node** GetNodeLeftLink(std.KeyTree._Node* _Pnode)
     {
-        return (std.cz._Node**)_Pnode;
+        return (std.KeyTree._Node**)_Pnode;
     }
-    internal static unsafe std.cz._Node** GetNodeRightLink(std.cz._Node* _Pnode)
+    internal static unsafe std.KeyTree._Node** GetNodeRightLink(std.KeyTree._Node* _Pnode)
     {
-        return (std.cz._Node**)((byte*)_Pnode + 8);
+        return (std.KeyTree._Node**)((byte*)_Pnode + 8);
     }
-    internal static unsafe std.cz._Node** GetBfHeadLink(TreeBase* tree)
+    internal static unsafe std.KeyTree._Node** GetBfHeadLink(TreeBase* tree)
     {
         // The head link is read 4 bytes into the node that the tree stores at offset 4.
-        return (std.cz._Node**)(*(int*)((byte*)tree + 4) + 4);
+        return (std.KeyTree._Node**)(*(int*)((byte*)tree + 4) + 4);
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsKeyLess(std.bj* comparer, Evnofen.Common.CKey* _Left, Evnofen.Common.CKey* _Right)
+    internal static unsafe bool IsKeyLess(std.KeyLess* comparer, Evnofen.Common.CKey* _Left, Evnofen.Common.CKey* _Right)
     {
         // This is a strict ordering: it is true only when the left key compares below the right
         // one. Equal keys give false both ways.
-        return (byte)(dtb((AtlValue*)_Left, dtc((ATL.bt*)_Right)) < 0 ? 1 : 0) != 0;
+        return (byte)(CompareStringNoCase((AtlValue*)_Left, GetStringChars((ATL.AtlSimpleString*)_Right)) < 0 ? 1 : 0) != 0;
     }
     /// <summary>
     /// Destroys each 4-byte string element in the used range before freeing the block. Freeing
@@ -847,7 +847,7 @@ partial class Module1
             {
                 do
                 {
-                    dtq((AtlValue*)ptr);
+                    DestroyAtlValue((AtlValue*)ptr);
                     ptr = (AtlValue*)((byte*)ptr + 4);
                 } while (ptr != value);
             }
@@ -857,7 +857,7 @@ partial class Module1
         *(int*)((byte*)vector + 8) = 0;
         *(int*)((byte*)vector + 12) = 0;
     }
-    internal static unsafe Evnofen.Common.CKey* GetNodeKey(std.jg._Node* _Pnode)
+    internal static unsafe Evnofen.Common.CKey* GetNodeKey(std.DeviceTypeNameTree._Node* _Pnode)
     {
         return (Evnofen.Common.CKey*)((byte*)_Pnode + 12);
     }
@@ -884,7 +884,7 @@ partial class Module1
             {
                 do
                 {
-                    dtq((AtlValue*)ptr);
+                    DestroyAtlValue((AtlValue*)ptr);
                     ptr = (Evnofen.Common.CKey*)((byte*)ptr + 4);
                 } while (ptr != floor);
             }
@@ -929,10 +929,10 @@ partial class Module1
         }
         if (_Capacity > 1073741823u)
         {
-            cml();
+            ThrowConnectorPinVectorTooLong();
         }
         var num = ((int)((int)_Capacity * 4));
-        Evnofen.HardwareEditor.IHwConnectorPin** ptr = (Evnofen.HardwareEditor.IHwConnectorPin**)cmm((std.iy*)vector, _Capacity);
+        Evnofen.HardwareEditor.IHwConnectorPin** ptr = (Evnofen.HardwareEditor.IHwConnectorPin**)AllocateConnectorPinBlock((std.ConnectorPinAllocator*)vector, _Capacity);
         *(int*)((byte*)vector + 4) = ((int)ptr);
         *(int*)((byte*)vector + 8) = ((int)ptr);
         *(int*)((byte*)vector + 12) = num + (int)ptr;
@@ -943,15 +943,15 @@ partial class Module1
     {
         return (byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) != 0;
     }
-    internal static unsafe std.jg._Node* GetConstIteratorNode(DeviceTypeNameBuffer.const_iterator* iterator)
+    internal static unsafe std.DeviceTypeNameTree._Node* GetConstIteratorNode(DeviceTypeNameBuffer.const_iterator* iterator)
     {
-        return (std.jg._Node*)(*(int*)iterator);
+        return (std.DeviceTypeNameTree._Node*)(*(int*)iterator);
     }
     /// <summary>
-    /// The elements here are 20 bytes apart. Each one is destroyed through cot before the block is
+    /// The elements here are 20 bytes apart. Each one is destroyed through DestroyChannelInfo before the block is
     /// freed.
     /// </summary>
-    internal static unsafe void DestroyServerConnectionList(std.il* list)
+    internal static unsafe void DestroyServerConnectionList(std.ServerConnectionVector* list)
     {
         Evnofen.ProjectHelper.SServerConnectionInfo* ptr;
         Evnofen.ProjectHelper.SServerConnectionInfo* ptr2;
@@ -966,7 +966,7 @@ partial class Module1
             {
                 do
                 {
-                    cot((Evnofen.ProjectHelper.SChannelInfo*)ptr);
+                    DestroyChannelInfo((Evnofen.ProjectHelper.SChannelInfo*)ptr);
                     ptr = (Evnofen.ProjectHelper.SServerConnectionInfo*)((byte*)ptr + 20);
                 } while (ptr != floor);
             }

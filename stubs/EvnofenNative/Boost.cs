@@ -9,14 +9,14 @@ namespace boost
     public partial struct BoostBindingBo { }
     public partial struct BoostBindingBp { }
     /// <summary>shared_ptr-shaped holder: object pointer at +0, count (sp_counted_base*) at +4.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 8)] public partial struct bu { }
-    [StructLayout(LayoutKind.Sequential, Size = 8)] public partial struct bv { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] public partial struct SharedPointerBo { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] public partial struct SharedPointerBp { }
     /// <summary>shared_ptr&lt;ICmdProc&gt;: object pointer at +0, shared_count at +4.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 8)] public partial struct gd { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] public partial struct CmdProcSharedPointer { }
 
     namespace detail
     {
-        public partial struct dk { }
+        public partial struct SharedCountBlock { }
         public partial struct shared_count { }
 
         /// <summary>

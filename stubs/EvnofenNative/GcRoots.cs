@@ -14,9 +14,9 @@ public partial struct ViewModelHandleSlot { public int m_handle; }
 public partial struct GCHandleHolder { public int m_handle; }
 public partial struct ToolboxHandle { public int m_handle; }
 public partial struct AutoAlignHandle { public int m_handle; }
-public partial struct hu { public int m_handle; }
-public partial struct kh { public int m_handle; }
-public partial struct kj { public int m_handle; }
+public partial struct ProjectHandleSlot { public int m_handle; }
+public partial struct LhdEditorHandleSlot { public int m_handle; }
+public partial struct LhdViewModelHandleSlot { public int m_handle; }
 
 /// <summary>boost::shared_ptr as a member: object pointer at +0, count at +4.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]

@@ -52,9 +52,9 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct IntVectorMover { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct AuAllocator { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct KeyRangeAllocator { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct bs { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct AutoroutingConnectionVector { }
     [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct bw { }
-    [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct il { }
+    [StructLayout(LayoutKind.Sequential, Size = 16)] public partial struct ServerConnectionVector { }
 
     // trees (12 bytes: comparator, head node, size)
     [StructLayout(LayoutKind.Sequential, Size = 12)]
@@ -80,8 +80,8 @@ namespace std
     }
 
     // tree nodes
-    public partial struct cz { public partial struct _Node { } }
-    public partial struct jg { public partial struct _Node { } }
+    public partial struct KeyTree { public partial struct _Node { } }
+    public partial struct DeviceTypeNameTree { public partial struct _Node { } }
     public partial struct jh { public partial struct _Node { } }
 
     // list/tree nodes of the node allocators
@@ -111,19 +111,19 @@ namespace std
 
     // element, comparator and iterator types
     public partial struct ConnectorKeyElement { }
-    public partial struct bj { }
-    public partial struct cd { }
+    public partial struct KeyLess { }
+    public partial struct ConnectorPinIterator { }
     public partial struct cg { }
     public partial struct ci { }
-    public partial struct ck { }
-    public partial struct cl { }
-    public partial struct cn { }
+    public partial struct VisualConnectorIterator { }
+    public partial struct AutoroutingDataAllocator { }
+    public partial struct AutoroutingConnectionAllocator { }
     public partial struct cy { }
-    public partial struct da { }
+    public partial struct PointAllocator { }
     public partial struct hp { }
     public partial struct hv { }
     public partial struct it { }
-    public partial struct iy { }
-    public partial struct jc { }
-    public partial struct je { }
+    public partial struct ConnectorPinAllocator { }
+    public partial struct VisualLedAllocator { }
+    public partial struct VisualConnectorAllocator { }
 }

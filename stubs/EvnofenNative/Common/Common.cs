@@ -1,8 +1,8 @@
 // Stand-ins for the IDE's native Evnofen.Common types the editor glue uses (32-bit layout).
 // CKey is the IDE's key string: it derives from ATL's CString and has its layout (one pointer to
 // NUL-terminated 8-bit characters; null is the empty key). CDoublePoint and CDoubleRect are the
-// 16- and 32-byte double point and rectangle. Observers (IObserverImpl and the typed observers ie,
-// ii) keep the subject they are attached to at +4 inside a 68-byte block. The rest is pointer-only.
+// 16- and 32-byte double point and rectangle. Observers (IObserverImpl and the typed observers ServerDataObserver,
+// ChannelObserver) keep the subject they are attached to at +4 inside a 68-byte block. The rest is pointer-only.
 
 using System;
 using System.Runtime.InteropServices;
@@ -43,14 +43,14 @@ namespace Evnofen.Common
 
     /// <summary>Observer of a project's server data (IServerData), same layout as IObserverImpl.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 68)]
-    public unsafe partial struct ie
+    public unsafe partial struct ServerDataObserver
     {
         [FieldOffset(4)] public ISubject* m_pSubject;
     }
 
     /// <summary>Observer of a channel (IChannel), same layout as IObserverImpl.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 68)]
-    public unsafe partial struct ii
+    public unsafe partial struct ChannelObserver
     {
         [FieldOffset(4)] public ISubject* m_pSubject;
     }

@@ -127,8 +127,8 @@ namespace Evnofen.HardwareEditor
     [StructLayout(LayoutKind.Explicit, Size = 144)]
     public unsafe partial struct CHwConnectorPinNativePart
     {
-        [FieldOffset(4)] public ie m_ServerDataObserver;
-        [FieldOffset(72)] public ii m_ChannelObserver;
+        [FieldOffset(4)] public ServerDataObserver m_ServerDataObserver;
+        [FieldOffset(72)] public ChannelObserver m_ChannelObserver;
         [FieldOffset(140)] public int m_handle;
     }
 

@@ -3,7 +3,7 @@
 // key at +120, parent at +136 (a 228-byte block). What the IDE keeps elsewhere
 // (children, PLC and remove flags, visual configs, IO entries, detail view states, overlay colours)
 // the stand-in keeps in a table beside the node, with the observers attached to it (the editor's
-// project native parts, Module1.dut). The stand-in host (IProject.CreateSample) builds the nodes;
+// project native parts, Module1.AttachProjectNativePart). The stand-in host (IProject.CreateSample) builds the nodes;
 // commands the node makes carry its id and target for the host's command processor, which moves
 // and removes nodes here and tells the observers of the tree's root (Notify).
 

@@ -1,6 +1,6 @@
-// Stand-ins for ATL's CStringA members Module1 calls as its own members: dra (default and copy
-// construction), InitAtlValue (construction from text), dtm (assignment), dtq (destruction), dsp
-// (IsEmpty), dtc (GetString), dst (Compare), dtb (CompareNoCase), dzx (the IDE's CKey comparison),
+// Stand-ins for ATL's CStringA members Module1 calls as its own members: ConstructAtlValue (default and copy
+// construction), InitAtlValue (construction from text), AssignAtlValue (assignment), DestroyAtlValue (destruction), IsStringEmpty
+// (IsEmpty), GetStringChars (GetString), CompareString (Compare), CompareStringNoCase (CompareNoCase), CompareKeys (the IDE's CKey comparison),
 // and the two further names the glue gives GetString (GetString, ComStringToChars). They
 // work on the stand-in layout of ATL.AtlValue: one pointer to NUL-terminated 8-bit characters on
 // the native heap, null for "". GetString and its other names all end in the one implementation
@@ -28,14 +28,14 @@ internal partial class Module1
     }
 
     /// <summary>CString(): an empty string.</summary>
-    internal static unsafe AtlValue* dra(AtlValue* str)
+    internal static unsafe AtlValue* ConstructAtlValue(AtlValue* str)
     {
         str->m_pszData = null;
         return str;
     }
 
     /// <summary>CString(const CString&amp;): a copy of source's characters.</summary>
-    internal static unsafe AtlValue* dra(AtlValue* str, AtlValue* source)
+    internal static unsafe AtlValue* ConstructAtlValue(AtlValue* str, AtlValue* source)
     {
         str->m_pszData = DuplicateChars(source->m_pszData);
         return str;
@@ -59,7 +59,7 @@ internal partial class Module1
     }
 
     /// <summary>operator=: str takes a copy of source's characters; assigning a string to itself changes nothing.</summary>
-    internal static unsafe AtlValue* dtm(AtlValue* str, AtlValue* source)
+    internal static unsafe AtlValue* AssignAtlValue(AtlValue* str, AtlValue* source)
     {
         if (str != source && str->m_pszData != source->m_pszData)
         {
@@ -74,7 +74,7 @@ internal partial class Module1
     }
 
     /// <summary>~CString: frees the characters.</summary>
-    internal static unsafe void dtq(AtlValue* str)
+    internal static unsafe void DestroyAtlValue(AtlValue* str)
     {
         if (str->m_pszData != null)
         {
@@ -84,23 +84,23 @@ internal partial class Module1
     }
 
     /// <summary>IsEmpty.</summary>
-    internal static unsafe bool dsp(bt* str)
+    internal static unsafe bool IsStringEmpty(AtlSimpleString* str)
     {
         return str->m_pszData == null || str->m_pszData[0] == 0;
     }
 
-    internal static unsafe bool dsp(ComStringBuffer* str)
+    internal static unsafe bool IsStringEmpty(ComStringBuffer* str)
     {
-        return dsp((bt*)str);
+        return IsStringEmpty((AtlSimpleString*)str);
     }
 
     /// <summary>GetString: the characters, "" for an empty string.</summary>
-    internal static unsafe sbyte* dtc(bt* str)
+    internal static unsafe sbyte* GetStringChars(AtlSimpleString* str)
     {
         return Evnofen.Common.cBaseCS.StringBufferToStr((ComStringBuffer*)str);
     }
 
-    internal static unsafe sbyte* dtc(ComStringBuffer* str)
+    internal static unsafe sbyte* GetStringChars(ComStringBuffer* str)
     {
         return Evnofen.Common.cBaseCS.StringBufferToStr(str);
     }
@@ -117,8 +117,8 @@ internal partial class Module1
 
     static unsafe int CompareChars(sbyte* left, sbyte* right, bool ignoreCase)
     {
-        byte* a = (byte*)(left != null ? left : dtc((bt*)null));
-        byte* b = (byte*)(right != null ? right : dtc((bt*)null));
+        byte* a = (byte*)(left != null ? left : GetStringChars((AtlSimpleString*)null));
+        byte* b = (byte*)(right != null ? right : GetStringChars((AtlSimpleString*)null));
         while (true)
         {
             int ca = *a;
@@ -142,19 +142,19 @@ internal partial class Module1
     }
 
     /// <summary>Compare (strcmp): below 0, 0 or above 0.</summary>
-    internal static unsafe int dst(AtlValue* str, sbyte* psz)
+    internal static unsafe int CompareString(AtlValue* str, sbyte* psz)
     {
         return CompareChars(str->m_pszData, psz, false);
     }
 
     /// <summary>CompareNoCase (ASCII letters folded): below 0, 0 or above 0.</summary>
-    internal static unsafe int dtb(AtlValue* str, sbyte* psz)
+    internal static unsafe int CompareStringNoCase(AtlValue* str, sbyte* psz)
     {
         return CompareChars(str->m_pszData, psz, true);
     }
 
     /// <summary>CKey comparison: keys compare without regard to case, as CKey's ordering (IsKeyLess) does.</summary>
-    internal static unsafe int dzx(AtlValue* key1, AtlValue* key2)
+    internal static unsafe int CompareKeys(AtlValue* key1, AtlValue* key2)
     {
         return CompareChars(key1->m_pszData, key2->m_pszData, true);
     }

@@ -1,5 +1,5 @@
-// Stand-ins for the boost shared_ptr count helpers Module1 calls as its own members: cfb
-// (add_ref_copy), cfa/cfc (release), cup/cur (copy-assignment of a shared_ptr-shaped holder:
+// Stand-ins for the boost shared_ptr count helpers Module1 calls as its own members: AddRefCountBlock
+// (add_ref_copy), ReleaseCountBlock/ReleaseUntypedCountBlock (release), AssignSharedPointerBo/AssignSharedPointerBp (copy-assignment of a shared_ptr-shaped holder:
 // object at +0, count block at +4, 32-bit). A count block is boost.detail.sp_counted_base: when
 // the use count drops to 0 its dispose runs, when the weak count then drops to 0 its destroy runs.
 
@@ -9,7 +9,7 @@ using boost.detail;
 internal partial class Module1
 {
     /// <summary>release of a count block.</summary>
-    internal static unsafe void cfa(sp_counted_base* count)
+    internal static unsafe void ReleaseCountBlock(sp_counted_base* count)
     {
         if (Interlocked.Decrement(ref count->use_count_) == 0)
         {
@@ -32,15 +32,15 @@ internal partial class Module1
     }
 
     /// <summary>add_ref_copy of a count block.</summary>
-    internal static unsafe void cfb(void* count)
+    internal static unsafe void AddRefCountBlock(void* count)
     {
         Interlocked.Increment(ref ((sp_counted_base*)count)->use_count_);
     }
 
     /// <summary>release of a count block given untyped.</summary>
-    internal static unsafe void cfc(void* count)
+    internal static unsafe void ReleaseUntypedCountBlock(void* count)
     {
-        cfa((sp_counted_base*)count);
+        ReleaseCountBlock((sp_counted_base*)count);
     }
 
     static unsafe void AssignSharedHolder(void* self, void* other)
@@ -52,17 +52,17 @@ internal partial class Module1
         int newCount = *(int*)((byte*)other + 4);
         if (newCount != 0)
         {
-            cfb((void*)(nint)newCount);
+            AddRefCountBlock((void*)(nint)newCount);
         }
         int oldCount = *(int*)((byte*)self + 4);
         *(int*)self = *(int*)other;
         *(int*)((byte*)self + 4) = newCount;
         if (oldCount != 0)
         {
-            cfc((void*)(nint)oldCount);
+            ReleaseUntypedCountBlock((void*)(nint)oldCount);
         }
     }
 
-    internal static unsafe void cup(boost.bu* self, boost.bu* other) { AssignSharedHolder(self, other); }
-    internal static unsafe void cur(boost.bv* self, boost.bv* other) { AssignSharedHolder(self, other); }
+    internal static unsafe void AssignSharedPointerBo(boost.SharedPointerBo* self, boost.SharedPointerBo* other) { AssignSharedHolder(self, other); }
+    internal static unsafe void AssignSharedPointerBp(boost.SharedPointerBp* self, boost.SharedPointerBp* other) { AssignSharedHolder(self, other); }
 }

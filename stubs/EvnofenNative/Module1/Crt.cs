@@ -1,7 +1,7 @@
 // Stand-ins for the C runtime / compiler helpers Module1 calls as its own members (compiled into
 // HardwareEditor as part of the partial class Module1): operator new and the one-argument
 // operator delete (on the native heap, NativeMemory), memmove_s, the managed atexit registration
-// _atexit_m, the unwind helper ___CxxCallUnwindDelDtor, the module's atexit destructor cra and
+// _atexit_m, the unwind helper ___CxxCallUnwindDelDtor, the module's atexit destructor ClearRefreshMessage and
 // InterlockedExchange on a 32-bit address.
 
 using System;
@@ -74,9 +74,9 @@ internal partial class Module1
     }
 
     /// <summary>The module's atexit destructor: drops the registered refresh message id.</summary>
-    internal static void cra()
+    internal static void ClearRefreshMessage()
     {
-        auk = 0u;
+        RefreshMessageId = 0u;
     }
 
     /// <summary>InterlockedExchange on the int at a 32-bit address; returns the old value.</summary>

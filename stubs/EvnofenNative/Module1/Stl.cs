@@ -1,7 +1,7 @@
-// Stand-ins for the std (MSVC STL) helpers Module1 calls as its own members: allocate (ccz cmm cmr
-// cmt cmv cpk cpl czc dbu dem dfj dhh), the length_error throws (ccy cml cmq cms cmu), vector tidy
-// (ccm daw dax dgv), the point copies (cdd, cde), tree destruction (ckg, ckm) and tree iterator
-// steps (cku, cld, cne). They work on the 32-bit native layout Module1 assumes: vectors keep
+// Stand-ins for the std (MSVC STL) helpers Module1 calls as its own members: allocate (AllocatePointBlock AllocateConnectorPinBlock AllocateVisualTextBlock
+// AllocateVisualLedBlock AllocateVisualConnectorBlock AllocateBindingJmBlock AllocateBindingJnBlock AllocateBindingMaBlock AllocateLedNodeBlock AllocateWatchNodeBlock AllocateConnectionNodeBlock AllocateControlNodeBlock), the length_error throws (ThrowPointVectorTooLong ThrowConnectorPinVectorTooLong ThrowVisualTextVectorTooLong ThrowVisualLedVectorTooLong ThrowVisualConnectorVectorTooLong), vector tidy
+// (TidyConnectionSegments TidyVisualTextVector TidyVisualLedVector TidyConnectorPinVector), the point copies (CopyPointRange, AppendPointRange), tree destruction (DestroyKeyTree, DestroyDeviceTypeNameMap) and tree iterator
+// steps (IncrementDeviceTypeNameIterator, AdvanceIrIterator, DecrementDeviceTypeNameIterator). They work on the 32-bit native layout Module1 assumes: vectors keep
 // first/last/end at +4/+8/+12, trees their head node at +4 and their size at +8, tree nodes their
 // left/parent/right links at +0/+4/+8.
 
@@ -21,73 +21,73 @@ internal partial class Module1
         return @new(count * size);
     }
 
-    internal static unsafe Evnofen.Common.CDoublePoint* ccz(std.da* allocator, uint count)
+    internal static unsafe Evnofen.Common.CDoublePoint* AllocatePointBlock(std.PointAllocator* allocator, uint count)
     {
         return (Evnofen.Common.CDoublePoint*)AllocateElements(count, (uint)sizeof(Evnofen.Common.CDoublePoint));
     }
 
-    internal static unsafe Evnofen.HardwareEditor.IHwConnectorPin** cmm(std.iy* allocator, uint count)
+    internal static unsafe Evnofen.HardwareEditor.IHwConnectorPin** AllocateConnectorPinBlock(std.ConnectorPinAllocator* allocator, uint count)
     {
         return (Evnofen.HardwareEditor.IHwConnectorPin**)AllocateElements(count, (uint)sizeof(void*));
     }
 
-    internal static unsafe Evnofen.HardwareEditor.CHwVisualText** cmr(std.VisualTextAllocator* allocator, uint count)
+    internal static unsafe Evnofen.HardwareEditor.CHwVisualText** AllocateVisualTextBlock(std.VisualTextAllocator* allocator, uint count)
     {
         return (Evnofen.HardwareEditor.CHwVisualText**)AllocateElements(count, (uint)sizeof(void*));
     }
 
-    internal static unsafe Evnofen.HardwareEditor.CHwVisualLed** cmt(std.jc* allocator, uint count)
+    internal static unsafe Evnofen.HardwareEditor.CHwVisualLed** AllocateVisualLedBlock(std.VisualLedAllocator* allocator, uint count)
     {
         return (Evnofen.HardwareEditor.CHwVisualLed**)AllocateElements(count, (uint)sizeof(void*));
     }
 
-    internal static unsafe Evnofen.HardwareEditor.CHwVisualConnector** cmv(std.je* allocator, uint count)
+    internal static unsafe Evnofen.HardwareEditor.CHwVisualConnector** AllocateVisualConnectorBlock(std.VisualConnectorAllocator* allocator, uint count)
     {
         return (Evnofen.HardwareEditor.CHwVisualConnector**)AllocateElements(count, (uint)sizeof(void*));
     }
 
-    internal static unsafe boost._bi.BindingJm* cpk(uint count, int hint)
+    internal static unsafe boost._bi.BindingJm* AllocateBindingJmBlock(uint count, int hint)
     {
         return (boost._bi.BindingJm*)AllocateElements(count, (uint)sizeof(boost._bi.BindingJm));
     }
 
-    internal static unsafe boost._bi.BindingJn* cpl(uint count, int hint)
+    internal static unsafe boost._bi.BindingJn* AllocateBindingJnBlock(uint count, int hint)
     {
         return (boost._bi.BindingJn*)AllocateElements(count, (uint)sizeof(boost._bi.BindingJn));
     }
 
-    internal static unsafe boost._bi.BindingMa* czc(uint count, int hint)
+    internal static unsafe boost._bi.BindingMa* AllocateBindingMaBlock(uint count, int hint)
     {
         return (boost._bi.BindingMa*)AllocateElements(count, (uint)sizeof(boost._bi.BindingMa));
     }
 
-    internal static unsafe LedNode* dbu(uint count, int hint)
+    internal static unsafe LedNode* AllocateLedNodeBlock(uint count, int hint)
     {
         return (LedNode*)AllocateElements(count, (uint)sizeof(LedNode));
     }
 
-    internal static unsafe WatchNode* dem(uint count, int hint)
+    internal static unsafe WatchNode* AllocateWatchNodeBlock(uint count, int hint)
     {
         return (WatchNode*)AllocateElements(count, (uint)sizeof(WatchNode));
     }
 
-    internal static unsafe ConnectionNode* dfj(uint count, int hint)
+    internal static unsafe ConnectionNode* AllocateConnectionNodeBlock(uint count, int hint)
     {
         return (ConnectionNode*)AllocateElements(count, (uint)sizeof(ConnectionNode));
     }
 
-    internal static unsafe ControlNode* dhh(uint count, int hint)
+    internal static unsafe ControlNode* AllocateControlNodeBlock(uint count, int hint)
     {
         return (ControlNode*)AllocateElements(count, (uint)sizeof(ControlNode));
     }
 
     // ---- length_error ----
 
-    internal static void ccy() { throw new InvalidOperationException("vector<CDoublePoint> too long"); }
-    internal static void cml() { throw new InvalidOperationException("vector<IHwConnectorPin*> too long"); }
-    internal static void cmq() { throw new InvalidOperationException("vector<CHwVisualText*> too long"); }
-    internal static void cms() { throw new InvalidOperationException("vector<CHwVisualLed*> too long"); }
-    internal static void cmu() { throw new InvalidOperationException("vector<CHwVisualConnector*> too long"); }
+    internal static void ThrowPointVectorTooLong() { throw new InvalidOperationException("vector<CDoublePoint> too long"); }
+    internal static void ThrowConnectorPinVectorTooLong() { throw new InvalidOperationException("vector<IHwConnectorPin*> too long"); }
+    internal static void ThrowVisualTextVectorTooLong() { throw new InvalidOperationException("vector<CHwVisualText*> too long"); }
+    internal static void ThrowVisualLedVectorTooLong() { throw new InvalidOperationException("vector<CHwVisualLed*> too long"); }
+    internal static void ThrowVisualConnectorVectorTooLong() { throw new InvalidOperationException("vector<CHwVisualConnector*> too long"); }
 
     // ---- vector tidy: free the storage, all three pointers null ----
 
@@ -99,10 +99,10 @@ internal partial class Module1
         *(int*)((byte*)vector + 12) = 0;
     }
 
-    internal static unsafe void ccm(ConnectionSegments* vector) { TidyVector(vector); }
-    internal static unsafe void daw(VisualTextVector* vector) { TidyVector(vector); }
-    internal static unsafe void dax(VisualLedVector* vector) { TidyVector(vector); }
-    internal static unsafe void dgv(ConnectorPinVector* vector) { TidyVector(vector); }
+    internal static unsafe void TidyConnectionSegments(ConnectionSegments* vector) { TidyVector(vector); }
+    internal static unsafe void TidyVisualTextVector(VisualTextVector* vector) { TidyVector(vector); }
+    internal static unsafe void TidyVisualLedVector(VisualLedVector* vector) { TidyVector(vector); }
+    internal static unsafe void TidyConnectorPinVector(ConnectorPinVector* vector) { TidyVector(vector); }
 
     // ---- copies of 16-byte points; addresses as 32-bit values, ranges may overlap ----
 
@@ -117,22 +117,22 @@ internal partial class Module1
     }
 
     /// <summary>std::copy of the points [first, last) to dest; returns the end of the copy.</summary>
-    internal static unsafe int cdd(int first, int last, int dest) { return CopyPoints(first, last, dest); }
-    internal static unsafe int cdd(int first, Evnofen.Common.CDoublePoint* last, int dest) { return CopyPoints(first, (int)last, dest); }
+    internal static unsafe int CopyPointRange(int first, int last, int dest) { return CopyPoints(first, last, dest); }
+    internal static unsafe int CopyPointRange(int first, Evnofen.Common.CDoublePoint* last, int dest) { return CopyPoints(first, (int)last, dest); }
 
     /// <summary>std::uninitialized_copy of the points [first, last) to dest; returns the end of the copy.</summary>
-    internal static unsafe int cde(ConnectionSegments* vector, Evnofen.Common.CDoublePoint* first, int last, int dest) { return CopyPoints((int)first, last, dest); }
-    internal static unsafe int cde(ConnectionSegments* vector, int first, int last, int dest) { return CopyPoints(first, last, dest); }
+    internal static unsafe int AppendPointRange(ConnectionSegments* vector, Evnofen.Common.CDoublePoint* first, int last, int dest) { return CopyPoints((int)first, last, dest); }
+    internal static unsafe int AppendPointRange(ConnectionSegments* vector, int first, int last, int dest) { return CopyPoints(first, last, dest); }
 
     // ---- trees ----
 
     /// <summary>Destroys the routing data tree: every node (and its key), then the head; head and size end 0.</summary>
-    internal static unsafe void ckg(TreeBase* tree)
+    internal static unsafe void DestroyKeyTree(TreeBase* tree)
     {
-        cz._Node* head = *(cz._Node**)((byte*)tree + 4);
+        KeyTree._Node* head = *(KeyTree._Node**)((byte*)tree + 4);
         if (head != null)
         {
-            EraseTreeNodes(tree, *(cz._Node**)((byte*)head + 4));
+            EraseTreeNodes(tree, *(KeyTree._Node**)((byte*)head + 4));
             delete(head);
         }
         *(int*)((byte*)tree + 4) = 0;
@@ -140,12 +140,12 @@ internal partial class Module1
     }
 
     /// <summary>Destroys a device type name map: every node (and its key), then the head; head and size end 0.</summary>
-    internal static unsafe void ckm(DeviceTypeNameBuffer* names)
+    internal static unsafe void DestroyDeviceTypeNameMap(DeviceTypeNameBuffer* names)
     {
-        jg._Node* head = *(jg._Node**)((byte*)names + 4);
+        DeviceTypeNameTree._Node* head = *(DeviceTypeNameTree._Node**)((byte*)names + 4);
         if (head != null)
         {
-            EraseJgTreeNodes(names, *(jg._Node**)((byte*)head + 4));
+            EraseJgTreeNodes(names, *(DeviceTypeNameTree._Node**)((byte*)head + 4));
             delete(head);
         }
         *(int*)((byte*)names + 4) = 0;
@@ -204,20 +204,20 @@ internal partial class Module1
         return node[isnil] != 0 ? node : parent;
     }
 
-    /// <summary>++ on a device type name iterator (jg nodes, nil flag at +21).</summary>
-    internal static unsafe void cku(DeviceTypeNameBuffer.const_iterator* iterator)
+    /// <summary>++ on a device type name iterator (DeviceTypeNameTree nodes, nil flag at +21).</summary>
+    internal static unsafe void IncrementDeviceTypeNameIterator(DeviceTypeNameBuffer.const_iterator* iterator)
     {
         *(byte**)iterator = TreeIncrement(*(byte**)iterator, 21);
     }
 
-    /// <summary>-- on a device type name iterator (jg nodes, nil flag at +21).</summary>
-    internal static unsafe void cne(DeviceTypeNameBuffer.const_iterator* iterator)
+    /// <summary>-- on a device type name iterator (DeviceTypeNameTree nodes, nil flag at +21).</summary>
+    internal static unsafe void DecrementDeviceTypeNameIterator(DeviceTypeNameBuffer.const_iterator* iterator)
     {
         *(byte**)iterator = TreeDecrement(*(byte**)iterator, 21);
     }
 
-    /// <summary>++ on an ir iterator (nodes with a 4-byte value at +12, nil flag at +17 as for cz nodes).</summary>
-    internal static unsafe void cld(std.ir.const_iterator* iterator)
+    /// <summary>++ on an ir iterator (nodes with a 4-byte value at +12, nil flag at +17 as for KeyTree nodes).</summary>
+    internal static unsafe void AdvanceIrIterator(std.ir.const_iterator* iterator)
     {
         *(byte**)iterator = TreeIncrement(*(byte**)iterator, 17);
     }

@@ -3,7 +3,7 @@
 // handles are kept as 32-bit values as the glue stores them). The MFC pieces are plain stand-ins:
 // the exceptions become .NET exceptions, and the options dialog's base class (OnInitDialog,
 // OnDestroy, EndDialog, RUNTIME_CLASS, DDX_Control) keeps its state in the stand-in blocks - no
-// MFC window exists behind them. auk/avv are the module's registered refresh message and its name.
+// MFC window exists behind them. RefreshMessageId/RefreshMessageName are the module's registered refresh message and its name.
 
 using System;
 using System.Runtime.InteropServices;
@@ -51,7 +51,7 @@ internal partial class Module1
     }
 
     /// <summary>The refresh message id RegisterRefreshMessage registers.</summary>
-    internal static uint auk;
+    internal static uint RefreshMessageId;
 
     static readonly unsafe sbyte* s_refreshMessageName = CreateMessageName();
 
@@ -64,7 +64,7 @@ internal partial class Module1
     }
 
     /// <summary>The name the refresh message is registered under.</summary>
-    internal static unsafe sbyte* avv
+    internal static unsafe sbyte* RefreshMessageName
     {
         get { return s_refreshMessageName; }
     }
@@ -84,7 +84,7 @@ internal partial class Module1
     static unsafe CRuntimeClass* s_runtimeClass;
 
     /// <summary>RUNTIME_CLASS of the dialog: one class record for the process.</summary>
-    internal static unsafe CRuntimeClass* ebl()
+    internal static unsafe CRuntimeClass* GetDialogRuntimeClass()
     {
         if (s_runtimeClass == null)
         {
@@ -100,19 +100,19 @@ internal partial class Module1
     }
 
     /// <summary>CDialog::OnInitDialog: TRUE (focus to the first control).</summary>
-    internal static unsafe int ebf(CDialog* dialog)
+    internal static unsafe int CDialogOnInitDialog(CDialog* dialog)
     {
         return 1;
     }
 
     /// <summary>CWnd::OnDestroy: the dialog's window handle (+148) is gone.</summary>
-    internal static unsafe void ebe(CDialog* dialog)
+    internal static unsafe void CWndOnDestroy(CDialog* dialog)
     {
         *(int*)((byte*)dialog + 148) = 0;
     }
 
     /// <summary>CDialog::OnOK: ends the dialog (its window handle at +148 is released).</summary>
-    internal static unsafe void ebd(CDialog* dialog)
+    internal static unsafe void CDialogOnOK(CDialog* dialog)
     {
         *(int*)((byte*)dialog + 148) = 0;
     }
@@ -120,7 +120,7 @@ internal partial class Module1
     static unsafe CWnd* s_mainWnd;
 
     /// <summary>The application's main window (AfxGetMainWnd); one stand-in window block.</summary>
-    internal static unsafe CWnd* dzr()
+    internal static unsafe CWnd* AfxGetMainWnd()
     {
         if (s_mainWnd == null)
         {
@@ -130,7 +130,7 @@ internal partial class Module1
     }
 
     /// <summary>The top-level parent of a window; the main window is its own.</summary>
-    internal static unsafe CWnd* dzs(CWnd* wnd)
+    internal static unsafe CWnd* GetTopLevelParent(CWnd* wnd)
     {
         return wnd;
     }

@@ -262,7 +262,7 @@ namespace Evnofen.Project
     /// <summary>
     /// Builds the name map of a device type entry (std::map of CKey to int, 32-bit layout): a head
     /// node whose parent link is the root, and one node per name (links at +0/+4/+8, key at +12,
-    /// value at +16, colour at +20, nil flag at +21). Module1 erases it (ckm).
+    /// value at +16, colour at +20, nil flag at +21). Module1 erases it (DestroyDeviceTypeNameMap).
     /// </summary>
     internal static unsafe class DeviceTypeNames
     {

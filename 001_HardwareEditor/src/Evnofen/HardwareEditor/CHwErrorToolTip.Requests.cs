@@ -66,7 +66,7 @@ using WpfMvvmCore.Interaction;
                 }
                 finally
                 {
-                    Module1.dtq(&text);
+                    Module1.DestroyAtlValue(&text);
                 }
             }
         }

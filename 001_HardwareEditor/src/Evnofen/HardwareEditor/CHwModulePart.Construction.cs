@@ -177,9 +177,9 @@ namespace Evnofen.HardwareEditor
             {
                 int it = 0;
                 int itEnd = *(int*)((byte*)pConnectors + 8);
-                Module1.ReadNodeValue(pConnectors, (ck*)&it);
+                Module1.ReadNodeValue(pConnectors, (VisualConnectorIterator*)&it);
 
-                for (; Module1.IsSameCkNode((ck*)&it, (ck*)&itEnd); it += sizeof(int))
+                for (; Module1.IsSameCkNode((VisualConnectorIterator*)&it, (VisualConnectorIterator*)&itEnd); it += sizeof(int))
                 {
                     CHwVisualConnector* pConnector = *(CHwVisualConnector**)it;
                     if (pConnector == null)

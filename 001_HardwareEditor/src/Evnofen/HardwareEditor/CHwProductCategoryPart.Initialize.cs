@@ -43,7 +43,7 @@ namespace Evnofen.HardwareEditor
                         }
                         // AbsImgPath resolves the path to a full one and refuses an empty path.
                         AtlValue* imgPath = pProject->GetDeviceImgPath(pEntry);
-                        if(imgPath != null && !Module1.dsp((ComStringBuffer*)imgPath))
+                        if(imgPath != null && !Module1.IsStringEmpty((ComStringBuffer*)imgPath))
                         {
                             product.SetAbsImgPath(imgPath);
                         }
@@ -51,7 +51,7 @@ namespace Evnofen.HardwareEditor
                 }
                 finally
                 {
-                    Module1.dtq((AtlValue*)&keyBusType);
+                    Module1.DestroyAtlValue((AtlValue*)&keyBusType);
                 }
             }
         }
