@@ -168,24 +168,24 @@ internal partial class Module1
 		delete((void*)_Ptr);
 	}
 
-	internal static unsafe sbyte* GetJgNodeValue(std.DeviceTypeNameTree._Node* _Pnode)
+	internal static unsafe sbyte* GetDeviceTypeNameNodeValue(std.DeviceTypeNameTree._Node* _Pnode)
 	{
-		// For DeviceTypeNameTree nodes, offset 21 is the byte EraseJgTreeNodes tests to stop recursion.
-		// GetJgNodeValueAt20 reads the byte just before it.
+		// For DeviceTypeNameTree nodes, offset 21 is the byte EraseDeviceTypeNameTreeNodes tests to stop recursion.
+		// GetDeviceTypeNameNodeValueAt20 reads the byte just before it.
 		return (sbyte*)((nint)_Pnode + 21);
 	}
 
-	internal static unsafe std.DeviceTypeNameTree._Node** GetJgNodeSelf(std.DeviceTypeNameTree._Node* _Pnode)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetDeviceTypeNameNodeSelf(std.DeviceTypeNameTree._Node* _Pnode)
 	{
 		return (std.DeviceTypeNameTree._Node**)_Pnode;
 	}
 
-	internal static unsafe std.DeviceTypeNameTree._Node** GetJgNodeRightLink(std.DeviceTypeNameTree._Node* _Pnode)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetDeviceTypeNameNodeRightLink(std.DeviceTypeNameTree._Node* _Pnode)
 	{
 		return (std.DeviceTypeNameTree._Node**)((nint)_Pnode + 4);
 	}
 
-	internal static unsafe std.DeviceTypeNameTree._Node** GetJgNodeParentLink(std.DeviceTypeNameTree._Node* _Pnode)
+	internal static unsafe std.DeviceTypeNameTree._Node** GetDeviceTypeNameNodeParentLink(std.DeviceTypeNameTree._Node* _Pnode)
 	{
 		return (std.DeviceTypeNameTree._Node**)((nint)_Pnode + 8);
 	}
@@ -195,7 +195,7 @@ internal partial class Module1
 		return (Evnofen.Common.CKey*)_Val;
 	}
 
-	internal static unsafe void DeallocateJgNode(std.JgNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr, uint count)
+	internal static unsafe void DeallocateDeviceTypeNameNode(std.DeviceTypeNameNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr, uint count)
 	{
 		delete((void*)_Ptr);
 	}
@@ -237,7 +237,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe sbyte* GetJgNodeValueAt20(std.DeviceTypeNameTree._Node* _Pnode)
+	internal static unsafe sbyte* GetDeviceTypeNameNodeValueAt20(std.DeviceTypeNameTree._Node* _Pnode)
 	{
 		return (sbyte*)((nint)_Pnode + 20);
 	}
@@ -286,14 +286,14 @@ internal partial class Module1
 	/// <summary>
 	/// Same erase pattern as EraseTreeNodes, for DeviceTypeNameTree nodes whose end-marker byte sits at offset 21.
 	/// </summary>
-	internal static unsafe void EraseJgTreeNodes(std.DeviceTypeNameBuffer* self, std.DeviceTypeNameTree._Node* _Rootnode)
+	internal static unsafe void EraseDeviceTypeNameTreeNodes(std.DeviceTypeNameBuffer* self, std.DeviceTypeNameTree._Node* _Rootnode)
 	{
 		std.DeviceTypeNameTree._Node* next = _Rootnode;
 		if (*(sbyte*)((nint)_Rootnode + 21) == 0)
 		{
 			while (true)
 			{
-				EraseJgTreeNodes(self, *(std.DeviceTypeNameTree._Node**)((nint)next + 8));
+				EraseDeviceTypeNameTreeNodes(self, *(std.DeviceTypeNameTree._Node**)((nint)next + 8));
 				next = *(std.DeviceTypeNameTree._Node**)next;
 				std.ConnectorKeyElement* key = (std.ConnectorKeyElement*)((nint)_Rootnode + 12);
 				DestroyAtlValue((ATL.AtlValue*)key);
@@ -307,7 +307,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void DestroyJgNodeKey(std.JgNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr)
+	internal static unsafe void DestroyDeviceTypeNameNodeKey(std.DeviceTypeNameNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr)
 	{
 		std.ConnectorKeyElement* key = (std.ConnectorKeyElement*)((nint)_Ptr + 12);
 		DestroyAtlValue((ATL.AtlValue*)key);

@@ -194,7 +194,7 @@ partial class Module1
         return result;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsSameCkNode(std.VisualConnectorIterator* iterator, std.VisualConnectorIterator* _Right)
+    internal static unsafe bool IsSameVisualConnectorNode(std.VisualConnectorIterator* iterator, std.VisualConnectorIterator* _Right)
     {
         return (byte)((byte)(*(int*)iterator == *(int*)_Right ? 1 : 0) == 0 ? 1 : 0) != 0;
     }

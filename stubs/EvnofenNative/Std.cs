@@ -95,7 +95,7 @@ namespace std
     public partial struct AuNodeAllocator { }
     public partial struct KeyAllocator { }
     public partial struct TreeNodeAllocator { }
-    public partial struct JgNodeAllocator { }
+    public partial struct DeviceTypeNameNodeAllocator { }
     public partial struct IntAllocator { }
     public partial struct HNodeAllocator { }
     public partial struct AllocatorBoxJm { }

@@ -145,7 +145,7 @@ internal partial class Module1
         DeviceTypeNameTree._Node* head = *(DeviceTypeNameTree._Node**)((byte*)names + 4);
         if (head != null)
         {
-            EraseJgTreeNodes(names, *(DeviceTypeNameTree._Node**)((byte*)head + 4));
+            EraseDeviceTypeNameTreeNodes(names, *(DeviceTypeNameTree._Node**)((byte*)head + 4));
             delete(head);
         }
         *(int*)((byte*)names + 4) = 0;

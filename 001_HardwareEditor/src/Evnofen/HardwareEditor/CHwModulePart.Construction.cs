@@ -166,7 +166,7 @@ namespace Evnofen.HardwareEditor
 
         /// <summary>
         /// Fills one schema column with a connector part per visual connector, walking the native
-        /// vector with its iterator (ReadNodeValue gives the first element, IsSameCkNode compares
+        /// vector with its iterator (ReadNodeValue gives the first element, IsSameVisualConnectorNode compares
         /// against the end).
         /// </summary>
         private unsafe void UpdateColumnConnectors(CHwColumn column, VisualConnectorVector* pConnectors)
@@ -179,7 +179,7 @@ namespace Evnofen.HardwareEditor
                 int itEnd = *(int*)((byte*)pConnectors + 8);
                 Module1.ReadNodeValue(pConnectors, (VisualConnectorIterator*)&it);
 
-                for (; Module1.IsSameCkNode((VisualConnectorIterator*)&it, (VisualConnectorIterator*)&itEnd); it += sizeof(int))
+                for (; Module1.IsSameVisualConnectorNode((VisualConnectorIterator*)&it, (VisualConnectorIterator*)&itEnd); it += sizeof(int))
                 {
                     CHwVisualConnector* pConnector = *(CHwVisualConnector**)it;
                     if (pConnector == null)
