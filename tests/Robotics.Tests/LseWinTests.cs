@@ -15,7 +15,7 @@ using Xunit;
 namespace Robotics.Tests
 {
     /// <summary>
-    /// 003/004 LseWin, step 1: the runtime's own classes on paths that run without a project
+    /// 003/004 LseWin: the runtime's own classes on paths that run without a project
     /// (ILasalProject names WPF types and cannot load here): the LSE container reader, the project
     /// list, check bits, unit formulas, the byte-string helpers of IPC.INI, the online port against
     /// the simulated controller, and the connection in local mode and with an unknown station.
