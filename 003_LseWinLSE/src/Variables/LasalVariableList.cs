@@ -336,10 +336,8 @@ namespace LseWin.LSE.Variables
         /// </summary>
         private byte[] CheckStationInfo()
         {
-            // Despite its name, "error" becomes true only when the whole cached list was read and
-            // applied.
             bool count_diff = false;
-            bool error = false;
+            bool cache_applied = false;
             var station = new byte[project.Connection.GetMaxNumberOfStations()];
             // set default values
             SetStationDefault(ref station);
@@ -412,7 +410,7 @@ namespace LseWin.LSE.Variables
                                             // fall back to their defaults.
                                             mem_Varinfo[i].SetLasalId(id);
                                         }
-                                        error = true;
+                                        cache_applied = true;
                                     }
                                 }
                             }
@@ -426,11 +424,11 @@ namespace LseWin.LSE.Variables
                 if (!fl.Close())
                 {
                     MessageText = "error in vbi-file";
-                    error = false;
+                    cache_applied = false;
                 }
                 // Any mismatch, read error or missing file resets every station to its default,
                 // which undoes any 0 entries set above.
-                if (!error)
+                if (!cache_applied)
                 {
                     MessageText = "incompatible vbi-file";
                     // set default values
