@@ -23,8 +23,8 @@ internal partial class Module1
         }
         // Detaching comes after OnHWTreeDataDeleted, so the managed handler runs while both
         // observers are still attached.
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeDataObserver);
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeViewModeObserver);
+        DetachObserver(&d->m_ModuleTreeDataObserver);
+        DetachObserver(&d->m_ModuleTreeViewModeObserver);
     }
 
     unsafe internal static void NotifySelectTreeData(Evnofen.HardwareEditor.CHwModuleNativePart* d)
@@ -60,7 +60,7 @@ internal partial class Module1
             // other tree data keeps the first subject.
             if (GetObservedTreeData(&d->m_ModuleTreeDataObserver) == null)
             {
-                AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ModuleTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeData),
+                AttachObserver(&d->m_ModuleTreeDataObserver, (Evnofen.Common.ISubject*)(pTreeData),
                         false);
             }
             // The view mode observer needs both an unattached observer and a visual config from
@@ -70,7 +70,7 @@ internal partial class Module1
             {
                 Evnofen.HardwareEditor.IHwVisualConfig* visualConfig
                         = GetTreeDataVisualConfig(pTreeData);
-                AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ModuleTreeViewModeObserver), (visualConfig != null)
+                AttachObserver(&d->m_ModuleTreeViewModeObserver, (visualConfig != null)
                             ? (Evnofen.Common.ISubject*)&visualConfig->baseCHwVisualConfigMBObject
                             : null, false);
             }
@@ -79,8 +79,8 @@ internal partial class Module1
 
     unsafe internal static void DetachObservers(Evnofen.HardwareEditor.CHwModuleNativePart* d)
     {
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeDataObserver);
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ModuleTreeViewModeObserver);
+        DetachObserver(&d->m_ModuleTreeDataObserver);
+        DetachObserver(&d->m_ModuleTreeViewModeObserver);
     }
 
     unsafe internal static VisualTextVector* AssignVisualTextPointers(VisualTextVector* d, VisualTextVector* _Right)
@@ -598,12 +598,12 @@ internal partial class Module1
     {
         if (pTreeDataSrc != null)
         {
-            AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ConnSrcTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeDataSrc),
+            AttachObserver(&d->m_ConnSrcTreeDataObserver, (Evnofen.Common.ISubject*)(pTreeDataSrc),
                     false);
         }
         if (pTreeDataDst != null)
         {
-            AttachObserver((Evnofen.Common.IObserverImpl*)(&d->m_ConnDstTreeDataObserver), (Evnofen.Common.ISubject*)(pTreeDataDst),
+            AttachObserver(&d->m_ConnDstTreeDataObserver, (Evnofen.Common.ISubject*)(pTreeDataDst),
                     false);
         }
     }
@@ -634,9 +634,9 @@ internal partial class Module1
     /// </summary>
     unsafe internal static void DetachConnectionObservers(Evnofen.HardwareEditor.CHwConnectionNativePart* d)
     {
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ConnPropObserver);
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ConnSrcTreeDataObserver);
-        DetachObserver((Evnofen.Common.IObserverImpl*)&d->m_ConnDstTreeDataObserver);
+        DetachObserver(&d->m_ConnPropObserver);
+        DetachObserver(&d->m_ConnSrcTreeDataObserver);
+        DetachObserver(&d->m_ConnDstTreeDataObserver);
     }
 
     /// <summary>

@@ -100,7 +100,7 @@ internal partial class Module1
         }
         catch
         {
-            delete((void*)box);
+            delete(box);
             throw;
         }
         // Stored as a 32-bit value, as InitLhdEditorHandle stores the editor's box at +136.

@@ -18,17 +18,15 @@ partial class Module1
     }
     internal static unsafe ConnectionSegmentList* GetConnectorPinList(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
     {
-        ConnectionSegmentList* ptr;
         var strRef = (ConnectionSegmentList*)((byte*)network + 44);
-        ptr = (ConnectionSegmentList*)strRef;
         // Masking the byte span with -4 clears its low two bits, so the test is zero only when the
         // list holds no 4-byte entries. An empty pin list triggers BuildRoutingNetwork on the network before the
         // list is handed out.
-        if (((*(int*)((byte*)ptr + 8) - *(int*)((byte*)ptr + 4)) & -4) == 0)
+        if (((*(int*)((byte*)strRef + 8) - *(int*)((byte*)strRef + 4)) & -4) == 0)
         {
             BuildRoutingNetwork(network);
         }
-        return (ConnectionSegmentList*)strRef;
+        return strRef;
     }
     internal static unsafe std.AutoroutingConnectionVector* GetConnectionList(Evnofen.HardwareEditor.CHwRoutingNetwork* network)
     {
@@ -258,7 +256,7 @@ partial class Module1
         {
             ThrowPointVectorTooLong();
         }
-        var num = ((int)((int)_Capacity * 16));
+        var num = (int)_Capacity * 16;
         Evnofen.Common.CDoublePoint* ptr = (Evnofen.Common.CDoublePoint*)AllocatePointBlock((std.PointAllocator*)segments, _Capacity);
         *(int*)((byte*)segments + 4) = ((int)ptr);
         *(int*)((byte*)segments + 8) = ((int)ptr);
@@ -267,15 +265,15 @@ partial class Module1
     }
     internal static unsafe void FreeRoutingPoints(std.PointAllocator* allocator, Evnofen.Common.CDoublePoint* _Ptr, uint __unnamed001)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     internal static unsafe void FreeDataPointers(std.AutoroutingDataAllocator* allocator, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr, uint __unnamed001)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     internal static unsafe void FreeConnectionPointers(std.AutoroutingConnectionAllocator* allocator, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint __unnamed001)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     /// <summary>
     /// Moves the pointers in [_First, _Last) to _Ptr and returns the end of the copied range.
@@ -290,7 +288,7 @@ partial class Module1
         Evnofen.Common.Autorouting.IAutoroutingData** ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((val) + (byte*)_Ptr);
         if (num2 > 0u)
         {
-            memmove_s((void*)_Ptr, (uint)val, (void*)_First, (uint)val);
+            memmove_s(_Ptr, (uint)val, _First, (uint)val);
         }
         return ptr;
     }
@@ -307,7 +305,7 @@ partial class Module1
         ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)_Dest - val);
         if (num2 > 0)
         {
-            memmove_s((void*)ptr, (uint)val, (void*)_First, (uint)val);
+            memmove_s(ptr, (uint)val, _First, (uint)val);
         }
         return ptr;
     }
@@ -319,7 +317,7 @@ partial class Module1
         Evnofen.Common.Autorouting.IAutoroutingConnection** ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((val) + (byte*)_Ptr);
         if (num2 > 0u)
         {
-            memmove_s((void*)_Ptr, (uint)val, (void*)_First, (uint)val);
+            memmove_s(_Ptr, (uint)val, _First, (uint)val);
         }
         return ptr;
     }
@@ -332,7 +330,7 @@ partial class Module1
         ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)_Dest - val);
         if (num2 > 0)
         {
-            memmove_s((void*)ptr, (uint)val, (void*)_First, (uint)val);
+            memmove_s(ptr, (uint)val, _First, (uint)val);
         }
         return ptr;
     }
@@ -357,7 +355,7 @@ partial class Module1
     internal static unsafe void ConstructPointAt(std.PointAllocator* allocator, Evnofen.Common.CDoublePoint* _Ptr, Evnofen.Common.CDoublePoint* _Val)
     {
         Evnofen.Common.CDoublePoint* ptr;
-        void* placement = (void*)_Ptr;
+        void* placement = _Ptr;
         ptr = _Ptr;
         bool flag = false;
         try
@@ -396,7 +394,7 @@ partial class Module1
     /// CompareStringNoCase returning 0 means the keys compare equal, so this returns true only when they differ.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsKeyEqualToRoutingKey(AtlValue* lhs, Evnofen.Common.CKey* rhs)
+    internal static unsafe bool IsKeyNotEqualToRoutingKey(AtlValue* lhs, Evnofen.Common.CKey* rhs)
     {
         int result;
         if (CompareStringNoCase(lhs, GetStringChars((ATL.AtlSimpleString*)rhs)) == 0)
@@ -499,7 +497,7 @@ partial class Module1
     }
     internal static unsafe void FreeBlock(void* p)
     {
-        delete((void*)p);
+        delete(p);
     }
     /// <summary>
     /// The factory keeps a GCHandle to its managed owner at offset 16. If the target has been
@@ -508,11 +506,11 @@ partial class Module1
     internal static unsafe Evnofen.Command.ICmd* CreateCommandFromPart(Evnofen.HardwareEditor.CHwCmdFactory* factory, int id)
     {
         Evnofen.Command.ICmd* found;
-        nint intPtr = new System.IntPtr(*(int*)((byte*)factory + 16));
+        nint intPtr = new System.IntPtr(*(int*)((byte*)factory + CmdFactoryOwnerOffset));
         var gchandle = (GCHandle)intPtr;
         if (gchandle.Target != null)
         {
-            nint intPtr2 = new System.IntPtr(*(int*)((byte*)factory + 16));
+            nint intPtr2 = new System.IntPtr(*(int*)((byte*)factory + CmdFactoryOwnerOffset));
             var gchandle2 = (GCHandle)intPtr2;
             var iHwPart = (Evnofen.HardwareEditor.IHwPart)gchandle2.Target;
             found = iHwPart.CreateCmd(id);
@@ -529,7 +527,7 @@ partial class Module1
     /// </summary>
     internal static unsafe void SetFactoryOwner(Evnofen.HardwareEditor.CHwCmdFactory* factory, Evnofen.HardwareEditor.IHwPart pOwner)
     {
-        nint intPtr = new System.IntPtr(*(int*)((byte*)factory + 16));
+        nint intPtr = new System.IntPtr(*(int*)((byte*)factory + CmdFactoryOwnerOffset));
         var gchandle = (GCHandle)intPtr;
         gchandle.Target = pOwner;
     }
@@ -931,7 +929,7 @@ partial class Module1
         {
             ThrowConnectorPinVectorTooLong();
         }
-        var num = ((int)((int)_Capacity * 4));
+        var num = (int)_Capacity * 4;
         Evnofen.HardwareEditor.IHwConnectorPin** ptr = (Evnofen.HardwareEditor.IHwConnectorPin**)AllocateConnectorPinBlock((std.ConnectorPinAllocator*)vector, _Capacity);
         *(int*)((byte*)vector + 4) = ((int)ptr);
         *(int*)((byte*)vector + 8) = ((int)ptr);

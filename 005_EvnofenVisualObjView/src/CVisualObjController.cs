@@ -114,7 +114,7 @@ namespace Evnofen.VisualObjView
                 byte[] byOut = null;
                 LseLC2Control cTemp = ctrlToLSE;
                 if (cTemp != null)
-                    cTemp.CmdInterface(88u, out byOut, data);
+                    cTemp.CmdInterface((uint)LseWin.LSE.Variables.LasalToolCat.LC2ToolCatCommands.LSE_VISTOOLS_CMD_SET_SIZE, out byOut, data);
             }
         }
 

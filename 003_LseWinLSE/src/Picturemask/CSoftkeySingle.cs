@@ -28,7 +28,7 @@ namespace LseWin.LSE.Picturemask
     /// constructor.
     /// </summary>
     private CSoftkeySingle(CSoftkeySingle src)
-      : base((CPicButton)src)
+      : base(src)
     {
       this.valid = src.valid;
       this.softkeynumber = src.softkeynumber;
@@ -51,7 +51,7 @@ namespace LseWin.LSE.Picturemask
       if (cSoftkeySingle.Read(file) && file.GetState()) {
         return cSoftkeySingle;
       }
-      return (CSoftkeySingle) null;
+      return null;
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ namespace LseWin.LSE.Picturemask
         this.Chkbit = LseWin.LSE.Properties.ChkBitLinkM.Create(file);
         ushort access;
         file.Read16(out access);
-        this.Access = (ushort) access;
+        this.Access = access;
         byte fontscheme;
         file.Read08(out fontscheme);
         this.IndexFontscheme = fontscheme;
@@ -146,7 +146,7 @@ namespace LseWin.LSE.Picturemask
     public override LseWin.LSE.ILasalUI.ILasalUIControl ElementStatic(int xoff, int yoff, double dx, double dy, LseWin.LSE.ILasalUI.ILasalUIHost parenthost)
     {
       if (!this.valid)
-        return (LseWin.LSE.ILasalUI.ILasalUIControl) null;
+        return null;
       this.Room.X1 = (int) this.softkeynumber * this.Project.SetUpList.Softkey.Width;
       this.Room.X2 = this.Room.X1 + (this.Project.SetUpList.Softkey.Width - 1);
       this.Room.Y1 = 0;
@@ -191,11 +191,11 @@ namespace LseWin.LSE.Picturemask
           // The target number is split into halves: the low 16 bits become the first operand and
           // the high 16 bits the second, e.g. 0x00020005 gives 5 and 2.
           LseWin.LSE.Functions.LasalFunctionLine line = new LseWin.LSE.Functions.LasalFunctionLine(LseWin.LSE.Functions.Command.ChangePicture, (double) (nextPictureNumber & ushort.MaxValue), (double) (nextPictureNumber >> 16 & ushort.MaxValue));
-          function.Add((LseWin.LSE.Functions.ILasalFunctionLine) line);
-          LseWin.LSE.Functions.LasalFunctionRepeater functionRepeater = new LseWin.LSE.Functions.LasalFunctionRepeater(trigger, (LseWin.LSE.Properties.ILseFunct) new LseWin.LSE.Properties.LseFunct((LseWin.LSE.Functions.ILasalFunction) function), this.Picture);
+          function.Add(line);
+          LseWin.LSE.Functions.LasalFunctionRepeater functionRepeater = new LseWin.LSE.Functions.LasalFunctionRepeater(trigger, new LseWin.LSE.Properties.LseFunct(function), this.Picture);
           // The picture change is queued on the function stack instead of running at once, and the
           // base function is skipped.
-          this.Project.FunctionStack.Add((LseWin.LSE.Functions.ILasalFunctionRepeater) functionRepeater);
+          this.Project.FunctionStack.Add(functionRepeater);
           return;
         }
       }

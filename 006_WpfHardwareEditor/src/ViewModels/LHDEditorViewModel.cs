@@ -1400,7 +1400,7 @@ namespace WpfHardwareEditor.ViewModels
 							IEnumerable<XElement> pinItems = interactionGroup.Elements().Where(e => e.Attribute("DataContext") != null);
 							if (pinItems != null)
 							{
-								pinCount = (int)pinItems.Count();
+								pinCount = pinItems.Count();
 							}
 						}
 					}

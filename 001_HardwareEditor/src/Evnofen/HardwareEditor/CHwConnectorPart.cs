@@ -71,7 +71,7 @@ namespace Evnofen.HardwareEditor
         public virtual ElementHWBase GetElementHwBase()
         {
             // "Query-interface"
-            return this as ElementHWBase;
+            return this;
         }
 
         public virtual unsafe CMenu* GetContextMenu()

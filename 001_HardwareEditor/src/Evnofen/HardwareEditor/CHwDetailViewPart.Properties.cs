@@ -35,7 +35,7 @@ namespace Evnofen.HardwareEditor
                 // Frees the block from an earlier call, so calling this again does not leak.
                 if (m_pVisualConfig != null)
                 {
-                    Module1.delete((void*)m_pVisualConfig);
+                    Module1.delete(m_pVisualConfig);
                 }
                 // A full sDetailViewConfig is written into this block, so the 48 bytes must be at
                 // least that struct's size.

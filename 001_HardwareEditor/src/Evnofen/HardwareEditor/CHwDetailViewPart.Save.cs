@@ -43,7 +43,7 @@ namespace Evnofen.HardwareEditor
         {
             if (m_pVisualConfig != null)
             {
-                Module1.delete((void*)m_pVisualConfig);
+                Module1.delete(m_pVisualConfig);
                 m_pVisualConfig = null;
             }
             m_pParent = null;

@@ -218,7 +218,7 @@ namespace Evnofen.HardwareEditor
         public virtual ElementHWBase GetElementHwBase()
         {
             // "Query-interface"
-            return this as ElementHWBase;
+            return this;
         }
 
         public virtual unsafe ICmd* CreateCmd(int id)
@@ -520,7 +520,7 @@ namespace Evnofen.HardwareEditor
 
                     if (iIdx != -1)
                     {
-                        if (iIdx != (int)(*iContainerIdx))
+                        if (iIdx != *iContainerIdx)
                         {
                             list.RemoveAt(iIdx);
                             list.Insert(*iContainerIdx, newChild);

@@ -118,7 +118,7 @@ using WpfMvvmCore.Interaction;
         {
             if (m_pOwner != null)
             {
-                ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest -= this.OnActionRequest;
+                m_pOwner.GetElementHwBase().ActionRequest -= this.OnActionRequest;
             }
             ReleaseUnmanaged();
             GC.SuppressFinalize(this);

@@ -11,8 +11,6 @@ using Evnofen.Command;
 
 using Evnofen.Common;
 
-using WpfMvvmCore.Mvvm;
-
 using WpfHardwareEditor;
 
 using WpfHardwareEditor.ViewModels;
@@ -37,14 +35,14 @@ using System.Windows;
             {
                 if (d.GetElementHwBase() is not null)
                 {
-                    if (((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents is not null)
+                    if (m_pOwner.GetElementHwBase().RequestEvents is not null)
                     {
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseButtonDownEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseButtonUpEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseLeftButtonDownEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseLeftButtonUpEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseRightButtonDownEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest += this.OnActionRequest;
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseButtonDownEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseButtonUpEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseLeftButtonDownEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseLeftButtonUpEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseRightButtonDownEvent);
+                        m_pOwner.GetElementHwBase().ActionRequest += this.OnActionRequest;
                         // Raw 20-byte block that CreateCmdFactory fills for this owner. The result
                         // becomes m_pFactory.
                         reference = (CHwCmdFactory*)Module1.@new(20U);

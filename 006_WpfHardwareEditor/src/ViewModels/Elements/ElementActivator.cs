@@ -154,7 +154,7 @@ namespace WpfHardwareEditor.ViewModels.Elements
 
             // The cast assumes ObservableList derives from List; if it did not, the cast would
             // yield null and this line would throw.
-            HasItems = (_activators as List<ElementActivator>).Count > 0;
+            HasItems = _activators.Count > 0;
         }
         #endregion
     }
