@@ -40,7 +40,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)self + 4));
 		if (buffer != 0u)
 		{
-			delete((void*)buffer);
+			delete(buffer);
 		}
 		*(int*)((nint)self + 4) = 0;
 		*(int*)((nint)self + 8) = 0;
@@ -76,7 +76,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)self + 4));
 		if (buffer != 0u)
 		{
-			delete((void*)buffer);
+			delete(buffer);
 		}
 		*(int*)((nint)self + 4) = 0;
 		*(int*)((nint)self + 8) = 0;
@@ -112,7 +112,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)self + 4));
 		if (buffer != 0u)
 		{
-			delete((void*)buffer);
+			delete(buffer);
 		}
 		*(int*)((nint)self + 4) = 0;
 		*(int*)((nint)self + 8) = 0;
@@ -132,12 +132,12 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateKeyNode(std.KeyAllocator* self, Evnofen.Common.CKey* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe void DeallocateTreeNode(std.TreeNodeAllocator* self, std.KeyTree._Node* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	/// <summary>
@@ -165,7 +165,7 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateAuNode(std.AuNodeAllocator* self, ATL.AtlValue* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe sbyte* GetDeviceTypeNameNodeValue(std.DeviceTypeNameTree._Node* _Pnode)
@@ -197,7 +197,7 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateDeviceTypeNameNode(std.DeviceTypeNameNodeAllocator* self, std.DeviceTypeNameTree._Node* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	/// <summary>
@@ -223,12 +223,12 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateIntBuffer(std.IntAllocator* self, int* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe void DeallocateHNode(std.HNodeAllocator* self, std.jh._Node* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe std.DeviceTypeNameBuffer.const_iterator* ResetConstIterator(std.DeviceTypeNameBuffer.const_iterator* self)
@@ -267,7 +267,7 @@ internal partial class Module1
 				// memory the key owns is released too.
 				Evnofen.Common.CKey* key = (Evnofen.Common.CKey*)((nint)_Rootnode + 12);
 				DestroyAtlValue((ATL.AtlValue*)key);
-				delete((void*)_Rootnode);
+				delete(_Rootnode);
 				_Rootnode = next;
 				if (*(sbyte*)((nint)next + 17) != 0)
 				{
@@ -297,7 +297,7 @@ internal partial class Module1
 				next = *(std.DeviceTypeNameTree._Node**)next;
 				std.ConnectorKeyElement* key = (std.ConnectorKeyElement*)((nint)_Rootnode + 12);
 				DestroyAtlValue((ATL.AtlValue*)key);
-				delete((void*)_Rootnode);
+				delete(_Rootnode);
 				_Rootnode = next;
 				if (*(sbyte*)((nint)next + 21) != 0)
 				{
@@ -371,7 +371,7 @@ internal partial class Module1
 		// The copy is skipped for an empty range, and the returned end then equals _Ptr.
 		if (count > 0u)
 		{
-			memmove_s((void*)_Ptr, (uint)byteCount, (void*)_First, (uint)byteCount);
+			memmove_s(_Ptr, (uint)byteCount, _First, (uint)byteCount);
 		}
 		return (int*)end;
 	}
@@ -389,7 +389,7 @@ internal partial class Module1
 		start = (int*)((nint)_Dest - byteCount);
 		if (count > 0)
 		{
-			memmove_s((void*)start, (uint)byteCount, (void*)_First, (uint)byteCount);
+			memmove_s(start, (uint)byteCount, _First, (uint)byteCount);
 		}
 		return start;
 	}
@@ -401,7 +401,7 @@ internal partial class Module1
 	internal static unsafe void ConstructKeyAt(std.KeyAllocator* self, Evnofen.Common.CKey* _Ptr, Evnofen.Common.CKey* _Val)
 	{
 		Evnofen.Common.CKey* target;
-		void* place = (void*)_Ptr;
+		void* place = _Ptr;
 		target = _Ptr;
 		bool constructed = false;
 		try
@@ -418,7 +418,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				delete((void*)target, place);
+				delete(target, place);
 			}
 			throw;
 		}
@@ -427,7 +427,7 @@ internal partial class Module1
 	internal static unsafe void ConstructAuAt(std.AuNodeAllocator* self, ATL.AtlValue* _Ptr, ATL.AtlValue* _Val)
 	{
 		ATL.AtlValue* target;
-		void* place = (void*)_Ptr;
+		void* place = _Ptr;
 		target = _Ptr;
 		bool constructed = false;
 		try
@@ -444,7 +444,7 @@ internal partial class Module1
 		{
 			if (!constructed)
 			{
-				delete((void*)target, place);
+				delete(target, place);
 			}
 			throw;
 		}
@@ -472,7 +472,7 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateJmArray(std.AllocatorBoxJm* self, boost._bi.BindingJm* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	/// <summary>
@@ -484,7 +484,7 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateJnArray(std.AllocatorBoxJn* self, boost._bi.BindingJn* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe void DestroyJn(std.AllocatorBoxJn* self, boost._bi.BindingJn* _Ptr)
@@ -537,7 +537,7 @@ internal partial class Module1
 		catch
 		{
 			// Only the box is freed on failure. The exception is then passed on to the caller.
-			delete((void*)allocated);
+			delete(allocated);
 			throw;
 		}
 		*(int*)((nint)self + 136) = (int)handleBox;
@@ -548,7 +548,7 @@ internal partial class Module1
 	{
 		// The view model handle box at offset 140 may be zero. In that case the load is silently
 		// skipped.
-		uint viewModelBox = (uint)(*(int*)((nint)self + 140));
+		uint viewModelBox = (uint)(*(int*)((nint)self + LhdEditorViewModelOffset));
 		if (viewModelBox != 0u)
 		{
 			nint handlePtr;
@@ -1018,7 +1018,7 @@ internal partial class Module1
 
 	internal static unsafe void DeallocateMaArray(std.AllocatorMa* self, boost._bi.BindingMa* _Ptr, uint count)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
 	internal static unsafe void DestroyMa(std.AllocatorMa* self, boost._bi.BindingMa* _Ptr)

@@ -114,7 +114,7 @@ namespace WpfMvvmCore.Controls
 
                 if (ProjectionManager.Cursors.ContainsKey(strCursor))
                 {
-                    csr = ProjectionManager.Cursors[strCursor] as Cursor;
+                    csr = ProjectionManager.Cursors[strCursor];
                 }
                 else
                 {

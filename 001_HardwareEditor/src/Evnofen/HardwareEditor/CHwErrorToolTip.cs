@@ -36,13 +36,13 @@ using System.Windows;
             {
                 if (d.GetElementHwBase() is not null)
                 {
-                    if (((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents is not null)
+                    if (m_pOwner.GetElementHwBase().RequestEvents is not null)
                     {
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.hwUpdateToolTipEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.contextMenuEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseEnterEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.dropEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest += this.OnActionRequest;
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.hwUpdateToolTipEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.contextMenuEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseEnterEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.dropEvent);
+                        m_pOwner.GetElementHwBase().ActionRequest += this.OnActionRequest;
                     }
                 }
             }
@@ -56,7 +56,7 @@ using System.Windows;
         {
             if (m_pOwner is not null && m_pOwner.GetElementHwBase() is not null)
             {
-                ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest -= this.OnActionRequest;
+                m_pOwner.GetElementHwBase().ActionRequest -= this.OnActionRequest;
             }
             m_pOwner = null;
             GC.SuppressFinalize(this);

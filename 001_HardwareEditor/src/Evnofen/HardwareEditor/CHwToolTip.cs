@@ -36,12 +36,12 @@ using System.Windows;
             {
                 if (d.GetElementHwBase() is not null)
                 {
-                    if (((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents is not null)
+                    if (m_pOwner.GetElementHwBase().RequestEvents is not null)
                     {
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.hwToolTipEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.contextMenuEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).RequestEvents.Add(Events.mouseEnterEvent);
-                        ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest += this.OnActionRequest;
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.hwToolTipEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.contextMenuEvent);
+                        m_pOwner.GetElementHwBase().RequestEvents.Add(Events.mouseEnterEvent);
+                        m_pOwner.GetElementHwBase().ActionRequest += this.OnActionRequest;
                     }
                 }
             }
@@ -55,7 +55,7 @@ using System.Windows;
         {
             if (m_pOwner != null && m_pOwner.GetElementHwBase() is not null)
             {
-                ((ViewModelBase)m_pOwner.GetElementHwBase()).ActionRequest -= this.OnActionRequest;
+                m_pOwner.GetElementHwBase().ActionRequest -= this.OnActionRequest;
             }
             // With the owner cleared, a second Dispose skips the unsubscribe.
             m_pOwner = null;

@@ -277,7 +277,7 @@ namespace WpfHardwareEditor.ViewModels.Elements
                 }
             }
             
-            StackCarrierVisible = (StackContainer.ContainerItems as System.Collections.Generic.List<ElementHWBase>).Count > 0;
+            StackCarrierVisible = StackContainer.ContainerItems.Count > 0;
         }
 
         /// <summary>
