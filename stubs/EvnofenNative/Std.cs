@@ -1,7 +1,7 @@
 // Stand-ins for the std (MSVC STL) containers, iterators, allocators and tree nodes that Module1
 // reaches only through pointers and byte offsets (32-bit layout): vectors keep first/last/end of
 // storage at +4/+8/+12, trees keep their head node at +4 and their size at +8, tree nodes keep
-// left/parent/right links at +0/+4/+8 and the value at +12. The four vectors that Module1.3 reads
+// left/parent/right links at +0/+4/+8 and the value at +12. The four vectors that Module1 reads
 // by field name carry those fields (after the 4-byte container proxy, so at +4/+8/+12 in the 32-bit
 // process the glue runs in). All other types are pointer-only and hold no fields.
 
