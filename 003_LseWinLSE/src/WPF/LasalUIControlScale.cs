@@ -105,8 +105,8 @@ namespace LseWin.LSE.WPF
                     else drawingContext.DrawLine(pen_graduates, new Point(0, 0.5), new Point(Width, 0.5));
                     for (uint i = 0; i < graduates; i++)
                     {
-                        // Ticks are placed from the right edge leftwards, so value_min sits at the
-                        // right end of a horizontal scale.
+                        // Ticks are placed from the right edge leftwards; the row is symmetric, so the
+                        // label of value_min, drawn at Width - posx, sits at the left end.
                         double posx = Width - i * distY;
                         if (vert_contalign == VerticalAlignment.Bottom)
                             drawingContext.DrawLine(pen_graduates, new Point(posx + 0.5, Height - radiusY), new Point(posx + 0.5, Height));
@@ -123,7 +123,7 @@ namespace LseWin.LSE.WPF
                         number = number >= 0 ? number * 10 + 0.5 : number * 10 - 0.5;
                         number = (int)number / 10.0;
                         // Text offsets are measured from the control centre, so Width / 2 - posx
-                        // shifts the label to its tick.
+                        // puts label i at Width - posx, which is also a tick.
                         if (vert_contalign == VerticalAlignment.Bottom)
                             OnRenderText(drawingContext, number.ToString(), brush_text, HorizontalAlignment.Center, VerticalAlignment.Bottom, font, Width / 2 - posx, -radiusY);
                         else OnRenderText(drawingContext, number.ToString(), brush_text, HorizontalAlignment.Center, VerticalAlignment.Top, font, Width / 2 - posx, radiusY);
