@@ -73,9 +73,9 @@ namespace LseWin.LSE.Picturemask
 			base.Statescheme = StateSchemeLinkM.Create(file);
 			file.Read16(out ushort value2);
 			MemKaru = new CPicKaru[value2];
-			for (ushort num = 0; num < value2; num++)
+			for (ushort i = 0; i < value2; i++)
 			{
-				MemKaru[num] = new CPicKaru(file, main);
+				MemKaru[i] = new CPicKaru(file, main);
 			}
 			colorSchemeLink.ReadSchemeLink(file);
 			colorSchemeLink2.ReadSchemeLink(file);
@@ -120,8 +120,8 @@ namespace LseWin.LSE.Picturemask
 			if (src.MemKaru != null)
 			{
 				MemKaru = new CPicKaru[src.MemKaru.Length];
-				int num = src.MemKaru.Length;
-				for (int i = 0; i < num; i++)
+				int count = src.MemKaru.Length;
+				for (int i = 0; i < count; i++)
 				{
 					CPicKaru cPicKaru = null;
 					if (src.MemKaru[i] != null)
@@ -148,122 +148,122 @@ namespace LseWin.LSE.Picturemask
 			{
 				this.dx = dx;
 				this.dy = dy;
-				int num = (int)((double)base.Room.X1 * dx) + xoff;
-				int num2 = (int)((double)base.Room.Y1 * dy) + yoff;
-				int num3 = (int)((double)base.Room.X2 * dx) + xoff;
-				int num4 = (int)((double)base.Room.Y2 * dy) + yoff;
-				view = new KaruView(this, (double)(Horizontal ? ((double)Gap * dx) : ((double)Gap * dy)));
-				view.Margin = new System.Windows.Thickness((double)num, (double)num2, (double)(num3 - num + 1), (double)(num4 - num2 + 1));
-				int num5 = (int)((Horizontal ? ((double)(base.Room.X2 - base.Room.X1)) : ((double)(base.Room.Y2 - base.Room.Y1))) * (Horizontal ? dx : dy));
+				int left = (int)((double)base.Room.X1 * dx) + xoff;
+				int top = (int)((double)base.Room.Y1 * dy) + yoff;
+				int right = (int)((double)base.Room.X2 * dx) + xoff;
+				int bottom = (int)((double)base.Room.Y2 * dy) + yoff;
+				view = new KaruView(this, Horizontal ? (Gap * dx) : (Gap * dy));
+				view.Margin = new System.Windows.Thickness((double)left, (double)top, (double)(right - left + 1), (double)(bottom - top + 1));
+				int viewLength = (int)((Horizontal ? ((double)(base.Room.X2 - base.Room.X1)) : ((double)(base.Room.Y2 - base.Room.Y1))) * (Horizontal ? dx : dy));
 				// Stop table: index 0 is the start, index i+1 is the start of item i, and the last
 				// index is the end of the strip. The first pass starts items at one viewport
 				// length so there is empty room before them.
-				double[] array = new double[MemKaru.Length + 2];
-				int n = num5;
-				array[0] = 0.0;
+				double[] stops = new double[MemKaru.Length + 2];
+				int n = viewLength;
+				stops[0] = 0.0;
 				for (int i = 0; i < MemKaru.Length; i++)
 				{
-					array[i + 1] = n;
+					stops[i + 1] = n;
 					MemKaru[i].GetSize(dx, dy, ref n, this);
-					n += (int)((double)(Horizontal ? ((double)Gap * dx) : ((double)Gap * dy)));
+					n += (int)(Horizontal ? (Gap * dx) : (Gap * dy));
 				}
-				array[MemKaru.Length + 1] = n;
+				stops[MemKaru.Length + 1] = n;
 				// Endless wrapping needs the item strip to be at least twice the viewport length;
 				// shorter content falls back to finite scrolling.
-				if (n < num5 * 2)
+				if (n < viewLength * 2)
 				{
 					_Infinite = false;
 				}
 				if (Infinite)
 				{
-					int num6 = 0;
-					int num7 = 0;
-					int num8 = 0;
-					int num9 = 0;
+					int ghostsAfter = 0;
+					int negGhostsBefore = 0;
+					int wrapIndex = 0;
+					int wrapOffset = 0;
 					// Count how many leading items to copy after the originals: walking the stop
 					// table, wrapping to the start with an offset of the full length, until the
 					// copies cover twice the viewport length beyond the originals.
-					while (num5 > array[num8] + (double)num9 - (double)(num5 * 2))
+					while (viewLength > stops[wrapIndex] + (double)wrapOffset - (double)(viewLength * 2))
 					{
-						num6++;
-						num8++;
-						if (num8 == array.Length)
+						ghostsAfter++;
+						wrapIndex++;
+						if (wrapIndex == stops.Length)
 						{
-							num9 = (int)array[array.Length - 1];
-							num8 = 0;
+							wrapOffset = (int)stops[stops.Length - 1];
+							wrapIndex = 0;
 						}
 					}
 					// Count (as a negative number) how many trailing original items must be copied
 					// in front of the first item so at least one viewport of content precedes it.
-					while (num5 > array[array.Length - 2] - array[array.Length - 2 + num7])
+					while (viewLength > stops[stops.Length - 2] - stops[stops.Length - 2 + negGhostsBefore])
 					{
-						num7--;
+						negGhostsBefore--;
 					}
-					MemKaruGhost = new CPicKaru[num6 - num7];
-					num8 = 0;
-					for (int j = 0; j < num6; j++)
+					MemKaruGhost = new CPicKaru[ghostsAfter - negGhostsBefore];
+					wrapIndex = 0;
+					for (int j = 0; j < ghostsAfter; j++)
 					{
-						MemKaruGhost[j] = (CPicKaru)MemKaru[num8].DeepCopy();
-						num8++;
-						if (num8 == MemKaru.Length)
+						MemKaruGhost[j] = (CPicKaru)MemKaru[wrapIndex].DeepCopy();
+						wrapIndex++;
+						if (wrapIndex == MemKaru.Length)
 						{
-							num8 = 0;
+							wrapIndex = 0;
 						}
 						MemKaruGhost[j].GetSize(dx, dy, ref n, this);
-						n += (int)((double)(Horizontal ? ((double)Gap * dx) : ((double)Gap * dy)));
+						n += (int)(Horizontal ? (Gap * dx) : (Gap * dy));
 					}
 					// Relayout from zero: the leading copies of the trailing items come first,
 					// then the originals, then the trailing copies of the first items, so each
 					// item's position is reassigned by GetSize.
 					n = 0;
-					int num10 = num6;
-					for (int k = MemKaru.Length + num7; k < MemKaru.Length; k++)
+					int ghostSlot = ghostsAfter;
+					for (int k = MemKaru.Length + negGhostsBefore; k < MemKaru.Length; k++)
 					{
-						array[0] = n;
-						MemKaruGhost[num10] = (CPicKaru)MemKaru[k].DeepCopy();
-						MemKaruGhost[num10].GetSize(dx, dy, ref n, this);
-						n += (int)((double)(Horizontal ? ((double)Gap * dx) : ((double)Gap * dy)));
-						num10++;
+						stops[0] = n;
+						MemKaruGhost[ghostSlot] = (CPicKaru)MemKaru[k].DeepCopy();
+						MemKaruGhost[ghostSlot].GetSize(dx, dy, ref n, this);
+						n += (int)(Horizontal ? (Gap * dx) : (Gap * dy));
+						ghostSlot++;
 					}
 					for (int l = 0; l < MemKaru.Length; l++)
 					{
-						array[l + 1] = n;
+						stops[l + 1] = n;
 						MemKaru[l].GetSize(dx, dy, ref n, this);
-						n += (int)((double)(Horizontal ? ((double)Gap * dx) : ((double)Gap * dy)));
+						n += (int)(Horizontal ? (Gap * dx) : (Gap * dy));
 					}
-					array[MemKaru.Length + 1] = n;
-					for (int m = 0; m < num6; m++)
+					stops[MemKaru.Length + 1] = n;
+					for (int m = 0; m < ghostsAfter; m++)
 					{
 						MemKaruGhost[m].GetSize(dx, dy, ref n, this);
-						n += (int)((double)(Horizontal ? ((double)Gap * dx) : ((double)Gap * dy)));
+						n += (int)(Horizontal ? (Gap * dx) : (Gap * dy));
 					}
 				}
 				else
 				{
 					// Finite mode: clamp every stop so the view never scrolls past the point where
 					// the strip's end meets the viewport's far edge.
-					double num11 = array[MemKaru.Length + 1] - (double)(Horizontal ? (num3 - num) : (num4 - num2));
-					for (int num12 = 0; num12 < MemKaru.Length; num12++)
+					double maxStop = stops[MemKaru.Length + 1] - (double)(Horizontal ? (right - left) : (bottom - top));
+					for (int itemIndex = 0; itemIndex < MemKaru.Length; itemIndex++)
 					{
-						if (array[num12 + 1] > num11)
+						if (stops[itemIndex + 1] > maxStop)
 						{
-							array[num12 + 1] = num11;
+							stops[itemIndex + 1] = maxStop;
 						}
 					}
 					// Add two viewport lengths of padding to the host so the clamped offsets
 					// remain reachable.
-					n += num5 * 2;
+					n += viewLength * 2;
 				}
-				ILasalUIHost iLasalUIHost = Project.UIFactory.CreateUIHost(0, 0, Horizontal ? n : (num3 - num + 1), Horizontal ? (num4 - num2 + 1) : n, parenthost);
+				ILasalUIHost iLasalUIHost = Project.UIFactory.CreateUIHost(0, 0, Horizontal ? n : (right - left + 1), Horizontal ? (bottom - top + 1) : n, parenthost);
 				iLasalUIHost.ColorBackground = ColorBackground.Call(Project);
 				view.HorizontalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
 				view.VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Hidden;
 				view.Focusable = false;
-				view.Width = (double)(num3 - num + 1);
-				view.Height = (double)(num4 - num2 + 1);
-				for (int num13 = 0; num13 < MemKaru.Length; num13++)
+				view.Width = (double)(right - left + 1);
+				view.Height = (double)(bottom - top + 1);
+				for (int itemIndex = 0; itemIndex < MemKaru.Length; itemIndex++)
 				{
-					ILasalUIControl iLasalUIControl = MemKaru[num13].ElementStatic(0, 0, dx, dy, iLasalUIHost);
+					ILasalUIControl iLasalUIControl = MemKaru[itemIndex].ElementStatic(0, 0, dx, dy, iLasalUIHost);
 					if (iLasalUIControl != null)
 					{
 						iLasalUIHost.Add(iLasalUIControl);
@@ -271,9 +271,9 @@ namespace LseWin.LSE.Picturemask
 				}
 				if (Infinite)
 				{
-					for (int num14 = 0; num14 < MemKaruGhost.Length; num14++)
+					for (int ghostIndex = 0; ghostIndex < MemKaruGhost.Length; ghostIndex++)
 					{
-						ILasalUIControl iLasalUIControl2 = MemKaruGhost[num14].ElementStatic(0, 0, dx, dy, iLasalUIHost);
+						ILasalUIControl iLasalUIControl2 = MemKaruGhost[ghostIndex].ElementStatic(0, 0, dx, dy, iLasalUIHost);
 						if (iLasalUIControl2 != null)
 						{
 							iLasalUIHost.Add(iLasalUIControl2);
@@ -284,14 +284,14 @@ namespace LseWin.LSE.Picturemask
 				// copied items.
 				if (Horizontal)
 				{
-					view.ScrollToHorizontalOffset(array[1]);
+					view.ScrollToHorizontalOffset(stops[1]);
 				}
 				else
 				{
-					view.ScrollToVerticalOffset(array[1]);
+					view.ScrollToVerticalOffset(stops[1]);
 				}
 				view.Content = iLasalUIHost;
-				view.StopPositions = array;
+				view.StopPositions = stops;
 				view.CanContentScroll = true;
 				return view;
 			}
@@ -304,15 +304,15 @@ namespace LseWin.LSE.Picturemask
 		/// </summary>
 		public override bool ElementDynamic(bool changed)
 		{
-			double num = (Horizontal ? view.ContentHorizontalOffset : view.ContentVerticalOffset);
-			double num2 = (Horizontal ? ((double)(int)((double)(base.Room.X2 - base.Room.X1) * dx)) : ((double)(int)((double)(base.Room.Y2 - base.Room.Y1) * dy)));
+			double offset = (Horizontal ? view.ContentHorizontalOffset : view.ContentVerticalOffset);
+			double viewLength = (Horizontal ? ((double)(int)((double)(base.Room.X2 - base.Room.X1) * dx)) : ((double)(int)((double)(base.Room.Y2 - base.Room.Y1) * dy)));
 			if (MemKaru != null)
 			{
 				for (int i = 0; i < MemKaru.Length; i++)
 				{
-					double num3 = (Horizontal ? ((double)MemKaru[i].Room.X2 * dx) : ((double)MemKaru[i].Room.Y2 * dy));
-					double num4 = (Horizontal ? ((double)MemKaru[i].Room.X1 * dx) : ((double)MemKaru[i].Room.Y1 * dy));
-					if (num < num3 && num + num2 >= num4 && MemKaru[i].ElementDynamic(changed))
+					double itemEnd = (Horizontal ? ((double)MemKaru[i].Room.X2 * dx) : ((double)MemKaru[i].Room.Y2 * dy));
+					double itemStart = (Horizontal ? ((double)MemKaru[i].Room.X1 * dx) : ((double)MemKaru[i].Room.Y1 * dy));
+					if (offset < itemEnd && offset + viewLength >= itemStart && MemKaru[i].ElementDynamic(changed))
 					{
 						changed = true;
 					}
@@ -322,9 +322,9 @@ namespace LseWin.LSE.Picturemask
 			{
 				for (int j = 0; j < MemKaruGhost.Length; j++)
 				{
-					double num5 = (Horizontal ? ((double)MemKaruGhost[j].Room.X2 * dx) : ((double)MemKaruGhost[j].Room.Y2 * dy));
-					double num6 = (Horizontal ? ((double)MemKaruGhost[j].Room.X1 * dx) : ((double)MemKaruGhost[j].Room.Y1 * dy));
-					if (num < num5 && num + num2 >= num6 && MemKaruGhost[j].ElementDynamic(changed))
+					double ghostEnd = (Horizontal ? ((double)MemKaruGhost[j].Room.X2 * dx) : ((double)MemKaruGhost[j].Room.Y2 * dy));
+					double ghostStart = (Horizontal ? ((double)MemKaruGhost[j].Room.X1 * dx) : ((double)MemKaruGhost[j].Room.Y1 * dy));
+					if (offset < ghostEnd && offset + viewLength >= ghostStart && MemKaruGhost[j].ElementDynamic(changed))
 					{
 						changed = true;
 					}
