@@ -198,17 +198,17 @@ namespace LseWin.LSE.Variables
             // accepts the entry, so a full buffer leaves it unmarked.
             if (varno < Inserted.Length)
             {
-                VarNoBuff ptr;
+                VarNoBuff buffer;
                 if (is_string == true)
                 {
-                    ptr = StrVal;
+                    buffer = StrVal;
                 }
                 else
                 {
-                    ptr = NumVal;
+                    buffer = NumVal;
                 }
 
-                if (ptr.Add(varno) == true)
+                if (buffer.Add(varno) == true)
                 {
                     Inserted[varno] = true;
                     return true;
@@ -634,34 +634,34 @@ namespace LseWin.LSE.Variables
                 int offset;
                 offset = 0;
 
-                String val2 = GetToken(ref offset, line);
-                if (val2 != null)
+                String station = GetToken(ref offset, line);
+                if (station != null)
                 {
-                    String val3 = GetToken(ref offset, line);
-                    if (val3 != null)
+                    String label = GetToken(ref offset, line);
+                    if (label != null)
                     {
                         // A variable named under the VoV object in the file is renamed to the
                         // current project's VoV object.
-                        if ((vovobjectname != null) && (val3.StartsWith(vovobjectname) == true))
+                        if ((vovobjectname != null) && (label.StartsWith(vovobjectname) == true))
                         {
-                            val3 = project.VovObjectName + val3.Substring(vovobjectname.Length);
+                            label = project.VovObjectName + label.Substring(vovobjectname.Length);
                         }
 
-                        String val4 = GetToken(ref offset, line);
+                        String value = GetToken(ref offset, line);
                         UInt32 varno;
                         // The first token is the station number; the variable is found by label
                         // and station together.
-                        if ((val4 != null) && (project.VariableList.GetVarNo(out varno, val3, (uint)project.Library.ToDouble(val2)) == true))
+                        if ((value != null) && (project.VariableList.GetVarNo(out varno, label, (uint)project.Library.ToDouble(station)) == true))
                         {
                             // A value in quotes is loaded as a string, without its quotes; any
                             // other value is loaded as a number.
-                            if ((val4[0] == '"') && (val4[val4.Length - 1] == '"'))
+                            if ((value[0] == '"') && (value[value.Length - 1] == '"'))
                             {
-                                return project.VariableList.SetString(varno, val4.Substring(1, val4.Length - 2));
+                                return project.VariableList.SetString(varno, value.Substring(1, value.Length - 2));
                             }
                             else
                             {
-                                return project.VariableList.SetValue(varno, project.Library.ToDouble(val4));
+                                return project.VariableList.SetValue(varno, project.Library.ToDouble(value));
                             }
                         }
                     }
@@ -768,18 +768,18 @@ namespace LseWin.LSE.Variables
                 String varname = GetTokenString(ref offset, src);
                 if (varname != null)
                 {
-                    String val2 = GetTokenString(ref offset, src);
-                    if (val2 != null)
+                    String value = GetTokenString(ref offset, src);
+                    if (value != null)
                     {
                         WasteToken(ref offset, src); // Type
                         WasteToken(ref offset, src); // Station ID
                         WasteToken(ref offset, src); // AT adress
-                        String val5 = GetTokenString(ref offset, src);
-                        if (val5 != null)
+                        String station = GetTokenString(ref offset, src);
+                        if (station != null)
                         {
                             // The old fields name, value, type, station, address become a version
                             // 3 line: station, name, value.
-                            return val5 + toolcat_separator + varname + toolcat_separator + val2 + crlf;
+                            return station + toolcat_separator + varname + toolcat_separator + value + crlf;
                         }
                     }
                 }
