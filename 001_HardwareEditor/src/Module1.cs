@@ -72,16 +72,16 @@ partial class Module1
         return (byte)result != 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsKeyEqual(AtlValue* str1, AtlValue* str2)
+    internal static unsafe bool IsKeyEqual(AtlValue* key, AtlValue* other)
     {
-        return (byte)(CompareString(str1, GetStringChars((ATL.AtlSimpleString*)str2)) == 0 ? 1 : 0) != 0;
+        return (byte)(CompareString(key, GetStringChars((ATL.AtlSimpleString*)other)) == 0 ? 1 : 0) != 0;
     }
     internal static unsafe void ClearConnectorPinList(ConnectionSegmentList* list)
     {
-        uint ptr = (uint)(*(int*)((byte*)list + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)list + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)list + 4) = 0;
         *(int*)((byte*)list + 8) = 0;
@@ -89,10 +89,10 @@ partial class Module1
     }
     internal static unsafe void ClearConnectionList(std.AutoroutingConnectionVector* list)
     {
-        uint ptr = (uint)(*(int*)((byte*)list + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)list + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)list + 4) = 0;
         *(int*)((byte*)list + 8) = 0;
@@ -118,19 +118,19 @@ partial class Module1
             _First = (*(int*)((byte*)_Right + 4));
             // An empty source takes a separate path through TidyConnectionSegments, which leaves the target empty as
             // well.
-            var num = (value5 - _First) >> 4;
-            if (num == 0)
+            var sourceCount = (value5 - _First) >> 4;
+            if (sourceCount == 0)
             {
                 TidyConnectionSegments(segments);
             }
             else
             {
                 value = *(int*)((byte*)segments + 4);
-                var num2 = (*(int*)((byte*)segments + 8) - value) >> 4;
+                var targetCount = (*(int*)((byte*)segments + 8) - value) >> 4;
                 // If the target already holds at least as many points as the source, the points
                 // are copied over the existing ones and the used end is moved back. No
                 // reallocation happens, and the capacity stays as it was.
-                if ((uint)num <= (uint)num2)
+                if ((uint)sourceCount <= (uint)targetCount)
                 {
                     CopyPointRange(_First, value5, value);
                     *(int*)((byte*)segments + 8) = (((*(int*)((byte*)_Right + 8) - (*(int*)((byte*)_Right + 4))) >> 4) * 16 + *(int*)((byte*)segments + 4));
@@ -145,13 +145,13 @@ partial class Module1
                     {
                         value3 = ((*(int*)((byte*)segments + 12) - value) >> 4);
                     }
-                    // If the source fits in the spare capacity, the first num2 source points
+                    // If the source fits in the spare capacity, the first targetCount source points
                     // overwrite the live target points. The rest are then constructed after them,
-                    // from the source's num2-th point onward.
-                    if ((uint)num <= (uint)value3)
+                    // from the source's targetCount-th point onward.
+                    if ((uint)sourceCount <= (uint)value3)
                     {
                         value4 = *(int*)((byte*)_Right + 4);
-                        value2 = (Evnofen.Common.CDoublePoint*)(num2 * 16 + value4);
+                        value2 = (Evnofen.Common.CDoublePoint*)(targetCount * 16 + value4);
                         CopyPointRange(value4, value2, value);
                         *(int*)((byte*)segments + 8) = AppendPointRange(segments, value2, *(int*)((byte*)_Right + 8), *(int*)((byte*)segments + 8));
                     }
@@ -206,32 +206,32 @@ partial class Module1
     /// </summary>
     internal static unsafe Evnofen.Common.Autorouting.IAutoroutingData** UninitCopyDataPointers(ConnectionSegmentList* list, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr, uint _Count, Evnofen.Common.Autorouting.IAutoroutingData** _Val)
     {
-        Evnofen.Common.Autorouting.IAutoroutingData** ptr;
+        Evnofen.Common.Autorouting.IAutoroutingData** slot;
         var i = _Count;
-        ptr = _Ptr;
+        slot = _Ptr;
         if (0u < _Count)
         {
             do
             {
-                *(int*)ptr = *(int*)_Val;
+                *(int*)slot = *(int*)_Val;
                 i--;
-                ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)ptr + 4);
+                slot = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)slot + 4);
             } while (i > 0u);
         }
         return (Evnofen.Common.Autorouting.IAutoroutingData**)((int)(_Count * 4u) + (byte*)_Ptr);
     }
     internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** UninitCopyConnectionPointers(std.AutoroutingConnectionVector* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr, uint _Count, Evnofen.Common.Autorouting.IAutoroutingConnection** _Val)
     {
-        Evnofen.Common.Autorouting.IAutoroutingConnection** ptr;
+        Evnofen.Common.Autorouting.IAutoroutingConnection** slot;
         var i = _Count;
-        ptr = _Ptr;
+        slot = _Ptr;
         if (0u < _Count)
         {
             do
             {
-                *(int*)ptr = *(int*)_Val;
+                *(int*)slot = *(int*)_Val;
                 i--;
-                ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)ptr + 4);
+                slot = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)slot + 4);
             } while (i > 0u);
         }
         return (Evnofen.Common.Autorouting.IAutoroutingConnection**)((int)(_Count * 4u) + (byte*)_Ptr);
@@ -256,11 +256,11 @@ partial class Module1
         {
             ThrowPointVectorTooLong();
         }
-        var num = (int)_Capacity * 16;
-        Evnofen.Common.CDoublePoint* ptr = (Evnofen.Common.CDoublePoint*)AllocatePointBlock((std.PointAllocator*)segments, _Capacity);
-        *(int*)((byte*)segments + 4) = ((int)ptr);
-        *(int*)((byte*)segments + 8) = ((int)ptr);
-        *(int*)((byte*)segments + 12) = num + (int)ptr;
+        var byteCount = (int)_Capacity * 16;
+        Evnofen.Common.CDoublePoint* block = (Evnofen.Common.CDoublePoint*)AllocatePointBlock((std.PointAllocator*)segments, _Capacity);
+        *(int*)((byte*)segments + 4) = ((int)block);
+        *(int*)((byte*)segments + 8) = ((int)block);
+        *(int*)((byte*)segments + 12) = byteCount + (int)block;
         return true;
     }
     internal static unsafe void FreeRoutingPoints(std.PointAllocator* allocator, Evnofen.Common.CDoublePoint* _Ptr, uint __unnamed001)
@@ -282,15 +282,15 @@ partial class Module1
     /// </summary>
     internal static unsafe Evnofen.Common.Autorouting.IAutoroutingData** RelocateDataForward(ConnectionSegmentList* list, Evnofen.Common.Autorouting.IAutoroutingData** _First, Evnofen.Common.Autorouting.IAutoroutingData** _Last, Evnofen.Common.Autorouting.IAutoroutingData** _Ptr)
     {
-        int val;
-        var num2 = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
-        val = (((int)num2) * 4);
-        Evnofen.Common.Autorouting.IAutoroutingData** ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((val) + (byte*)_Ptr);
-        if (num2 > 0u)
+        int byteCount;
+        var count = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
+        byteCount = (((int)count) * 4);
+        Evnofen.Common.Autorouting.IAutoroutingData** end = (Evnofen.Common.Autorouting.IAutoroutingData**)((byteCount) + (byte*)_Ptr);
+        if (count > 0u)
         {
-            memmove_s(_Ptr, (uint)val, _First, (uint)val);
+            memmove_s(_Ptr, (uint)byteCount, _First, (uint)byteCount);
         }
-        return ptr;
+        return end;
     }
     /// <summary>
     /// Copies backward so that the range ends at _Dest. It returns the new start. For example, 3
@@ -298,41 +298,41 @@ partial class Module1
     /// </summary>
     internal static unsafe Evnofen.Common.Autorouting.IAutoroutingData** RelocateDataBackward(Evnofen.Common.Autorouting.IAutoroutingData** _First, Evnofen.Common.Autorouting.IAutoroutingData** _Last, Evnofen.Common.Autorouting.IAutoroutingData** _Dest)
     {
-        int val;
-        Evnofen.Common.Autorouting.IAutoroutingData** ptr;
-        var num2 = (int)((byte*)_Last - (byte*)_First) >> 2;
-        val = (num2 * 4);
-        ptr = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)_Dest - val);
-        if (num2 > 0)
+        int byteCount;
+        Evnofen.Common.Autorouting.IAutoroutingData** start;
+        var count = (int)((byte*)_Last - (byte*)_First) >> 2;
+        byteCount = (count * 4);
+        start = (Evnofen.Common.Autorouting.IAutoroutingData**)((byte*)_Dest - byteCount);
+        if (count > 0)
         {
-            memmove_s(ptr, (uint)val, _First, (uint)val);
+            memmove_s(start, (uint)byteCount, _First, (uint)byteCount);
         }
-        return ptr;
+        return start;
     }
     internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** RelocateConnectionForward(std.AutoroutingConnectionVector* list, Evnofen.Common.Autorouting.IAutoroutingConnection** _First, Evnofen.Common.Autorouting.IAutoroutingConnection** _Last, Evnofen.Common.Autorouting.IAutoroutingConnection** _Ptr)
     {
-        int val;
-        var num2 = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
-        val = (((int)num2) * 4);
-        Evnofen.Common.Autorouting.IAutoroutingConnection** ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((val) + (byte*)_Ptr);
-        if (num2 > 0u)
+        int byteCount;
+        var count = (uint)((int)((byte*)_Last - (byte*)_First) >> 2);
+        byteCount = (((int)count) * 4);
+        Evnofen.Common.Autorouting.IAutoroutingConnection** end = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byteCount) + (byte*)_Ptr);
+        if (count > 0u)
         {
-            memmove_s(_Ptr, (uint)val, _First, (uint)val);
+            memmove_s(_Ptr, (uint)byteCount, _First, (uint)byteCount);
         }
-        return ptr;
+        return end;
     }
     internal static unsafe Evnofen.Common.Autorouting.IAutoroutingConnection** RelocateConnectionBackward(Evnofen.Common.Autorouting.IAutoroutingConnection** _First, Evnofen.Common.Autorouting.IAutoroutingConnection** _Last, Evnofen.Common.Autorouting.IAutoroutingConnection** _Dest)
     {
-        int val;
-        Evnofen.Common.Autorouting.IAutoroutingConnection** ptr;
-        var num2 = (int)((byte*)_Last - (byte*)_First) >> 2;
-        val = (num2 * 4);
-        ptr = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)_Dest - val);
-        if (num2 > 0)
+        int byteCount;
+        Evnofen.Common.Autorouting.IAutoroutingConnection** start;
+        var count = (int)((byte*)_Last - (byte*)_First) >> 2;
+        byteCount = (count * 4);
+        start = (Evnofen.Common.Autorouting.IAutoroutingConnection**)((byte*)_Dest - byteCount);
+        if (count > 0)
         {
-            memmove_s(ptr, (uint)val, _First, (uint)val);
+            memmove_s(start, (uint)byteCount, _First, (uint)byteCount);
         }
-        return ptr;
+        return start;
     }
     internal static unsafe void SwapBytes(sbyte* _Left, sbyte* _Right)
     {
@@ -348,33 +348,33 @@ partial class Module1
         ReleaseCountBlock((boost.detail.sp_counted_base*)counter);
     }
     /// <summary>
-    /// If the copy in CopyDoublePoint throws, flag stays false and the placement delete runs. That delete has
+    /// If the copy in CopyDoublePoint throws, constructed stays false and the placement delete runs. That delete has
     /// an empty body here, so nothing is released. A null target is treated as success and nothing
     /// is copied.
     /// </summary>
     internal static unsafe void ConstructPointAt(std.PointAllocator* allocator, Evnofen.Common.CDoublePoint* _Ptr, Evnofen.Common.CDoublePoint* _Val)
     {
-        Evnofen.Common.CDoublePoint* ptr;
+        Evnofen.Common.CDoublePoint* target;
         void* placement = _Ptr;
-        ptr = _Ptr;
-        bool flag = false;
+        target = _Ptr;
+        bool constructed = false;
         try
         {
             if (_Ptr == null)
             {
-                flag = true;
+                constructed = true;
             }
             else
             {
                 CopyDoublePoint(_Ptr, _Val);
-                flag = true;
+                constructed = true;
             }
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
-                delete(ptr, placement);
+                delete(target, placement);
             }
         }
     }
@@ -408,9 +408,9 @@ partial class Module1
         return (byte)result != 0;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsKeyEqualToString(AtlValue* str1, sbyte* psz2)
+    internal static unsafe bool IsKeyEqualToString(AtlValue* key, sbyte* psz2)
     {
-        return (byte)(CompareString(str1, psz2) == 0 ? 1 : 0) != 0;
+        return (byte)(CompareString(key, psz2) == 0 ? 1 : 0) != 0;
     }
     internal static unsafe Evnofen.Common.CKey* AssignRoutingKey(Evnofen.Common.CKey* key, Evnofen.Common.CKey* source)
     {
@@ -456,10 +456,10 @@ partial class Module1
     /// </summary>
     internal static unsafe void ReleaseSharedCountRef(boost.detail.shared_count* count)
     {
-        uint ptr = (uint)(*(int*)count);
-        if (ptr != 0u)
+        uint countBlock = (uint)(*(int*)count);
+        if (countBlock != 0u)
         {
-            ReleaseUntypedCountBlock((void*)ptr);
+            ReleaseUntypedCountBlock((void*)countBlock);
         }
     }
     internal static unsafe void RestoreModifiedFlags(Evnofen.Command.ICmdImpl* command)
@@ -468,10 +468,10 @@ partial class Module1
     }
     internal static unsafe void ReleaseBoostCount(SharedPointerHolder* holder)
     {
-        uint ptr = (uint)(*(int*)((byte*)holder + 4));
-        if (ptr != 0u)
+        uint countBlock = (uint)(*(int*)((byte*)holder + 4));
+        if (countBlock != 0u)
         {
-            ReleaseUntypedCountBlock((void*)ptr);
+            ReleaseUntypedCountBlock((void*)countBlock);
         }
     }
     /// <summary>
@@ -537,8 +537,8 @@ partial class Module1
     }
     internal static unsafe void ClearDeviceTypeEntryList(Evnofen.HardwareEditor.SHWDeviceTypeEntry* entry)
     {
-        DeviceTypeName* ptr = (DeviceTypeName*)((byte*)entry + 12);
-        DestroyDeviceTypeNameMap((DeviceTypeNameBuffer*)ptr);
+        DeviceTypeName* names = (DeviceTypeName*)((byte*)entry + 12);
+        DestroyDeviceTypeNameMap((DeviceTypeNameBuffer*)names);
     }
     internal static unsafe void ClearNameList(DeviceTypeName* names)
     {
@@ -623,10 +623,10 @@ partial class Module1
     }
     internal static unsafe void FreeVectorBuffer(std.bw* vector)
     {
-        uint ptr = (uint)(*(int*)((byte*)vector + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)vector + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)vector + 4) = 0;
         *(int*)((byte*)vector + 8) = 0;
@@ -699,10 +699,10 @@ partial class Module1
     }
     internal static unsafe void FreeIntVector(IntVectorMover* vector)
     {
-        uint ptr = (uint)(*(int*)((byte*)vector + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)vector + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)vector + 4) = 0;
         *(int*)((byte*)vector + 8) = 0;
@@ -719,10 +719,10 @@ partial class Module1
     }
     internal static unsafe void FreeRoutingBuffer(ConnectionSegments* segments)
     {
-        uint ptr = (uint)(*(int*)((byte*)segments + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)segments + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)segments + 4) = 0;
         *(int*)((byte*)segments + 8) = 0;
@@ -739,10 +739,10 @@ partial class Module1
     }
     internal static unsafe void FreeCfBuffer(VisualTextVector* vector)
     {
-        uint ptr = (uint)(*(int*)((byte*)vector + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)vector + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)vector + 4) = 0;
         *(int*)((byte*)vector + 8) = 0;
@@ -750,10 +750,10 @@ partial class Module1
     }
     internal static unsafe void FreeChBuffer(VisualLedVector* vector)
     {
-        uint ptr = (uint)(*(int*)((byte*)vector + 4));
-        if (ptr != 0u)
+        uint buffer = (uint)(*(int*)((byte*)vector + 4));
+        if (buffer != 0u)
         {
-            delete(ptr);
+            delete(buffer);
         }
         *(int*)((byte*)vector + 4) = 0;
         *(int*)((byte*)vector + 8) = 0;
@@ -834,20 +834,20 @@ partial class Module1
     /// </summary>
     internal static unsafe void DestroyDataVector(AuAllocator* vector)
     {
-        AtlValue* ptr;
+        AtlValue* element;
         AtlValue* value;
         var start = (uint)(*(int*)((byte*)vector + 4));
         if (start != 0u)
         {
             value = (AtlValue*)(*(int*)((byte*)vector + 8));
-            ptr = (AtlValue*)start;
-            if (ptr != value)
+            element = (AtlValue*)start;
+            if (element != value)
             {
                 do
                 {
-                    DestroyAtlValue((AtlValue*)ptr);
-                    ptr = (AtlValue*)((byte*)ptr + 4);
-                } while (ptr != value);
+                    DestroyAtlValue((AtlValue*)element);
+                    element = (AtlValue*)((byte*)element + 4);
+                } while (element != value);
             }
             delete(*(int*)((byte*)vector + 4));
         }
@@ -869,22 +869,22 @@ partial class Module1
     /// </summary>
     internal static unsafe void DestroyKeyVector(KeyRangeAllocator* vector)
     {
-        Evnofen.Common.CKey* ptr;
-        Evnofen.Common.CKey* ptr2;
+        Evnofen.Common.CKey* element;
+        Evnofen.Common.CKey* first;
         Evnofen.Common.CKey* floor;
         var data = (uint)(*(int*)((byte*)vector + 4));
         if (data != 0u)
         {
             floor = (Evnofen.Common.CKey*)(*(int*)((byte*)vector + 8));
-            ptr2 = (Evnofen.Common.CKey*)data;
-            ptr = ptr2;
-            if (ptr2 != floor)
+            first = (Evnofen.Common.CKey*)data;
+            element = first;
+            if (first != floor)
             {
                 do
                 {
-                    DestroyAtlValue((AtlValue*)ptr);
-                    ptr = (Evnofen.Common.CKey*)((byte*)ptr + 4);
-                } while (ptr != floor);
+                    DestroyAtlValue((AtlValue*)element);
+                    element = (Evnofen.Common.CKey*)((byte*)element + 4);
+                } while (element != floor);
             }
             delete(*(int*)((byte*)vector + 4));
         }
@@ -897,16 +897,16 @@ partial class Module1
     /// </summary>
     internal static unsafe int* FillIntRange(IntVectorMover* vector, int* _Ptr, uint _Count, int* _Val)
     {
-        int* ptr;
+        int* slot;
         var i = _Count;
-        ptr = _Ptr;
+        slot = _Ptr;
         if (0u < _Count)
         {
             do
             {
-                *ptr = *_Val;
+                *slot = *_Val;
                 i--;
-                ptr = (int*)((byte*)ptr + 4);
+                slot = (int*)((byte*)slot + 4);
             } while (i > 0u);
         }
         return (int*)((int)(_Count * 4u) + (byte*)_Ptr);
@@ -929,11 +929,11 @@ partial class Module1
         {
             ThrowConnectorPinVectorTooLong();
         }
-        var num = (int)_Capacity * 4;
-        Evnofen.HardwareEditor.IHwConnectorPin** ptr = (Evnofen.HardwareEditor.IHwConnectorPin**)AllocateConnectorPinBlock((std.ConnectorPinAllocator*)vector, _Capacity);
-        *(int*)((byte*)vector + 4) = ((int)ptr);
-        *(int*)((byte*)vector + 8) = ((int)ptr);
-        *(int*)((byte*)vector + 12) = num + (int)ptr;
+        var byteCount = (int)_Capacity * 4;
+        Evnofen.HardwareEditor.IHwConnectorPin** block = (Evnofen.HardwareEditor.IHwConnectorPin**)AllocateConnectorPinBlock((std.ConnectorPinAllocator*)vector, _Capacity);
+        *(int*)((byte*)vector + 4) = ((int)block);
+        *(int*)((byte*)vector + 8) = ((int)block);
+        *(int*)((byte*)vector + 12) = byteCount + (int)block;
         return true;
     }
     [return: MarshalAs(UnmanagedType.U1)]
@@ -951,22 +951,22 @@ partial class Module1
     /// </summary>
     internal static unsafe void DestroyServerConnectionList(std.ServerConnectionVector* list)
     {
-        Evnofen.ProjectHelper.SServerConnectionInfo* ptr;
-        Evnofen.ProjectHelper.SServerConnectionInfo* ptr2;
+        Evnofen.ProjectHelper.SServerConnectionInfo* element;
+        Evnofen.ProjectHelper.SServerConnectionInfo* first;
         Evnofen.ProjectHelper.SServerConnectionInfo* floor;
         var data = (uint)(*(int*)((byte*)list + 4));
         if (data != 0u)
         {
             floor = (Evnofen.ProjectHelper.SServerConnectionInfo*)(*(int*)((byte*)list + 8));
-            ptr2 = (Evnofen.ProjectHelper.SServerConnectionInfo*)data;
-            ptr = ptr2;
-            if (ptr2 != floor)
+            first = (Evnofen.ProjectHelper.SServerConnectionInfo*)data;
+            element = first;
+            if (first != floor)
             {
                 do
                 {
-                    DestroyChannelInfo((Evnofen.ProjectHelper.SChannelInfo*)ptr);
-                    ptr = (Evnofen.ProjectHelper.SServerConnectionInfo*)((byte*)ptr + 20);
-                } while (ptr != floor);
+                    DestroyChannelInfo((Evnofen.ProjectHelper.SChannelInfo*)element);
+                    element = (Evnofen.ProjectHelper.SServerConnectionInfo*)((byte*)element + 20);
+                } while (element != floor);
             }
             delete(*(int*)((byte*)list + 4));
         }
