@@ -146,6 +146,15 @@ namespace Robotics.Tests
         }
 
         [Fact]
+        public void TextSchemeLinkWithoutAProjectAnswersNothingInsteadOfCallingItself()
+        {
+            ISchemeLink link = new SchemeLink(3, AnyThingIma.TextScheme, null);
+            IAnyPara text;
+            Assert.False(link.Call(out text, null));
+            Assert.Null(text);
+        }
+
+        [Fact]
         public void RingBufferKeepsTheNewestAndPopsTheNewest()
         {
             RingBuffer<string> ring = new RingBuffer<string>(3);

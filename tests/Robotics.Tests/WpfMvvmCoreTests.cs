@@ -360,5 +360,22 @@ namespace Robotics.Tests
             Assert.Equal(2, changes[1].NewStartingIndex);
             Assert.Equal(new object[] { 3, 4 }, changes[1].NewItems.Cast<object>().ToArray());
         }
+
+        [Fact]
+        public void ObservableListReportsASuppressedBatchAsOneReset()
+        {
+            var list = new ObservableList<int> { 1 };
+            var changes = new List<NotifyCollectionChangedEventArgs>();
+            list.CollectionChanged += (s, e) => changes.Add(e);
+
+            list.SuppressPropertyChange = true;
+            list.Add(2);
+            list.Remove(1);
+            list.UpdateCollection(NotifyCollectionChangedAction.Reset);
+
+            Assert.Single(changes);
+            Assert.Equal(NotifyCollectionChangedAction.Reset, changes[0].Action);
+            Assert.False(list.SuppressPropertyChange);
+        }
     }
 }

@@ -150,8 +150,8 @@ namespace LseWin.LSE.CheckBits
         }
 
         /// <summary>
-        /// A nested check bit is a 2-byte reference; the value is 1 when its Call succeeds, and the
-        /// bit value it gives back is not used.
+        /// A nested check bit is a 2-byte reference; the value is the bit its Call returns, 1 or 0.
+        /// The ref argument only reports a change and is not used.
         /// </summary>
         private int GetChkBit()
         {

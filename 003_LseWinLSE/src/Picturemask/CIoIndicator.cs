@@ -194,8 +194,8 @@ namespace LseWin.LSE.Picturemask
                 {
                     Boolean isfloat = tmp_variable.IsFloat;
                     ILasalUnit tmp_unit = Project.VariableList.GetUnit(Server);
-                    // The text is formatted from the raw value. The needle position uses the
-                    // unit-converted value.
+                    // FormatValue converts the raw value with the unit itself. The needle position
+                    // uses the value converted here.
                     Double tmp_value_act = tmp_value;
                     if (tmp_unit != null)
                     {

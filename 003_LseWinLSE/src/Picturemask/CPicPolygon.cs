@@ -88,8 +88,7 @@ namespace LseWin.LSE.Picturemask
     }
 
     /// <summary>
-    /// Copy constructor: the colors are deep copied, but the dot array is new while its dots are
-    /// shared with the source.
+    /// Copy constructor: the colors and the dots are deep copied.
     /// </summary>
     protected CPicPolygon (CPicPolygon src)
      : base (src)
@@ -116,9 +115,8 @@ namespace LseWin.LSE.Picturemask
         Dots = new ILasalDot [src.Dots.Length];
         for (int i = 0; i < src.Dots.Length; i++)
         {
-          // The same dot object ends up in both polygons, so AddXYOffset on one moves the other
-          // too.
-          Dots [i] = src.Dots [i];
+          // Each dot is copied, so AddXYOffset on one polygon leaves the other in place.
+          Dots [i] = new LasalDot { X = src.Dots [i].X, Y = src.Dots [i].Y };
         }
       }
     }

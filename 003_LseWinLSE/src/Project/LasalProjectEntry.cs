@@ -116,7 +116,7 @@ namespace LseWin.LSE.Project
             if (ChkBit != null)
             {
                 Boolean tmpB = false;
-                // Only the success of Call counts here. The bit value in tmpB is not looked at.
+                // Call returns the bit; tmpB only reports a change and is not looked at.
                 if (!ChkBit.Call(ref tmpB, main))
                 {
                     return false;

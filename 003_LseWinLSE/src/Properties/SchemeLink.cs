@@ -146,8 +146,14 @@ namespace LseWin.LSE.Properties
         public bool Call(out IAnyPara result, IVarLabel vl)
         {
             // Only text schemes answer this overload; every other type returns false with a null
-            // result.
-            if (this.ima == AnyThingIma.TextScheme) return this.Call(out result, vl);
+            // result. Without a project only a local overload copy can answer.
+            if (this.ima == AnyThingIma.TextScheme)
+            {
+                IAnyThing thing;
+                bool found = this.Call(out thing, vl, null);
+                result = thing as IAnyPara;
+                return found;
+            }
             result = null;
             return false;
         }

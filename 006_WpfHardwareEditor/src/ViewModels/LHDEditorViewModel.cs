@@ -1778,6 +1778,7 @@ namespace WpfHardwareEditor.ViewModels
 			SetElementXmlAttribute(visualModuleNode, "Width", dWidth.GetStringValue());
 			SetElementXmlAttribute(visualModuleNode, "Height", dHeight.GetStringValue());
 			element.SetValue("VisualModuleData", visualModuleNode);
+			element.SetValue("VisualViewData", visualViewNode);
 
 			this.ContainerItems.Add(element);
 			this.SelectedTabItem = ContainerItems.FirstOrDefault();

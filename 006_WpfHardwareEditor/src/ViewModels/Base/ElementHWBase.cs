@@ -702,8 +702,8 @@ namespace WpfHardwareEditor.ViewModels.Base
         /// </summary>
         public void UpdateTransformedSize()
         {
-            // Takes the current size as the unrotated size, so later swaps are based on the size
-            // as it stands now.
+            // Takes the current size as the stored size, so later swaps are based on the size as
+            // it stands now: the unrotated size, or the swapped one while _reversed.
             if (Double.IsNaN(_transformedHeight) || _transformedHeight != Height)
                 _transformedHeight = Height;
 
@@ -728,10 +728,13 @@ namespace WpfHardwareEditor.ViewModels.Base
             }
             else
             {
-                Width = _transformedWidth;
-                Height = _transformedHeight;
+                // The stored size is the swapped one here, so leaving 90 or 270 swaps it back.
                 if (Angle != 90 && Angle != 270)
+                {
+                    Width = _transformedHeight;
+                    Height = _transformedWidth;
                     _reversed = false;
+                }
             }
         }
 

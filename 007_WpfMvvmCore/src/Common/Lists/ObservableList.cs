@@ -55,10 +55,12 @@ namespace WpfMvvmCore.Common.Lists
         public void UpdateCollection(NotifyCollectionChangedAction action)
         {
             // Clears suppression before raising, since OnCollectionChanged drops events while it
-            // is set. The args carry the whole list as the changed items, so action must be one
-            // that accepts an item list.
+            // is set. A Reset carries no items; other actions carry the whole list as the changed
+            // items.
             SuppressPropertyChange = false;
-            var args = new NotifyCollectionChangedEventArgs(action, this);
+            var args = action == NotifyCollectionChangedAction.Reset
+                ? new NotifyCollectionChangedEventArgs(action)
+                : new NotifyCollectionChangedEventArgs(action, this);
             OnCollectionChanged(args);
         }
 
